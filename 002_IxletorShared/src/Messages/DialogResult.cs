@@ -1,0 +1,19 @@
+namespace Ixletor.Shared.Messages;
+
+/// <summary>
+/// Ergebnisse von showDialog.
+/// </summary>
+public enum DialogResult
+{
+    None = 0,
+    Cancel = 2,
+    Ok = 4,
+    Yes = 8,
+    No = 16,
+    Close = 32,
+    /// <summary>
+    /// Each value is a separate bit, so CancelOk equals 2 | 4 = 6 and NoYes equals 24.
+    /// </summary>
+    CancelOk = Cancel | Ok,
+    NoYes = No | Yes,
+};

@@ -1,0 +1,23 @@
+using Microsoft.AspNetCore.Components;
+using Ixletor.AppV.Features.SfrmSeniorVerwaltung;
+
+namespace Ixletor.AppV.Features.SfrmAdresseVerwaltung;
+
+/// <summary>
+/// Opens the shared relation editor for the given person with the relation type fixed to Pfleger.
+/// </summary>
+public class SfrmBPersonBezugPfleger : ComponentBase
+{
+    [Parameter]
+    public int PersonId { get; set; }
+
+
+    protected override void BuildRenderTree(Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder)
+    {
+        __builder.OpenComponent<SfrmBPersonBezug>(0);
+        __builder.AddComponentParameter(1, "Type", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<BPersonBezugType>(BPersonBezugType.Pfleger));
+        // PersonId is passed through unchanged, so an unset parameter reaches the editor as 0.
+        __builder.AddComponentParameter(2, "PersonId", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<int>(PersonId));
+        __builder.CloseComponent();
+    }
+}

@@ -1,0 +1,7 @@
+using Microsoft.AspNetCore.Components;
+
+namespace Ixletor.AppV.Features.SfrmPflegerVerwaltung;
+
+public partial class SfrmPflegerVerwaltungGruppe : ComponentBase
+{
+}

@@ -1,0 +1,8 @@
+namespace Ixletor.AppV;
+
+/// <summary>
+/// Holds no members.
+/// </summary>
+public class SaveStates
+{
+}

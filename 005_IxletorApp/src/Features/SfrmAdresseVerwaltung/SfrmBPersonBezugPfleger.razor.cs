@@ -1,0 +1,5 @@
+namespace Ixletor.App.Features.SfrmAdresseVerwaltung;
+
+public partial class SfrmBPersonBezugPfleger : ComponentBase
+{
+}

@@ -1,0 +1,7 @@
+using Ixletor.App.Features.SfrmSeniorVerwaltung;
+
+namespace Ixletor.App.Features.SfrmAdresseVerwaltung;
+
+public partial class SfrmPBpersonVerwaltungGruppe : ComponentBase
+{
+}

@@ -1,0 +1,4 @@
+namespace Ixletor.App.Features.SfrmPflegerVerwaltung
+{
+    public partial class SfrmPflegerVerwaltungGruppe {}
+}

@@ -1,0 +1,9 @@
+namespace Ixletor.App
+{
+    /// <summary>
+    /// Holds no members.
+    /// </summary>
+    public class SaveStates
+    {
+    }
+}

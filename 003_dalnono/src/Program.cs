@@ -10,7 +10,7 @@ class Program
         {
             // Any exception, including argument errors, ends as exit code -1 with only its message
             // printed.
-            await Args.InvokeMainAsync<dalnonoProgram>(args);
+            await PowerArgs.Args.InvokeMainAsync<dalnonoProgram>(args);
         }
         catch (Exception e)
         {

@@ -80,6 +80,7 @@ public class ReportContextRepository
 				ReportQueryContainer.QueryOneofCase.RptSeniorAlterGruppe => await RptSeniorGeburtstag.GetReportAlter(context.container.RptSeniorAlterGruppe, uow),
 				ReportQueryContainer.QueryOneofCase.RptSeniorVersicherungListe => await RptSeniorVersicherung.GetReport(context.container.RptSeniorVersicherungListe, uow),
 				ReportQueryContainer.QueryOneofCase.RptSeniorVersicherung => await RptSeniorVersicherung.GetReport(context.container.RptSeniorVersicherung, uow),
+				ReportQueryContainer.QueryOneofCase.RptSeniorHilfsmittelListe => await RptSeniorHilfsmittelListe.GetReport(context.container.RptSeniorHilfsmittelListe, uow),
 				ReportQueryContainer.QueryOneofCase.RptVerlegung => await RptSeniorDatenblatt.GetReport(context.container.RptVerlegung.Query, uow),
 				ReportQueryContainer.QueryOneofCase.RptBelegungStatistik => await RptBelegungStatistik.GetReport(context.container.RptBelegungStatistik, uow),
 				ReportQueryContainer.QueryOneofCase.RptBelegungTag => await RptBelegungTag.GetReport(context.container.RptBelegungTag, uow),

@@ -130,7 +130,7 @@ namespace Ixletor.Reporting.Reports
 
             // The outer await unwraps the task returned by the lock helper, the inner one the
             // query itself.
-            var result = await await uow.GetTdLock2(con => con.QueryAsync(strSQL, parameters));
+            var result = await uow.GetTdLock2(con => con.QueryAsync(strSQL, parameters));
 
             var dlist = result.Select(x => new BelegungListe()
             {

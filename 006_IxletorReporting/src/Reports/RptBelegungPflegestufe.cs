@@ -83,7 +83,7 @@ public class RptBelegungPflegestufe
     /// </summary>
     private static async Task<List<BelegungPflegestufe>> loadData(RptBelegungPflegestufeQuery query, UnitOfWork uow)
     {
-        var del = await uow.GetTdLock2<bool>(async con =>
+        var del = uow.GetTdLock2<bool>(async con =>
         {
             var cmd = con.CreateCommand();
             cmd.CommandType = System.Data.CommandType.Text;
@@ -133,7 +133,7 @@ public class RptBelegungPflegestufe
                      "WHERE (z.imaginaer = 0)  and ps.PflegeStufeSystemID = " + query.PSS;
 
         // GetTdLock2 returns a task wrapping the query task, hence the double await.
-        var raw = await await uow.GetTdLock2(con => con.QueryAsync<dynamic>(strSQL));
+        var raw = await uow.GetTdLock2(con => con.QueryAsync<dynamic>(strSQL));
         var x = raw.Select(x => new BelegungPflegestufe
         {
             SeniorPflegeStufeId = x.SeniorPflegeStufeID,
@@ -161,7 +161,7 @@ public class RptBelegungPflegestufe
         // The highest numeric level in the system sets how many structure columns are drawn. If
         // the system has no levels, FirstOrDefault yields 0 and the grid is empty.
         var strSQL = "select max(dbo.fnTdChar2Int(PS)) as MaxPS from tblPflegestufe where PflegeStufeSystemID = " + query.PSS;
-        var maxPS = await await uow.GetTdLock2(con => con.QueryAsync<int>(strSQL));
+        var maxPS = await uow.GetTdLock2(con => con.QueryAsync<int>(strSQL));
         return maxPS.FirstOrDefault();
     }
 

@@ -132,7 +132,7 @@ namespace Ixletor.Reporting.Reports
                           + " ) spsDiff ON sps.SeniorID = spsDiff.SeniorID and ps.PflegeStufeSystemID = spsDiff.PflegeStufeSystemID"
                          + " WHERE not (sps.vonDatum > @Bis or sps.bisDatum < @Von) ";
 
-            var res = await uow.GetTdLock2(con =>
+            var res = uow.GetTdLock2(con =>
             con.QueryAsync(strSQL, new { Bis = bis, Von = von, PSS = query.PSS })
             );
 

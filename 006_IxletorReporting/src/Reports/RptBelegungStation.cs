@@ -105,7 +105,7 @@ public class RptBelegungStation
 
 	private static async Task<List<BelegungStation>> loadData(RptBelegungStationQuery query, UnitOfWork uow)
 	{
-		await await uow.GetTdLock2<bool>(async delegate(DbConnection con)
+		await uow.GetTdLock2<bool>(async delegate(DbConnection con)
 		{
 			DbCommand dbCommand = con.CreateCommand();
 			dbCommand.CommandType = System.Data.CommandType.Text;
@@ -132,7 +132,7 @@ public class RptBelegungStation
 		// BelegungID and SeniorID. For such a room, Name becomes a single space (for example '' +
 		// ' ' + '').
 		string strSQL = "SELECT z.Zimmer, h.Station, aktBel.BelegungID, aktBel.SeniorID, COALESCE (s.Nachname, '') + ' ' + COALESCE (s.Vorname, '') AS Name FROM dbo.qryhtblStation h INNER JOIN dbo.tblZimmer z ON h.Station = z.Station LEFT OUTER JOIN dbo.fnTdSeniorBelegung('" + query.Vom.ToDateTime().ToLocalTime().ToString("yyyyMMdd") + "') aktBel ON aktBel.Zimmer = z.Zimmer LEFT OUTER JOIN dbo.tblSenior s ON aktBel.SeniorID = s.SeniorID WHERE (z.imaginaer = 0)";
-		object result = await await uow.GetTdLock2((DbConnection con) => con.QueryAsync<dynamic>(strSQL, null, null, null, null), null);
+		object result = await uow.GetTdLock2((DbConnection con) => con.QueryAsync<dynamic>(strSQL, null, null, null, null), null);
 		IEnumerable<dynamic> rows = (IEnumerable<dynamic>)result;
 		if (rows != null)
 		{
@@ -161,7 +161,7 @@ public class RptBelegungStation
 		// the day began, or starts after 23:59 of that day. For example, for 20240305, an absence
 		// from 03-01 to 03-05 is kept. Only rows with bit 1 set in Status count.
 		string strSQL = "SELECT sa.SeniorID, sa.vonDatum, sa.bisDatum, sa.Beschreibung, sa.Bemerkung from tblSeniorAbwesenheit sa where not ('" + query.Vom.ToDateTime().ToLocalTime().ToString("yyyyMMdd") + "' > sa.bisDatum or '" + query.Vom.ToDateTime().ToLocalTime().ToString("yyyyMMdd") + " 23:59:00' < sa.vonDatum) and sa.Status & 1 = 1 ";
-		object result = await await uow.GetTdLock2((DbConnection con) => con.QueryAsync<dynamic>(strSQL, null, null, null, null), null);
+		object result = await uow.GetTdLock2((DbConnection con) => con.QueryAsync<dynamic>(strSQL, null, null, null, null), null);
 		IEnumerable<dynamic> rows = (IEnumerable<dynamic>)result;
 		if (rows != null)
 		{

@@ -108,7 +108,7 @@ public class RptBelegungStationZeitraum
         // The station list is written to a shared helper table that the report query joins on. The
         // table is emptied first so no stations from an earlier run stay in it, and both steps run
         // under the same lock method as the later SELECT.
-        await await uow.GetTdLock2<bool>(async con =>
+        await uow.GetTdLock2<bool>(async con =>
         {
             var cmd1 = con.CreateCommand();
             cmd1.CommandType = System.Data.CommandType.Text;
@@ -210,7 +210,7 @@ public class RptBelegungStationZeitraum
             strSQL = strSQL + " AND " + modZusatzFil;
         }
 
-        var reads = await await uow.GetTdLock2<IEnumerable<dynamic>>(con =>
+        var reads = await uow.GetTdLock2<IEnumerable<dynamic>>(con =>
             con.QueryAsync(strSQL, new { Filter = query.Filter ?? string.Empty })
         );
         var b = reads

@@ -97,7 +97,7 @@ public class RptBelegungZuAbgang
     {
         // Clears the shared station filter table and refills it with the selected wards before the
         // report query joins on it. With no stations selected, the join returns no rows.
-        _ = await await uow.GetTdLock2<bool>(async con =>
+        _ = await uow.GetTdLock2<bool>(async con =>
         {
             var cmd = con.CreateCommand();
             cmd.CommandType = CommandType.Text;
@@ -134,7 +134,7 @@ public class RptBelegungZuAbgang
 
         // Both awaits are needed because GetTdLock2 returns a task whose result is itself the
         // query task.
-        IEnumerable<dynamic> data = await await uow.GetTdLock2<IEnumerable<object>>(con =>
+        IEnumerable<dynamic> data = await uow.GetTdLock2<IEnumerable<object>>(con =>
         {
             return con.QueryAsync(strSQL);
         });

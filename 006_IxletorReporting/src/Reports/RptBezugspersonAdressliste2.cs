@@ -87,7 +87,7 @@ public static class RptBezugspersonAdressliste2
 
         // GetTdLock2 yields a task that itself wraps the query task, so it is awaited twice to
         // reach the rows.
-        var rBezugsperson = await await uow.GetTdLock2<IEnumerable<dynamic>>((con) =>
+        var rBezugsperson = await uow.GetTdLock2<IEnumerable<dynamic>>((con) =>
             con.QueryAsync(strSQL, parameters));
 
         //---------------------------------------------
@@ -100,7 +100,7 @@ public static class RptBezugspersonAdressliste2
         foreach (var id in ids) { strSQL += $", @id{n}"; parametersKontakt.Add($"id{n}", id); n++; }
         strSQL += ")";
 
-        var rKontakte = await await uow.GetTdLock2<IEnumerable<dynamic>>((con) =>
+        var rKontakte = await uow.GetTdLock2<IEnumerable<dynamic>>((con) =>
             con.QueryAsync(strSQL, parametersKontakt));
 
         // This projection is lazy and not materialized, so every person's Where below

@@ -22,7 +22,7 @@ namespace Ixletor.Reporting.Reports
             // The outer await yields the task returned by GetTdLock and the inner await yields the
             // list, so the query runs inside the lock and is fully materialized before the lock
             // result is used.
-            var data_list = await await uow.GetTdLock(async () =>
+            var data_list = await uow.GetTdLock(async () =>
             {
                // Include loads each person's contacts in the same query, so the nested contact
                // table never triggers lazy loading after the lock is released.

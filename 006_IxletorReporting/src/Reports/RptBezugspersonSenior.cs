@@ -94,7 +94,7 @@ public class RptBezugspersonSenior
         strSQL += ")";
         // Contact persons are only kept if they relate to at least one resident with a current
         // occupancy that is not imaginary, or that has care planning set.
-        var bps = await await uow.GetTdLock2(con => con.QueryAsync(strSQL));
+        var bps = await uow.GetTdLock2(con => con.QueryAsync(strSQL));
 
         // Each row is one pairing of contact person and resident, filtered the same way as the
         // first query, so the Bezs lists only hold current residents.
@@ -109,7 +109,7 @@ public class RptBezugspersonSenior
             strSQL += $", {id}";
         }
         strSQL += ")";
-        var bps2 = await await uow.GetTdLock2(con => con.QueryAsync(strSQL));
+        var bps2 = await uow.GetTdLock2(con => con.QueryAsync(strSQL));
 
         if (with_address)
         {
@@ -119,7 +119,7 @@ public class RptBezugspersonSenior
                 strSQL += $", {id}";
             }
             strSQL += ")";
-            var kntkts = await await uow.GetTdLock2(con => con.QueryAsync(strSQL));
+            var kntkts = await uow.GetTdLock2(con => con.QueryAsync(strSQL));
 
             // CH and AT are excluded from the country lookup, so their rows get no BezLand; MAX
             // picks one name per country code when there are several.
@@ -134,7 +134,7 @@ public class RptBezugspersonSenior
                 strSQL += $", {id}";
             }
             strSQL += ")";
-            var adrs = await await uow.GetTdLock2(con => con.QueryAsync(strSQL));
+            var adrs = await uow.GetTdLock2(con => con.QueryAsync(strSQL));
 
             // Address fields take the first matching address row and fall back to an empty string,
             // so the later concatenation never sees null from a missing row.

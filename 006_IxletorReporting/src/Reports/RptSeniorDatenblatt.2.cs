@@ -64,7 +64,7 @@ Where  tblSenior1.SeniorID IN (0";
             // no resident rows. Ids are int, so the appended text holds only digits and commas.
             foreach(int l in ids) { strSQL += $", {l}"; }
             strSQL += ")";
-            var c = await uow.GetTdLock2<bool>(async con =>
+            var c = uow.GetTdLock2<bool>(async con =>
             {
                 // Rows come back as dynamic, so column names must match the aliases in the SQL
                 // text exactly.

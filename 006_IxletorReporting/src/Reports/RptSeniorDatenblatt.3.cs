@@ -4,13 +4,12 @@ using QuestPDF.Helpers;
 using QuestPDF.Infrastructure;
 using Ixletor.Db.Services;
 using Microsoft.AspNetCore.Http;
-using Ixletor.Reporting.Messages;
 using Dapper;
 using System.Dynamic;
 using System.Security.Claims;
 using Google.Protobuf.Collections;
 using static System.Net.Mime.MediaTypeNames;
-using static Ixletor.Reporting.Reports.RptDatenblatt;
+using Ixletor.Reporting.Reports.RptDatenblatt;
 
 namespace Ixletor.Reporting.Reports
 {
@@ -36,7 +35,7 @@ namespace Ixletor.Reporting.Reports
 
             // The query and mapping run inside the delegate passed to GetTdLock2; the returned
             // task is awaited below before the method returns.
-            var lockTask = await uow.GetTdLock2<bool>(async con =>
+            var lockTask = uow.GetTdLock2<bool>(async con =>
             {
                 var result = await con.QueryAsync(strSQL);
                 if (result != null)

@@ -17,7 +17,7 @@ public static partial class RptSeniorDatenblatt
         foreach (int i in ids)
             strSQL += $", {i}";
         strSQL += ")";
-        var c = await uow.GetTdLock2(async (System.Data.Common.DbConnection con) =>
+        var c = uow.GetTdLock2(async (System.Data.Common.DbConnection con) =>
         {
             var x = await Dapper.SqlMapper.QueryAsync(con, strSQL);
             if (x == null)

@@ -23,7 +23,7 @@ namespace Ixletor.Reporting.Reports
 
           strSQL += ")";
 
-          var s = await uow.GetTdLock2(
+          var s = uow.GetTdLock2(
             async con => await con.QueryAsync(strSQL)
             );
 
@@ -58,7 +58,7 @@ namespace Ixletor.Reporting.Reports
           
           strSQL += ") GROUP BY sb0.BPersonID) sb on b.BPersonID = sb.BPersonID";
 
-          var e = await uow.GetTdLock2(
+          var e = uow.GetTdLock2(
             async con => await con.QueryAsync(strSQL)
             );
 
@@ -86,7 +86,7 @@ namespace Ixletor.Reporting.Reports
 
           strSQL += ") GROUP BY sb0.BPersonID) sb on tblBezugspersonKostenträgerInfo.BPersonID = sb.BPersonID";
 
-          var fc = await uow.GetTdLock2(
+          var fc = uow.GetTdLock2(
             async con => await con.QueryAsync(strSQL)
             );
 

@@ -10,7 +10,7 @@ using Ixletor.Db.Services;
 using Ixletor.Db.Static;
 using Ixletor.Db.XmlQueries;
 using Ixletor.Reporting.Reports;
-using static Ixletor.Reporting.Reports.RptDatenblatt;
+using Ixletor.Reporting.Reports.RptDatenblatt;
 
 namespace Ixletor.Reporting.Reports
 {
@@ -35,7 +35,7 @@ namespace Ixletor.Reporting.Reports
 				strSQL += $", {k}";
 			}
 			strSQL += ")";
-			var ret = await uow.GetTdLock2(async (c) =>
+			var ret = uow.GetTdLock2(async (c) =>
 			{
 				var items = await c.QueryAsync(strSQL);
 				// With no rows at all, no senior's Hilfsmittel is assigned, so any earlier value

@@ -2,7 +2,7 @@ using System.Data;
 using System.Data.Common;
 using Dapper;
 using Ixletor.Db;
-using static Ixletor.Reporting.Reports.RptDatenblatt;
+using Ixletor.Reporting.Reports.RptDatenblatt;
 
 namespace Ixletor.Reporting.Reports
 {
@@ -17,7 +17,7 @@ namespace Ixletor.Reporting.Reports
         /// both set, attaches the scored points per assessment and returns the labels of all
         /// points; otherwise the returned list is empty.
         /// </summary>
-        private static async Task<List<DetailEinstufungBez>> AugmentSeniorPflegePunkte(DbConnection con)
+        private static async Task<List<DetailEinstufungBez>> AugmentSeniorPflegePunkte(DbConnection con, string sql1, string sql2, string sql3, List<Senior> seniors, Ixletor.Db.XmlQueries.VerlegungQuery query)
         {
             List<DetailEinstufungBez> punkte = new();
 

@@ -5,9 +5,8 @@ using QuestPDF.Infrastructure;
 using Ixletor.Db.Services;
 using Ixletor.Db.Tools;
 using Ixletor.Db.XmlQueries;
-using Ixletor.Proto;
 
-using static Ixletor.Reporting.Reports.RptDatenblatt;
+using Ixletor.Reporting.Reports.RptDatenblatt;
 
 namespace Ixletor.Reporting.Reports;
 
@@ -160,7 +159,7 @@ public static partial class RptSeniorDatenblatt
         strSQL += ")";
         // The outer await yields the task returned by the callback; the second await runs the
         // query itself and produces the list.
-        return await await uow.GetTdLock2(async (con) =>
+        return await uow.GetTdLock2(async (con) =>
         {
             var result = await con.QueryAsync(strSQL);
             return result.Select(x => new Senior

@@ -136,7 +136,7 @@ public static class RptSeniorGeburtstag
         strSQL += ")";
 
         // 2) Connection öffnen
-        var data = await await uow.GetTdLock2(con =>
+        var data = await uow.GetTdLock2(con =>
         {
             // 3) Dapper Query
             return con.QueryAsync(strSQL);

@@ -78,7 +78,7 @@ LEFT OUTER JOIN qryAktuelleBelegung ON s.SeniorID = qryAktuelleBelegung.SeniorID
         foreach (var i in ids)
             strSQL = $"{strSQL}, {i}";
         strSQL = $"{strSQL})";
-        var data = await await uow.GetTdLock2(con => con.QueryAsync(strSQL));
+        var data = await uow.GetTdLock2(con => con.QueryAsync(strSQL));
         var list = data.Select(x => new Senior { Name = x.Senior, SeniorenNummer = x.SeniorenNummer, SeniorenNummer1 = x.SeniorenNummer1, Zimmer = x.Zimmer, AufnahmeNr = x.AufnahmeNr }).ToList();
 
         return list;

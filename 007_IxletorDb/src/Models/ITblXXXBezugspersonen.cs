@@ -1,0 +1,10 @@
+namespace Ixletor.Db.Models;
+
+/// <summary>A link of a Klient or a Pfleger to a Bezugsperson (address or relationship).</summary>
+public interface ITblXXXBezugspersonen
+{
+    int BpersonId { get; set; }
+    string? Beziehung { get; set; }
+    string? Notiz { get; set; }
+    TblBezugspersonen? Bperson { get; set; }
+}

@@ -1,0 +1,7 @@
+namespace Ixletor.Db.Models;
+
+public partial class TblPflegerTeam
+{
+    public int PflegerId { get; set; }
+    public int TeamId { get; set; }
+}

@@ -236,6 +236,7 @@ internal static class TSql
         if (t.Count > 0 && t[0].Is("select")) t = SelectInto(t);
         t = Normalize(t);
         if (t.Count == 0) return t;
+        EmptyInList(t);
         if (t[0].Is("delete") && t.Count > 2 && t[2].Is("from"))
             t.RemoveAt(1); // DELETE alias FROM tbl alias WHERE ...: PostgreSQL's DELETE FROM tbl alias
         else if (t[0].Is("delete") && t.Count > 1 && !t[1].Is("from"))
@@ -260,6 +261,20 @@ internal static class TSql
     }
 
     static List<Tok> Toks(string s) => Tokenize(s);
+
+    /// <summary>Dapper's empty list "IN (SELECT @p WHERE 1 = 0)": "= ANY ('{}')", whose array takes the column's type.</summary>
+    static void EmptyInList(List<Tok> t)
+    {
+        for (int i = 0; i + 8 < t.Count; i++)
+            if (t[i].Is("in") && t[i + 1].Kind == K.LP && t[i + 2].Is("select") && t[i + 3].Kind == K.Param && t[i + 4].Is("where")
+                && t[i + 5].Text == "1" && t[i + 6].Text == "=" && t[i + 7].Text == "0" && t[i + 8].Kind == K.RP)
+            {
+                bool not = i > 0 && t[i - 1].Is("not");
+                t.RemoveRange(i, 9);
+                t.InsertRange(i, Toks(not ? "<> ALL ( '{}' )" : "= ANY ( '{}' )"));
+                if (not) t.RemoveAt(i - 1);
+            }
+    }
 
     /// <summary>Rewrites an expression (an EXEC argument).</summary>
     public static List<Tok> Expression(List<Tok> t) => Expr(Normalize(t));

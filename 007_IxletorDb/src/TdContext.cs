@@ -31,7 +31,7 @@ public partial class TdContext : DbContext
         {
             _connectionString = value;
             if (_configured && !string.IsNullOrEmpty(value))
-                Database.SetConnectionString(ConnectionStrings.ToNpgsql(value));
+                Database.SetConnectionString(Microsoft.Data.SqlClient.SqlServerStandIn.ToNpgsql(value));
         }
     }
 
@@ -84,7 +84,7 @@ public partial class TdContext : DbContext
     {
         // A connection string set on the context wins over the placeholder of the registered options.
         if (!string.IsNullOrEmpty(_connectionString))
-            optionsBuilder.UseNpgsql(ConnectionStrings.ToNpgsql(_connectionString));
+            optionsBuilder.UseNpgsql(Microsoft.Data.SqlClient.SqlServerStandIn.ToNpgsql(_connectionString));
         else if (!optionsBuilder.IsConfigured)
             optionsBuilder.UseNpgsql();
         _configured = true;

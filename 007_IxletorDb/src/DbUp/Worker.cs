@@ -42,7 +42,7 @@ public class Worker : IHostedService
     /// <summary>Upgrades one database (connection string in SQL Server form); throws when a script fails.</summary>
     public static void Upgrade(string connectionString, ILogger? logger = null)
     {
-        string cs = ConnectionStrings.ToNpgsql(connectionString);
+        string cs = Microsoft.Data.SqlClient.SqlServerStandIn.ToNpgsql(connectionString);
         // Programs (or tests) starting together on one database take turns: a session advisory lock of
         // that database, released when done.
         using var lockConnection = new Npgsql.NpgsqlConnection(cs);
@@ -77,5 +77,5 @@ public class Worker : IHostedService
     }
 
     private static string DatabaseName(string connectionString)
-        => new Npgsql.NpgsqlConnectionStringBuilder(ConnectionStrings.ToNpgsql(connectionString)).Database ?? "";
+        => new Npgsql.NpgsqlConnectionStringBuilder(Microsoft.Data.SqlClient.SqlServerStandIn.ToNpgsql(connectionString)).Database ?? "";
 }

@@ -13,13 +13,6 @@ namespace Ixletor.Db.Services;
 /// </summary>
 public class UnitOfWork : IDisposable
 {
-    /// <summary>
-    /// Turns the context's Npgsql connection into the connection handed to the GetTdLock2
-    /// delegates (T-SQL via Dapper/DbCommand). By default the SQL Server stand-in's
-    /// SqlServerStandIn.Wrap when its assembly is loaded, else the connection itself.
-    /// </summary>
-    public static Func<DbConnection, DbConnection> WrapConnection { get; set; } = DefaultWrap();
-
     private readonly DataContext _dataContext;
 
     internal UnitOfWork(DataContext dataContext, TdContext context)
@@ -43,7 +36,8 @@ public class UnitOfWork : IDisposable
     public Task<T> GetTdLock2<T>(Func<DbConnection, T> f, object? x = null)
         => _dataContext.Locked(Context, () => Task.FromResult(f(Connection())));
 
-    private DbConnection Connection() => WrapConnection(Context.Database.GetDbConnection());
+    // The connection handed to the GetTdLock2 delegates: T-SQL via Dapper/DbCommand goes through the SQL Server stand-in.
+    private DbConnection Connection() => Microsoft.Data.SqlClient.SqlServerStandIn.Wrap(Context.Database.GetDbConnection());
 
     /// <summary>
     /// Saves the pending changes of the shared context. T0 true: saved (or nothing to save); T0
@@ -298,13 +292,4 @@ public class UnitOfWork : IDisposable
             _dataContext.UpdateState(Context);
             return false;
         });
-
-    private static Func<DbConnection, DbConnection> DefaultWrap()
-    {
-        var wrap = Type.GetType("Microsoft.Data.SqlClient.SqlServerStandIn, SqlServer")
-            ?.GetMethod("Wrap", [typeof(DbConnection)]);
-        return wrap == null
-            ? c => c
-            : (Func<DbConnection, DbConnection>)wrap.CreateDelegate(typeof(Func<DbConnection, DbConnection>));
-    }
 }

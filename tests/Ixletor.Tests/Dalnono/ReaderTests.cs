@@ -57,7 +57,7 @@ public class ReaderTests
     private static readonly Lazy<string> Db = new(() =>
     {
         global::DbUp.Worker.Upgrade(Cs);
-        using var c = new NpgsqlConnection(ConnectionStrings.ToNpgsql(Cs));
+        using var c = new NpgsqlConnection(Microsoft.Data.SqlClient.SqlServerStandIn.ToNpgsql(Cs));
         c.Execute(TestData);
         return Cs;
     });

@@ -7,6 +7,7 @@ using Xunit;
 namespace Ixletor.Tests.Db;
 
 /// <summary>The rules of the schema's own procedures and check views, in PostgreSQL terms.</summary>
+[Collection("ixletor_test")]
 public class SchemaRulesTests
 {
     private static readonly string Cs = Environment.GetEnvironmentVariable("IXLETOR_TEST_DB")
@@ -15,7 +16,7 @@ public class SchemaRulesTests
     private static async Task<(NpgsqlConnection, NpgsqlTransaction)> Open()
     {
         global::DbUp.Worker.Upgrade(Cs);
-        var con = new NpgsqlConnection(ConnectionStrings.ToNpgsql(Cs));
+        var con = new NpgsqlConnection(Microsoft.Data.SqlClient.SqlServerStandIn.ToNpgsql(Cs));
         await con.OpenAsync();
         return (con, await con.BeginTransactionAsync());
     }

@@ -8,6 +8,7 @@ using Xunit;
 namespace Ixletor.Tests.Db;
 
 /// <summary>The worker builds the test database; EF and the views/functions work on it.</summary>
+[Collection("ixletor_test")]
 public class SchemaTests
 {
     private static readonly string Cs = Environment.GetEnvironmentVariable("IXLETOR_TEST_DB")

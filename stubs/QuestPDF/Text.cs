@@ -19,6 +19,8 @@ internal static class FontCache
         var style = new SKFontStyle(bold ? SKFontStyleWeight.Bold : SKFontStyleWeight.Normal, SKFontStyleWidth.Normal,
             italic ? SKFontStyleSlant.Italic : SKFontStyleSlant.Upright);
         var tf = Custom.TryGetValue(family, out var c) ? c : SKTypeface.FromFamilyName(family, style) ?? SKTypeface.Default;
+        // a family that is not installed falls back to a default face of regular style: take its bold/italic face
+        if (tf.IsBold != bold || tf.IsItalic != italic) tf = SKFontManager.Default.MatchFamily(tf.FamilyName, style) ?? tf;
         return new SKFont(tf, size)
         {
             Embolden = bold && !tf.IsBold,

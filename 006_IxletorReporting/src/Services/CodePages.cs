@@ -9,6 +9,7 @@ namespace Ixletor.Reporting.Services;
 /// </summary>
 internal static class CodePages
 {
+#pragma warning disable CA2255 // a library that needs the provider before any caller can register it
     [ModuleInitializer]
     internal static void Register() => Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
 }

@@ -118,7 +118,7 @@ ORDER BY z.Station, sb.vonDatum, s.Nachname, s.Vorname";
                 {
                     table.ColumnsDefinition(coldef =>
                     {
-                        coldef.ConstantColumn(42, Unit.Millimetre);
+                        coldef.ConstantColumn(50, Unit.Millimetre);
                         coldef.ConstantColumn(35, Unit.Millimetre);
                         coldef.RelativeColumn();
                     });

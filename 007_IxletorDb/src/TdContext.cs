@@ -156,7 +156,7 @@ public partial class TdContext : DbContext
         });
         modelBuilder.Entity<TblPflegerBezugspersonen>(e =>
         {
-            ShadowIdentityKey(e, "PflegerBezugId");
+            e.HasKey(x => x.BezugId);
             e.HasOne(x => x.Bperson).WithMany().HasForeignKey(x => x.BpersonId);
             e.HasOne(x => x.Pfleger).WithMany().HasForeignKey(x => x.PflegerId);
         });

@@ -77,15 +77,15 @@ public class SqlCommand : DbCommand
         }
         var stmts = TSql.ParseBatch(toks);
         if (stmts.All(s => s is PlainStmt))
-            return await Plain(stmts.Cast<PlainStmt>().ToList(), null, mode, behavior, async, ct, SqlDataReader.SpellingsOf(toks));
+            return await Plain(stmts.Cast<PlainStmt>().ToList(), null, mode, behavior, async, ct, new Written(toks, stmts.Select(s => ((PlainStmt)s).Toks)));
 
         var vars = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase);
-        var state = new BatchState { Spell = SqlDataReader.SpellingsOf(toks) };
+        var state = new BatchState { Toks = toks };
         try
         {
             await RunList(stmts, vars, state, async, ct);
             // result sets kept in memory; their column names as the statements gave them (DataTable wants unique ones)
-            var reader = new SqlDataReader(new DataTableReader(state.Results.Count > 0 ? state.Results.ToArray() : new[] { new DataTable() }), null, (new(), new()))
+            var reader = new SqlDataReader(new DataTableReader(state.Results.Count > 0 ? state.Results.ToArray() : new[] { new DataTable() }), null, Written.None)
             { Names = state.Results.Select(x => x.Columns.Cast<DataColumn>().Select(c => c.Caption).ToArray()).ToList() };
             switch (mode)
             {
@@ -111,7 +111,7 @@ public class SqlCommand : DbCommand
     {
         public int Affected;
         public List<DataTable> Results = new();
-        public (Dictionary<string, string>, Dictionary<string, string>) Spell;
+        public List<Tok> Toks;
     }
 
     /// <summary>
@@ -157,7 +157,7 @@ public class SqlCommand : DbCommand
                     break;
                 case PlainStmt p:
                 {
-                    using var r = (SqlDataReader)await Plain(new List<PlainStmt> { p }, vars, Mode.Reader, CommandBehavior.Default, async, ct, st.Spell);
+                    using var r = (SqlDataReader)await Plain(new List<PlainStmt> { p }, vars, Mode.Reader, CommandBehavior.Default, async, ct, new Written(st.Toks, new[] { p.Toks }));
                     if (r.FieldCount > 0)
                     {
                         var table = new DataTable();
@@ -174,7 +174,7 @@ public class SqlCommand : DbCommand
     }
 
     /// <summary>Plain statements as one Npgsql batch, each with its own positional parameters.</summary>
-    async Task<object> Plain(List<PlainStmt> stmts, Dictionary<string, object> vars, Mode mode, CommandBehavior behavior, bool async, CancellationToken ct, (Dictionary<string, string>, Dictionary<string, string>)? spell = null)
+    async Task<object> Plain(List<PlainStmt> stmts, Dictionary<string, object> vars, Mode mode, CommandBehavior behavior, bool async, CancellationToken ct, Written spell = null)
     {
         var batch = new NpgsqlBatch(Npg) { Transaction = Tx, Timeout = CommandTimeout };
         foreach (var s in stmts)
@@ -195,13 +195,13 @@ public class SqlCommand : DbCommand
                 case Mode.Scalar:
                 {
                     // through the reader, so values read as SQL Server gives them (see SqlDataReader)
-                    using var r = new SqlDataReader(async ? await batch.ExecuteReaderAsync(behavior, ct) : batch.ExecuteReader(behavior), batch, (new(), new()));
+                    using var r = new SqlDataReader(async ? await batch.ExecuteReaderAsync(behavior, ct) : batch.ExecuteReader(behavior), batch, Written.None, Npg);
                     return r.FieldCount > 0 && (async ? await r.ReadAsync(ct) : r.Read()) ? r.GetValue(0) : null;
                 }
                 default:
                     var reader = async ? await batch.ExecuteReaderAsync(behavior, ct) : batch.ExecuteReader(behavior);
                     if (_raw) return reader;
-                    return new SqlDataReader(reader, batch, spell ?? (new(), new()));
+                    return new SqlDataReader(reader, batch, spell ?? Written.None, Npg);
             }
         }
         catch (PostgresException ex)

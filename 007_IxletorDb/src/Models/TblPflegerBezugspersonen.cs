@@ -2,6 +2,7 @@ namespace Ixletor.Db.Models;
 
 public partial class TblPflegerBezugspersonen : ITblXXXBezugspersonen
 {
+    public int BezugId { get; set; }
     public int PflegerId { get; set; }
     public int BpersonId { get; set; }
     public string? Beziehung { get; set; }

@@ -5,7 +5,7 @@
 -- days from vonDatum through bisDatum (both stored as days).
 CREATE OR REPLACE FUNCTION fnTdSeniorBelegung(Datum timestamp)
 RETURNS TABLE (SeniorID int, BelegungID int, Zimmer varchar, Station varchar, AufnahmeNr varchar,
-               vonDatum timestamp, bisDatum timestamp, imaginaer smallint, mehrfachbelegung smallint, Pflegeplanung smallint)
+               vonDatum timestamp, bisDatum timestamp, imaginaer sqlbit, mehrfachbelegung sqlbit, Pflegeplanung sqlbit)
 LANGUAGE sql STABLE AS $$
     SELECT DISTINCT ON (sb.SeniorID)
            sb.SeniorID, sb.BelegungID, sb.Zimmer, z.Station, sb.AufnahmeNr, sb.vonDatum, sb.bisDatum,

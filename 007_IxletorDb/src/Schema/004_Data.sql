@@ -19,6 +19,7 @@ INSERT INTO tblLand (Land, Bezeichnung) VALUES
     ('BA', 'Bosnien und Herzegowina'), ('RO', 'Rumänien'), ('PL', 'Polen'), ('TR', 'Türkei');
 
 -- The care-level system the Datenmeldung reads (settings AbrechnungPflegeStufeSystemID, ...IDBPG): Pflegegeld, Stufen 1-7.
+-- Pflegegeld levels are granted by hours, not by the points of detail items: bisPunkte stays 0.
 INSERT INTO tblPflegeStufeSystem (PflegeStufeSystemID, Bezeichnung, BemerkungPunkt, Verwaltung) VALUES (1, 'Pflegegeld', 0, 1);
 SELECT setval(pg_get_serial_sequence('tblpflegestufesystem', 'pflegestufesystemid'), 1);
 INSERT INTO tblPflegeStufe (PflegeStufeSystemID, PS, Bezeichnung)

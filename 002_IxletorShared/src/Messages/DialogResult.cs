@@ -16,4 +16,21 @@ public enum DialogResult
     /// </summary>
     CancelOk = Cancel | Ok,
     NoYes = No | Yes,
+    /// <summary>
+    /// Results a dialog closes itself with, beyond its buttons.
+    /// </summary>
+    Abort = 64,
+    DeleteEntry = 128,
+    /// <summary>
+    /// Shows the text as an error, with the OK button.
+    /// </summary>
+    Error = 256,
+    /// <summary>
+    /// Other names the callers use for the values above.
+    /// </summary>
+    OK = Ok,
+    OKOnly = Ok,
+    OkCancel = CancelOk,
+    YesNo = NoYes,
+    Confirm = CancelOk,
 };

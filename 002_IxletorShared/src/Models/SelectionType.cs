@@ -11,4 +11,8 @@ public enum SelectionType
     SeniorId,
     PflegerId,
     AdresseId,
+    /// <summary>
+    /// Another name for <see cref="AdresseId"/>.
+    /// </summary>
+    Address = AdresseId,
 };

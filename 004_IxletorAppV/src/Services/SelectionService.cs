@@ -98,10 +98,6 @@ public class PlzLocationProvider
     }
 }
 
-public class TokenProvider
-{
-    public string XsrfToken { get; set; }
-}
 
 
 /// <summary>

@@ -55,7 +55,7 @@ public class AdressDeleteComponent : ComponentBase, IDisposable
     {
         // GetTdLock returns a task wrapping the query task, so two awaits are needed to reach the
         // list.
-        Bezugspersonen = await await uow.GetTdLock(
+        Bezugspersonen = await uow.GetTdLock(
             async () =>
                 await uow.Context.TblBezugspersonens.Where(x => BPersonsToDeleteID.Contains(x.BpersonId)).ToListAsync());
         // Every id passed in starts ticked, including ids that found no row; those select nothing

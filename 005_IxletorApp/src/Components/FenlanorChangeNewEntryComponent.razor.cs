@@ -65,7 +65,7 @@ public partial class FenlanorChangeNewEntryComponent : ComponentBase
         using (UnitOfWork uow = await DataContext.GetUow())
         {
             // GetTdLock returns a task wrapping the query task, so it is awaited twice.
-            ContentData.PflegegeldBezug = (await await uow.GetTdLock(() => 
+            ContentData.PflegegeldBezug = (await uow.GetTdLock(() => 
                 uow.Context.TblSenior2s
                     .Where(x => x.SeniorId == ContentData.SeniorId
                         && x.VonDatum >= ContentData.From
@@ -74,7 +74,7 @@ public partial class FenlanorChangeNewEntryComponent : ComponentBase
                     .OrderByDescending(x => x.VonDatum)
                     .ThenByDescending(x => x.EintragAm)
                     .FirstOrDefaultAsync()))?.WertText ?? string.Empty;
-            ContentData.Finanzierung = (await await uow.GetTdLock(() => 
+            ContentData.Finanzierung = (await uow.GetTdLock(() => 
                 uow.Context.TblSenior2s
                     .Where(x => x.SeniorId == ContentData.SeniorId
                         && x.VonDatum >= ContentData.From

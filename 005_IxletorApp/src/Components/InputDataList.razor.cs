@@ -154,7 +154,7 @@ public partial class InputDataList : ComponentBase
             builder.AddAttribute(8, "class", "w-full");
             builder.AddAttribute(9, "style", "--max-height: 20rem;");
             builder.OpenComponent<FluentCombobox<string>>(10);
-            builder.AddAttribute(11, nameof(FluentCombobox<string>.OnOptionChange), 
+            builder.AddAttribute(11, "onfocusout", 
                                EventCallback.Factory.Create<Microsoft.AspNetCore.Components.Web.FocusEventArgs>(this, SetCurrentValueFromCombobox));
               builder.AddAttribute(12, nameof(FluentCombobox<string>.Disabled), Disabled);
               builder.AddAttribute(13, nameof(FluentCombobox<string>.Items), DataList);

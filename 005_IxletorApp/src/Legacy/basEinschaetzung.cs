@@ -79,7 +79,7 @@ public class basEinschaetzung
     await _basSQLXML.tdExportSQL(sb, query.Query);
     string strSQL = sb.ToString();
     using UnitOfWork uow = await _dataContext.GetUow("C:\\projects\\ixletor\\src\\Ixletor.App\\Legacy\\basEinschaetzung.cs");
-    string? xmlResult = await await uow.GetTdLock2(async cn =>
+    string? xmlResult = await uow.GetTdLock2(async cn =>
     {
       using SqlCommand cmd = (SqlCommand)cn.CreateCommand();
       cmd.CommandText = strSQL;

@@ -509,7 +509,7 @@ public class frmPersonAuswahl : IDisposable, IHandleUpdate<TblBezugspersonen>, I
             strSQL += " GROUP BY B.BPersonID, B.Nachname, B.Vorname\n" +
                         $"{(!string.IsNullOrEmpty(sbColumns) ? "," + sbColumns : "")}\n" +
                         "ORDER BY B.Nachname";
-            var entries = await await uow.GetTdLock2(async c =>
+            var entries = await uow.GetTdLock2(async c =>
             {
                 var result = await c.QueryAsync(strSQL, parameters);
                 return result.Select(x =>
@@ -582,7 +582,7 @@ public class frmPersonAuswahl : IDisposable, IHandleUpdate<TblBezugspersonen>, I
     public async Task loadFilterGruppeOptions(UnitOfWork uow)
     {
         var strSQL = "SELECT Bezeichnung FROM tblGruppeBezugsperson g ORDER BY Bezeichnung";
-        var result = await await uow.GetTdLock2(async c =>
+        var result = await uow.GetTdLock2(async c =>
         {
             var result = await c.QueryAsync(strSQL);
             return result.Select(x => (string)x.Bezeichnung).ToList();
@@ -596,7 +596,7 @@ public class frmPersonAuswahl : IDisposable, IHandleUpdate<TblBezugspersonen>, I
     {
         var strSQL = "SELECT SeniorID as ID, Nachname + ' ' + Vorname AS Name FROM tblSenior ORDER BY Nachname, Vorname";
 
-        var result = await await uow.GetTdLock2(async c =>
+        var result = await uow.GetTdLock2(async c =>
         {
             var result = await c.QueryAsync(strSQL);
             return result.Select(x => new Entry
@@ -613,7 +613,7 @@ public class frmPersonAuswahl : IDisposable, IHandleUpdate<TblBezugspersonen>, I
         // the station name, so these ids are used only for display.
         strSQL = "SELECT ROW_NUMBER() OVER(ORDER BY Station) AS ID, Station as Name FROM tblStation ORDER BY Station";
 
-        result = await await uow.GetTdLock2(async c =>
+        result = await uow.GetTdLock2(async c =>
         {
             var result = await c.QueryAsync(strSQL);
             return result.Select(x => new Entry
@@ -637,7 +637,7 @@ public class frmPersonAuswahl : IDisposable, IHandleUpdate<TblBezugspersonen>, I
     private async Task loadFilterBeziehungOptions(UnitOfWork uow)
     {
         var strSQL = "SELECT Bezeichnung FROM tblBeziehungsBezeichnung ORDER BY Bezeichnung";
-        var result = await await uow.GetTdLock2(async c =>
+        var result = await uow.GetTdLock2(async c =>
         {
             var result = await c.QueryAsync(strSQL);
             return result.Select(x => x.Bezeichnung as string).ToList();
@@ -664,7 +664,7 @@ public class frmPersonAuswahl : IDisposable, IHandleUpdate<TblBezugspersonen>, I
         {
             var strSQL = $"SELECT (select count(*) from tblSeniorbezugspersonen where BPersonID = {this.PersonId}) as AnzS, (select count(*) from tblpflegerbezugspersonen where BPersonID = {this.PersonId}) as AnzP";
 
-            var result = await await uow.GetTdLock2(async c =>
+            var result = await uow.GetTdLock2(async c =>
             {
                 var result = await c.QueryAsync(strSQL);
                 return result.Select(x => new Tuple<int, int>(x.AnzS, x.AnzP)).FirstOrDefault();

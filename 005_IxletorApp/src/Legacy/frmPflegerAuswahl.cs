@@ -357,7 +357,7 @@ public class frmPflegerAuswahl : IDisposable, INotifyPropertyChanged, IHandleUpd
 
         // GetTdLock2 returns a task that wraps the query task, which is why it is awaited twice. A
         // null result is treated as an empty list.
-        var items = await await uow.GetTdLock2(async c =>
+        var items = await uow.GetTdLock2(async c =>
         {
             var lstResults = await c.QueryAsync(strSQL, parameters);
             return lstResults.Select(x => new Entry
@@ -379,7 +379,7 @@ public class frmPflegerAuswahl : IDisposable, INotifyPropertyChanged, IHandleUpd
 
         var strSQL = "Select Teamname from tblTeam;";
 
-        Team.Options = await await uow.GetTdLock2(
+        Team.Options = await uow.GetTdLock2(
             async c => (await c.QueryAsync(strSQL)).Select(x => new string(x.Teamname)).ToArray())
             ?? [];
     }
@@ -390,7 +390,7 @@ public class frmPflegerAuswahl : IDisposable, INotifyPropertyChanged, IHandleUpd
 
         var strSQL = "SELECT Tätigkeit FROM tblTätigkeit ORDER BY Tätigkeit";
 
-        _activity.Options = await await uow.GetTdLock2(
+        _activity.Options = await uow.GetTdLock2(
             async c => (await c.QueryAsync(strSQL)).Select(x => new string(x.Tätigkeit)).ToArray())
             ?? [];
     }

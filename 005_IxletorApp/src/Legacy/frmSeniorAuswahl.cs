@@ -318,7 +318,7 @@ public class frmSeniorAuswahl : IDisposable, INotifyPropertyChanged, IHandleUpda
         //read names of stations 
         var strSQL = "Select Station From tblStation;";
 
-        this.Station.Options = await await uow.GetTdLock2(async c =>
+        this.Station.Options = await uow.GetTdLock2(async c =>
         {
             var all = await SqlMapper.QueryAsync(c, strSQL);
             return all.Select(x => (string)x.Station).ToArray();
@@ -331,7 +331,7 @@ public class frmSeniorAuswahl : IDisposable, INotifyPropertyChanged, IHandleUpda
         //read names of groups 
         var strSQL = "Select g.Bezeichnung as Name, g.GruppeSeniorID as ID From tblGruppeSenior As g;";
 
-        this.Gruppe.Options = await await uow.GetTdLock2(async c =>
+        this.Gruppe.Options = await uow.GetTdLock2(async c =>
         {
             var all = await SqlMapper.QueryAsync(c, strSQL);
             return all.Select(x => (string)x.Name ?? string.Empty).ToArray();
@@ -359,7 +359,7 @@ public class frmSeniorAuswahl : IDisposable, INotifyPropertyChanged, IHandleUpda
         var           strSQL = "Select tbl.BPersonID as ID, coalesce(tbl.Nachname,'') + ' ' + coalesce(tbl.Vorname,'') AS Name " +
                      "from tblBezugspersonen as tbl Order By tbl.Nachname, tbl.Vorname;";
 
-        ReferencePreson.Options = await await uow.GetTdLock2(async c =>
+        ReferencePreson.Options = await uow.GetTdLock2(async c =>
         {
             var all = (await SqlMapper.QueryAsync(c, strSQL));
             return all.Select(x => (string)x.Name ?? string.Empty).ToArray();
@@ -382,7 +382,7 @@ public class frmSeniorAuswahl : IDisposable, INotifyPropertyChanged, IHandleUpda
                      $"WHERE sb.SeniorID = {id} " +
                      "AND DateDiff(day,sb.vonDatum,GetDate()) > 0";
 
-        var fdb = await await uow.GetTdLock2(async c =>
+        var fdb = await uow.GetTdLock2(async c =>
         {
             var all = (await SqlMapper.QueryAsync(c, strSQL));
             if (!all.Any()) return false;
@@ -408,7 +408,7 @@ public class frmSeniorAuswahl : IDisposable, INotifyPropertyChanged, IHandleUpda
                  "SELECT top 1 b.BerichtID as ID FROM tblBericht b " +
                  $"WHERE b.SeniorID = {id}";
 
-        var dc = await await uow.GetTdLock2(async c =>
+        var dc = await uow.GetTdLock2(async c =>
         {
             var all = (await SqlMapper.QueryAsync(c, strSQL));
             if (!all.Any()) return false;
@@ -429,7 +429,7 @@ public class frmSeniorAuswahl : IDisposable, INotifyPropertyChanged, IHandleUpda
                  $"WHERE s2.SeniorID = {id}";
 
 
-        var ok = await await uow.GetTdLock2(async c =>
+        var ok = await uow.GetTdLock2(async c =>
         {
             var all = (await SqlMapper.QueryAsync(c, strSQL));
             if (!all.Any()) return false;
@@ -459,7 +459,7 @@ public class frmSeniorAuswahl : IDisposable, INotifyPropertyChanged, IHandleUpda
                  $"ON sb.BPersonID = sb1.BPersonID " +
                  $"WHERE sb1.BPersonID is NULL AND bp.BPersonID is NULL";
 
-        var bpersons = await await uow.GetTdLock2(async con =>
+        var bpersons = await uow.GetTdLock2(async con =>
         {
             var all = (await SqlMapper.QueryAsync(con, strSQL));
 
@@ -472,7 +472,7 @@ public class frmSeniorAuswahl : IDisposable, INotifyPropertyChanged, IHandleUpda
         // The selection is reset to 0 before the row is removed, so nothing keeps pointing at the
         // deleted client.
         await _stateContainer.Apply(SetPropertyAction.Create<int>(x => x.SeniorId, 0));
-        var d = await await uow.GetTdLock(() => uow.Context.TblSeniors.Where(x => x.SeniorId == id).SingleAsync());
+        var d = await uow.GetTdLock(() => uow.Context.TblSeniors.Where(x => x.SeniorId == id).SingleAsync());
         uow.Context.Remove(d);
 
         await uow.Commit();
@@ -646,7 +646,7 @@ public class frmSeniorAuswahl : IDisposable, INotifyPropertyChanged, IHandleUpda
         strSQL += $"GROUP BY s.SeniorID, s.Nachname, s.Vorname, s.Rufname, {(!string.IsNullOrEmpty(spalte2Sql) ? $"{spalte2Sql}," : "")} s.Status ";
         strSQL += "ORDER BY s.Nachname, s.Vorname ";
 
-        var result = await await uow.GetTdLock2(async c =>
+        var result = await uow.GetTdLock2(async c =>
         {
             var all = (await SqlMapper.QueryAsync(c, strSQL, parameters));
 

@@ -234,7 +234,7 @@ namespace Ixletor.App.Services
             // The double await is needed because GetTdLock returns a task whose result is the
             // query task. A missing row gives " " for the name, made of the null parts and the
             // separator.
-            TblPfleger pfleger = await await uow.GetTdLock(() => uow.Context.TblPflegers.Where(x => x.PflegerId == PflegerId).AsNoTracking().FirstOrDefaultAsync());
+            TblPfleger pfleger = await uow.GetTdLock(() => uow.Context.TblPflegers.Where(x => x.PflegerId == PflegerId).AsNoTracking().FirstOrDefaultAsync());
             await Apply(SetPropertyAction.Create(x => x.PflegerName, $"{pfleger?.Nachname} {pfleger?.Vorname}"));
         }
         private async Task SetSeniorName()
@@ -245,7 +245,7 @@ namespace Ixletor.App.Services
                 return;
             }
             using var uow = await this._dataContext.GetUow();
-            TblSenior senior = await await uow.GetTdLock(() => uow.Context.TblSeniors.Where(x => x.SeniorId == SeniorId).AsNoTracking().FirstOrDefaultAsync());
+            TblSenior senior = await uow.GetTdLock(() => uow.Context.TblSeniors.Where(x => x.SeniorId == SeniorId).AsNoTracking().FirstOrDefaultAsync());
             // Here a missing row gives an empty name, unlike the Pfleger and person lookups.
             await Apply(SetPropertyAction.Create(x => x.SeniorName, senior?.GetName() ?? string.Empty));
         }
@@ -257,7 +257,7 @@ namespace Ixletor.App.Services
                 return;
             }
             using var uow = await this._dataContext.GetUow();
-            TblBezugspersonen person = await await uow.GetTdLock(() => uow.Context.TblBezugspersonens.Where(x => x.BpersonId == PersonId).AsNoTracking().FirstOrDefaultAsync());
+            TblBezugspersonen person = await uow.GetTdLock(() => uow.Context.TblBezugspersonens.Where(x => x.BpersonId == PersonId).AsNoTracking().FirstOrDefaultAsync());
             await Apply(SetPropertyAction.Create(x => x.PersonName, $"{person?.Nachname} {person?.Vorname}"));
         }
 

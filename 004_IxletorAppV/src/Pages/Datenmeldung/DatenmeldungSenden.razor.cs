@@ -17,7 +17,7 @@ public class DatenmeldungSenden : ComponentBase {
     {
         builder.OpenElement(0, "div");
         builder.AddAttribute(1, "class", "h-full overflow-hidden rounded-lg border border-gray-300 bg-white shadow-xs");
-        builder.OpenComponent<global::Ixletor.AppV.Features.Datenmeldung.Datenmeldung>(2);
+        builder.OpenComponent<global::Ixletor.App.Features.Datenmeldung.Datenmeldung>(2);
         builder.CloseComponent();
         builder.CloseElement();
     }

@@ -172,7 +172,7 @@ public partial class DatenBearbeitenOfName: StateFullComponentBase
                         """;
                     using (var uow = await dataContext.GetUow())
                     {
-                        var stays = await await uow.GetTdLock2(async c =>
+                        var stays = await uow.GetTdLock2(async c =>
                             {
                                 var res = await c.QueryAsync<StatLpReader.DbStayResult>(staySql, new {SeniorIds = stateContainer.SeniorIds, Mandant = vodamepSettings.FilterStationMandant});
                                 return res
@@ -249,14 +249,14 @@ public partial class DatenBearbeitenOfName: StateFullComponentBase
         // rows dated on or before stay.From, newest VonDatum first and newest EintragAm breaking
         // ties, so DistinctBy keeps the latest entry. Example: rows dated 01.03 and 15.02 for an
         // admission on 10.03 give 7 and 23 days; the 01.03 row wins.
-        var entries = (await await _uow.GetTdLock(() => _uow.Context.TblSenior2s.Where(x => x.SeniorId == stateContainer.SeniorId && x.VonDatum <= stay.From && (x.CtlName == "PflegegeldBezug" || x.CtlName == "Finanzierung"))
+        var entries = (await _uow.GetTdLock(() => _uow.Context.TblSenior2s.Where(x => x.SeniorId == stateContainer.SeniorId && x.VonDatum <= stay.From && (x.CtlName == "PflegegeldBezug" || x.CtlName == "Finanzierung"))
             .OrderByDescending(x => x.VonDatum)
             .ThenByDescending(x => x.EintragAm)
             .ToListAsync()))?.OrderBy(x => stay.From.Subtract(x.VonDatum).TotalDays).DistinctBy(x => x.CtlName).ToList() ?? [];
         
         // Rows dated on or after admission. They are appended after the earlier ones, so for a
         // CtlName that already has an older row the model receives two rows with that name.
-        var changeEntries = await await _uow.GetTdLock(() => _uow.Context.TblSenior2s.Where(x => x.SeniorId == stateContainer.SeniorId && x.VonDatum >= stay.From)
+        var changeEntries = await _uow.GetTdLock(() => _uow.Context.TblSenior2s.Where(x => x.SeniorId == stateContainer.SeniorId && x.VonDatum >= stay.From)
             .ToListAsync());
         
         if (changeEntries != null)
@@ -276,7 +276,7 @@ public partial class DatenBearbeitenOfName: StateFullComponentBase
         
         // Only the two fields that change during a stay, ordered by date; they drive the history
         // table and ChangeEntry.
-        ChangeEntries = await await _uow.GetTdLock(() => _uow.Context.TblSenior2s.Where(x => x.SeniorId == stateContainer.SeniorId && x.VonDatum >= stay.From && (x.CtlName == "PflegegeldBezug" || x.CtlName == "Finanzierung"))
+        ChangeEntries = await _uow.GetTdLock(() => _uow.Context.TblSenior2s.Where(x => x.SeniorId == stateContainer.SeniorId && x.VonDatum >= stay.From && (x.CtlName == "PflegegeldBezug" || x.CtlName == "Finanzierung"))
             .OrderBy(x => x.VonDatum)
             .ToListAsync());
         
@@ -323,12 +323,12 @@ public partial class DatenBearbeitenOfName: StateFullComponentBase
         
         // Falls back to the value in force on that date, so the dialog starts with the current
         // values.
-        pflegegeldEntry ??= await await _uow.GetTdLock(() => _uow.Context.TblSenior2s.Where(x => x.SeniorId == stateContainer.SeniorId && x.VonDatum >= selectedStay.From && x.VonDatum <= date && x.CtlName == "PflegegeldBezug")
+        pflegegeldEntry ??= await _uow.GetTdLock(() => _uow.Context.TblSenior2s.Where(x => x.SeniorId == stateContainer.SeniorId && x.VonDatum >= selectedStay.From && x.VonDatum <= date && x.CtlName == "PflegegeldBezug")
             .OrderByDescending(x => x.VonDatum)
             .ThenByDescending(x => x.EintragAm)
             .FirstOrDefaultAsync());
         
-        finanzierungEntry ??= await await _uow.GetTdLock(() => _uow.Context.TblSenior2s.Where(x => x.SeniorId == stateContainer.SeniorId && x.VonDatum >= selectedStay.From && x.VonDatum <= date && x.CtlName == "Finanzierung")
+        finanzierungEntry ??= await _uow.GetTdLock(() => _uow.Context.TblSenior2s.Where(x => x.SeniorId == stateContainer.SeniorId && x.VonDatum >= selectedStay.From && x.VonDatum <= date && x.CtlName == "Finanzierung")
             .OrderByDescending(x => x.VonDatum)
             .ThenByDescending(x => x.EintragAm)
             .FirstOrDefaultAsync());
@@ -378,12 +378,12 @@ public partial class DatenBearbeitenOfName: StateFullComponentBase
         {
             // Re-reads the fallback for the date picked in the dialog, which may differ from the
             // suggested date.
-            pflegegeldEntry ??= await await _uow.GetTdLock(() => _uow.Context.TblSenior2s.Where(x => x.SeniorId == stateContainer.SeniorId && x.VonDatum >= selectedStay.From && x.VonDatum <= resultData.Date && x.CtlName == "PflegegeldBezug")
+            pflegegeldEntry ??= await _uow.GetTdLock(() => _uow.Context.TblSenior2s.Where(x => x.SeniorId == stateContainer.SeniorId && x.VonDatum >= selectedStay.From && x.VonDatum <= resultData.Date && x.CtlName == "PflegegeldBezug")
                 .OrderByDescending(x => x.VonDatum)
                 .ThenByDescending(x => x.EintragAm)
                 .FirstOrDefaultAsync());
             
-            finanzierungEntry ??= await await _uow.GetTdLock(() => _uow.Context.TblSenior2s.Where(x => x.SeniorId == stateContainer.SeniorId && x.VonDatum >= selectedStay.From && x.VonDatum <= resultData.Date && x.CtlName == "Finanzierung")
+            finanzierungEntry ??= await _uow.GetTdLock(() => _uow.Context.TblSenior2s.Where(x => x.SeniorId == stateContainer.SeniorId && x.VonDatum >= selectedStay.From && x.VonDatum <= resultData.Date && x.CtlName == "Finanzierung")
                 .OrderByDescending(x => x.VonDatum)
                 .ThenByDescending(x => x.EintragAm)
                 .FirstOrDefaultAsync());

@@ -151,7 +151,7 @@ namespace Ixletor.App.Features.Datenmeldung
 
             dbSettingsVodamep = await settingService.EinstellungBasPar(
                 "VodamepSettings:" + VodamepName,
-                Legacy.tdcEinstellung.tdcWPF
+                tdcEinstellung.tdcWPF
             );
 
             IEnumerable<ActivitySetting>? activitySettings;
@@ -201,7 +201,7 @@ namespace Ixletor.App.Features.Datenmeldung
             using var uow = await dataContext.GetUow();
             // GetTdLock returns a task that wraps the query task, so both levels have to be
             // awaited to get the list.
-            var temp = await await uow.GetTdLock(
+            var temp = await uow.GetTdLock(
                 () =>
                     uow
                         .Context

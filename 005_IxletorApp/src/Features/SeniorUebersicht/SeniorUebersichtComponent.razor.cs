@@ -3,9 +3,10 @@ using Ixletor.App.Features.SfrmDrucken;
 using Ixletor.App.Features.SfrmPflegerVerwaltung;
 using Ixletor.App.Features.SeniorAuswahl;
 using Ixletor.App.Features.Shared;
-using Ixletor.App.Features.SfrmBPersonVerwaltung;
 using Ixletor.App.Features.SfrmSeniorVerwaltung;
 using Ixletor.App.Services;
+using Ixletor.Db;
+using System.ComponentModel;
 
 namespace Ixletor.App.Features.SeniorUebersicht;
 

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using Microsoft.AspNetCore.Components;
+using Ixletor.App.Services;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.FluentUI.AspNetCore.Components;
 using Ixletor.App.Components;
@@ -56,13 +57,13 @@ public partial class SfrmBPersonBezug : StateFullComponentBase
                 // GetTdLock hands back the task it runs, so the outer await waits for the lock and
                 // the inner one for the query; with only one await, the task would be assigned
                 // instead of the list.
-                _pflger = await await _uow.GetTdLock(() => _uow.Context.TblPflegerBezugspersonens
+                _pflger = await _uow.GetTdLock(() => _uow.Context.TblPflegerBezugspersonens
                     .Where(x => x.BpersonId == stateContainer.PersonId)
                     .Include(x => x.Pfleger)
                     .ToListAsync());
                 break;
             case BPersonBezugType.Senior:
-                _seniors = await await _uow.GetTdLock(() => _uow.Context.TblSeniorBezugspersonens
+                _seniors = await _uow.GetTdLock(() => _uow.Context.TblSeniorBezugspersonens
                     .Where(x => x.BpersonId == stateContainer.PersonId)
                     .Include(x => x.Senior)
                     .ToListAsync());

@@ -1,3 +1,4 @@
+using Microsoft.AspNetCore.Components;
 namespace Ixletor.App.Features.SfrmAdresseVerwaltung;
 
 public partial class SfrmBPersonBezugPfleger : ComponentBase

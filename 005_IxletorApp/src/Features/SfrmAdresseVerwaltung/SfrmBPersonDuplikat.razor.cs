@@ -77,7 +77,7 @@ namespace Ixletor.App.Features.SfrmAdresseVerwaltung
                                             Where b1.BPersonID = @PersonId";
             // GetTdLock2 returns a task of a task here, so the double await is needed to get the
             // list.
-            var entries = await await _uow.GetTdLock2(async con =>
+            var entries = await _uow.GetTdLock2(async con =>
             {
                 var entities = await con.QueryAsync(strSQL, new { PersonId = personId });
                 return entities.Select(x => new Entry
@@ -116,7 +116,7 @@ namespace Ixletor.App.Features.SfrmAdresseVerwaltung
         LEFT JOIN (SELECT * FROM tblAbrechnung WHERE Status & 16=16) aSRP ON sRP.AbrechnungID = aSRP.AbrechnungID 
         WHERE bPersonID = @OldId AND not (aSRP.AbrechnungID is null and ar.AbrechnungID is null)";
 
-            var result = await await _uow.GetTdLock2(async con =>
+            var result = await _uow.GetTdLock2(async con =>
             {
                 var exists = await con.QueryAsync(strSQL, new { OldId = old_id });
                 if (exists == null || !exists.Any())
@@ -146,7 +146,7 @@ namespace Ixletor.App.Features.SfrmAdresseVerwaltung
         LEFT JOIN tblSeniorRechnungsPosten sRP ON bRP.SenRechnungsPostenID = sRP.SenRechnungspostenID 
         LEFT JOIN (SELECT * FROM tblAbrechnung WHERE Status & 16=16) aSRP ON sRP.AbrechnungID = aSRP.AbrechnungID 
         WHERE bPersonID = @OldId AND not (aSRP.AbrechnungID is null and ar.AbrechnungID is null)";
-                var result2 = await await _uow.GetTdLock2(async con =>
+                var result2 = await _uow.GetTdLock2(async con =>
                 {
                     var exists = await con.QueryAsync(strSQL, new { OldId = old_id });
                     if (exists == null || !exists.Any())

@@ -1,3 +1,4 @@
+using Microsoft.AspNetCore.Components;
 using Ixletor.App.Features.SfrmSeniorVerwaltung;
 
 namespace Ixletor.App.Features.SfrmAdresseVerwaltung;

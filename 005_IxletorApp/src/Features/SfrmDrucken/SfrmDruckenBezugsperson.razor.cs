@@ -165,7 +165,7 @@ public class SfrmDruckenBezugsperson : StateFullComponentBase, IDisposable
 
         // GetTdLock2 yields a task wrapping the lambda's task, so the double await is needed to
         // reach the string array itself.
-        beziehung_options = await await _uow.GetTdLock2(async c =>
+        beziehung_options = await _uow.GetTdLock2(async c =>
         {
             // The literal '%' row is unioned in so the list always offers a match-all choice,
             // which is also the initial value of the relationship filter.
@@ -313,7 +313,7 @@ public class SfrmDruckenBezugsperson : StateFullComponentBase, IDisposable
     
     private async Task updateBPersonIds()
     {
-        int[] result = await await _uow.GetTdLock2(async c =>
+        int[] result = await _uow.GetTdLock2(async c =>
        {
             // The client ids are copied to an array once, so the placeholders and the parameters
             // below are built from the same snapshot.

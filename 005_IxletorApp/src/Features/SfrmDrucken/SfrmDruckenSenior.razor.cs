@@ -385,7 +385,7 @@ public partial class SfrmDruckenSenior : StateFullComponentBase, IDisposable
         _uow ??= await dataContext.GetUow();
 
         // GetTdLock2 yields a task of a task, so both levels are awaited to get the array.
-        HilfsmittelOptions = await await _uow.GetTdLock2<string[]>( async c =>
+        HilfsmittelOptions = await _uow.GetTdLock2<string[]>( async c =>
         {
             var rows = await c.QueryAsync("SELECT Bezeichnung FROM tblSeniorHilfsmittel GROUP BY Bezeichnung ORDER BY Bezeichnung");
             // Drops null and empty names so the combobox shows no blank options. Each dynamic row
@@ -394,7 +394,7 @@ public partial class SfrmDruckenSenior : StateFullComponentBase, IDisposable
         });
         
         // Only systems flagged with Verwaltung = true are offered; a null flag counts as false.
-        stufeSystems = await await _uow.GetTdLock<List<TblPflegeStufeSystem>>(
+        stufeSystems = await _uow.GetTdLock<List<TblPflegeStufeSystem>>(
             () =>  _uow.Context.TblPflegeStufeSystems.Where( x => x.Verwaltung.HasValue && x.Verwaltung.Value ).ToListAsync() );
 
         // The data loads after the first render, so a re-render is requested to fill the lists.

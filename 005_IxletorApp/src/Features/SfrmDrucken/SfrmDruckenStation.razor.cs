@@ -436,14 +436,14 @@ public partial class SfrmDruckenStation : StateFullComponentBase
     protected override async Task OnInitializedAsync()
     {
         _uow ??= await dataContext.GetUow();
-        _stations = await await _uow.GetTdLock<List<TblStation>>(async () => await _uow.Context.TblStations.OrderBy(x => x.Station).ToListAsync());
+        _stations = await _uow.GetTdLock<List<TblStation>>(async () => await _uow.Context.TblStations.OrderBy(x => x.Station).ToListAsync());
 
-        _stufeSystems = await await _uow.GetTdLock<List<TblPflegeStufeSystem>>(async () => await _uow.Context.TblPflegeStufeSystems.Where(x => x.Verwaltung != null && x.Verwaltung.Value == true).ToListAsync());
+        _stufeSystems = await _uow.GetTdLock<List<TblPflegeStufeSystem>>(async () => await _uow.Context.TblPflegeStufeSystems.Where(x => x.Verwaltung != null && x.Verwaltung.Value == true).ToListAsync());
         // With no administrative care-level system, the selection stays null, and the reports that
         // need one refuse to run.
         _stufeSystemSelected = _stufeSystems.FirstOrDefault();
 
-        Gruppierung2GruppeOptions = await await _uow.GetTdLock2(async c =>
+        Gruppierung2GruppeOptions = await _uow.GetTdLock2(async c =>
        {
            const string GroupingQuery = "SELECT gs.Gruppierung FROM tblGruppeSeniorZR gs INNER JOIN tblSeniorGruppeZR sg ON gs.GruppeSeniorZRID = sg.GruppeSeniorZRID GROUP BY gs.Gruppierung ORDER BY gs.Gruppierung";
 

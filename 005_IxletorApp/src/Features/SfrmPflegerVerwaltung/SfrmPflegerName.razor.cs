@@ -116,7 +116,7 @@ public class SfrmPflegerName : StateFullComponentBase, IDisposable
         {
             // The outer await gets the task produced under the lock and the inner await gets the
             // entity. SingleAsync throws if the id has no matching row.
-            Pfleger = await await _uow.GetTdLock(async () => await
+            Pfleger = await _uow.GetTdLock(async () => await
                 _uow.Context.TblPflegers.Where(x => x.PflegerId == PflegerId).SingleAsync());
         }
 

@@ -49,7 +49,7 @@ namespace Ixletor.App.Features.SfrmPflegerVerwaltung
             _uow ??= await dataContext!.GetUow();
             // GetTdLock returns a task of a task, hence the double await; the insurer names are
             // read once here and are not refreshed after the edit dialog closes.
-            OptVersicherung = await await _uow.GetTdLock(() => _uow.Context.TblVersicherungs.Select(x => x.Versicherung).ToArrayAsync());
+            OptVersicherung = await _uow.GetTdLock(() => _uow.Context.TblVersicherungs.Select(x => x.Versicherung).ToArrayAsync());
             await LoadData();
         }
 
@@ -65,7 +65,7 @@ namespace Ixletor.App.Features.SfrmPflegerVerwaltung
         {
             // A PflegerId of 0 keeps the previous entity; SingleAsync throws when no row or more
             // than one row matches.
-            if (PflegerId != 0) Entity = await await _uow!.GetTdLock(() => _uow.Context.TblPfleger1s.Where(x => x.PflegerId == PflegerId).SingleAsync());
+            if (PflegerId != 0) Entity = await _uow!.GetTdLock(() => _uow.Context.TblPfleger1s.Where(x => x.PflegerId == PflegerId).SingleAsync());
             StateHasChanged();
         }
 

@@ -51,7 +51,7 @@ public partial class PfmrCheckSeniorBelegungMehrfachbelegung : ComponentBase, ID
         const string strSQL =
             "SELECT sb.Zimmer, COALESCE(s0.Nachname, '') + ' ' + COALESCE(s0.Vorname, '') AS KName0, sb.vonDatum, sb.bisDatum, COALESCE(s1.Nachname, '') + ' ' + COALESCE(s1.Vorname, '') AS KName1, sb.vonDatum1, sb.bisDatum1 FROM qryCheckSeniorBelegungMehrfachbelegung sb INNER JOIN tblSenior s0 ON sb.SeniorID = s0.SeniorID INNER JOIN tblSenior s1 ON sb.SeniorID1 = s1.SeniorID";
         // Select EntryMultiRoom
-        Entries = await await _uow.GetTdLock2((async c =>
+        Entries = await _uow.GetTdLock2((async c =>
         {
             var dbquery = await c.QueryAsync(strSQL);
             // Rows come back as dynamic, so each assignment is bound at run time; a column alias

@@ -99,7 +99,7 @@ public class SfrmBPersonName : StateFullComponentBase
 
         // Suggestions come from the model's postcode/location provider, filtered by the typed
         // text.
-        return Task.FromResult(editModel.PLZLocationSerch(query));
+        return Task.FromResult<IEnumerable<string>>(editModel.PLZLocationSerch(query));
     }
 
     protected override void BuildRenderTree(RenderTreeBuilder builder)

@@ -161,11 +161,11 @@ namespace Ixletor.App.Features.SfrmSeniorVerwaltung
                     // GetTdLock yields a task that wraps the query task. The first await is for
                     // the lock and the second for the list. Status 1 marks an active entry, so
                     // this branch hides deleted ones.
-                    Abwesenheiten = await await _uow.GetTdLock(() =>_uow.Context.TblSeniorAbwesenheits.Where(x => x.SeniorId == SeniorId && x.Status == 1).Include(x => x.Pfleger).ToListAsync());
+                    Abwesenheiten = await _uow.GetTdLock(() =>_uow.Context.TblSeniorAbwesenheits.Where(x => x.SeniorId == SeniorId && x.Status == 1).Include(x => x.Pfleger).ToListAsync());
                 }
                 else
                 {
-                    Abwesenheiten = await await _uow.GetTdLock(() => _uow.Context.TblSeniorAbwesenheits.Where(x => x.SeniorId == SeniorId).Include(x => x.Pfleger).ToListAsync());
+                    Abwesenheiten = await _uow.GetTdLock(() => _uow.Context.TblSeniorAbwesenheits.Where(x => x.SeniorId == SeniorId).Include(x => x.Pfleger).ToListAsync());
                 }
             }
             StateHasChanged();

@@ -10,7 +10,6 @@ using System.ComponentModel.DataAnnotations;
 using Ixletor.App.Components;
 using Ixletor.App.Features.Shared;
 using Ixletor.App.Permissions;
-using Ixletor.App.Utilities;
 using Ixletor.Db.Models;
 using Vodamep.StatLp.Model;
 using ValidationResult = FluentValidation.Results.ValidationResult;
@@ -205,7 +204,7 @@ public partial class SfrmSeniorVerwaltungBelegung : StateFullComponentBase, IDis
                     .Where(x => x.SeniorId == SeniorId)
                     .Include(x => x.Pfleger)
                     .Include(x => x.ZimmerNavigation)
-                    .ThenInclude(x => x.Station)
+                    .ThenInclude(x => x.StationNavigation)
                     .OrderByDescending(x => x.VonDatum)
                     .ToListAsync());
             }

@@ -6,10 +6,8 @@ using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.EntityFrameworkCore;
 using Ixletor.App.Components;
 using Ixletor.App.Features.Shared;
-using Ixletor.App.Features.SfrmSeniorenVerwaltung;
 using Ixletor.Db.Models;
 using Ixletor.Db.Services;
-using TransdokVodamepAdapter;
 using vNext.BlazorComponents.FluentValidation;
 
 

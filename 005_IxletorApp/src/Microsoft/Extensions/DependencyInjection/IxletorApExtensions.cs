@@ -87,7 +87,7 @@ public static class IxletorApExtensions
                 using var uow = await dc.GetUow();
                 // The double await unwraps the task from GetTdLock and then the query task it
                 // returns.
-                var items = await await uow.GetTdLock(() => uow.Context.TblLands
+                var items = await uow.GetTdLock(() => uow.Context.TblLands
                     .Select(x => new { x.Land, x.Bezeichnung })
                     .OrderBy(x => x.Bezeichnung)
                     .ToArrayAsync());
@@ -102,7 +102,7 @@ public static class IxletorApExtensions
             return new PlzLocationProvider(async () =>
             {
                 using var uow = await dc.GetUow();
-                var items = await await uow.GetTdLock(() => uow.Context.TblPlzs
+                var items = await uow.GetTdLock(() => uow.Context.TblPlzs
                     .Select(x => new { x.Plz, x.Ort })
                     .OrderBy(x => x.Ort)
                     .ToArrayAsync());

@@ -1,0 +1,6 @@
+namespace Ixletor.App.Services;
+
+public class TokenProvider
+{
+    public string XsrfToken { get; set; }
+}

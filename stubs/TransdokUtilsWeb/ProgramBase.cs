@@ -1,0 +1,38 @@
+// Stand-in for Transdok.Utils.Web.ProgramBase: builds the web application, calls the overrides in order and runs it.
+using Microsoft.AspNetCore.Builder;
+using Microsoft.Extensions.Configuration;
+using Microsoft.Extensions.DependencyInjection;
+using Serilog;
+
+namespace Transdok.Utils.Web;
+
+public abstract class ProgramBase
+{
+    public void Run(string[] args)
+    {
+        var builder = WebApplication.CreateBuilder(args);
+        ConfigureServices(builder.Services, builder.Configuration);
+        var app = builder.Build();
+        ConfigureApplication(app, app.Configuration, app.Services);
+        app.Run();
+    }
+
+    /// <summary>
+    /// Sets up the Serilog logger that the program's AddSerilog() hands log events to: levels and sinks
+    /// from the "Serilog" section, the console always.
+    /// </summary>
+    public virtual void ConfigureServices(IServiceCollection services, IConfiguration configuration)
+    {
+        Log.Logger = new LoggerConfiguration().ReadFrom.Configuration(configuration).WriteTo.Console().CreateLogger();
+    }
+
+    /// <summary>
+    /// Applies the "Hosting:VirtualPath" that the program's pages use as their base address.
+    /// </summary>
+    public virtual void ConfigureApplication(WebApplication app, IConfiguration configuration, IServiceProvider services)
+    {
+        var virtualPath = configuration.GetValue<string>("Hosting:VirtualPath");
+        if (!string.IsNullOrEmpty(virtualPath))
+            app.UsePathBase(virtualPath);
+    }
+}

@@ -7,5 +7,5 @@ public interface ITokenHandler
     /// <summary>
     /// Yields the claims and the allowed use cases for one token.
     /// </summary>
-    Task<(Claim[] claims, TdUseCases tdUseCases)> Get(string tokenWithTenant);
+    Task<(Claim[] Claims, TdUseCases UseCases)> Get(string tokenWithTenant);
 }

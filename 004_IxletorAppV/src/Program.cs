@@ -146,7 +146,7 @@ public class Program : ProgramBase
         services.AddSingleton(tdSettings);
         services.AddSingleton<AccountEventService>();
         services.AddSingleton<ITokenHandler, Td45TokenHandler>();
-        services.AddIxletorApp();
+        IxletorApExtensions.AddIxletorApp(services);
         services.AddIxletorReporting();
         services.AddTransient<Controllers.ImageController>();
         services.AddJsInteropExtensions();

@@ -46,7 +46,7 @@ public partial class AdressDeleteComponent : ComponentBase, IDisposable
     {
         var bPersonsId = string.Join(",", BPersonsToDeleteID);
         // The lock call returns a task wrapping the query task, hence the double await.
-        Bezugspersonen = await await uow.GetTdLock(() => uow.Context.TblBezugspersonens
+        Bezugspersonen = await uow.GetTdLock(() => uow.Context.TblBezugspersonens
             .Where(x => BPersonsToDeleteID.Contains(x.BpersonId)).ToListAsync());
         selectAll();
         StateHasChanged();

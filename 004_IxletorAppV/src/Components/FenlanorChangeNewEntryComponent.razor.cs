@@ -94,14 +94,14 @@ public class FenlanorChangeNewEntryComponent : ComponentBase
 
         // The outer await unwraps the task that GetTdLock returns, and the inner one the query
         // result. Each query runs separately through GetTdLock on the same unit of work.
-        ContentData.PflegegeldBezug = (await await uow.GetTdLock(() => uow.Context.TblSenior2s.Where(x => x.SeniorId == ContentData.SeniorId
+        ContentData.PflegegeldBezug = (await uow.GetTdLock(() => uow.Context.TblSenior2s.Where(x => x.SeniorId == ContentData.SeniorId
                                            && x.VonDatum >= ContentData.From
                                            && x.VonDatum <= SelectedDate
                                            && x.CtlName == "PflegegeldBezug")
                                 .OrderByDescending(x => x.VonDatum)
                                 .ThenByDescending(x => x.EintragAm)
                                 .FirstOrDefaultAsync()))?.WertText ?? string.Empty;
-        ContentData.Finanzierung = (await await uow.GetTdLock(() => uow.Context.TblSenior2s.Where(x => x.SeniorId == ContentData.SeniorId
+        ContentData.Finanzierung = (await uow.GetTdLock(() => uow.Context.TblSenior2s.Where(x => x.SeniorId == ContentData.SeniorId
                                           && x.VonDatum >= ContentData.From
                                           && x.VonDatum <= SelectedDate
                                           && x.CtlName == "Finanzierung")

@@ -41,7 +41,7 @@ public class HistoryFensavio : ComponentBase
             // An open end (BisDatum null) is bounded by 31.12.2077, the same date the title and
             // the Bis column treat as "no end"; only VonDatum is compared, so an entry that starts
             // in range is listed whatever its own end.
-            var history = await await uow.GetTdLock(() => uow.Context.TblSenior2s
+            var history = await uow.GetTdLock(() => uow.Context.TblSenior2s
                                         .Where(x => x.SeniorId == SeniorId && x.VonDatum >= VonDatum && x.VonDatum <= BisDatum.GetValueOrDefault(new DateTime(2077, 12, 31))).ToListAsync());
             // Only fields named in DatenmeldungConstants.CtlNames are shown; rows for other
             // controls in the same range are dropped here rather than in the query.
@@ -51,14 +51,14 @@ public class HistoryFensavio : ComponentBase
             // stored ones even if this context already tracked the row with other values.
             foreach (var entry in History)
             {
-                await await uow.GetTdLock(() => uow.Context.TblSenior2s.Entry(entry).ReloadAsync());
+                await uow.GetTdLock(() => uow.Context.TblSenior2s.Entry(entry).ReloadAsync());
             }
 
-            Pflegers = await await uow.GetTdLock(() => uow.Context.TblPflegers.ToListAsync());
+            Pflegers = await uow.GetTdLock(() => uow.Context.TblPflegers.ToListAsync());
 
             // Yields null when no senior matches; the title then ends in "für " with nothing after
             // it.
-            var senior = await await uow.GetTdLock(() => uow.Context.TblSeniors
+            var senior = await uow.GetTdLock(() => uow.Context.TblSeniors
                                         .Where(x => x.SeniorId == SeniorId).Select(x => $"{x.Vorname} {x.Nachname}").FirstOrDefaultAsync());
             
             // "jetzt" is shown both for a missing end date and for the 31.12.2077 end date.
@@ -91,7 +91,7 @@ public class HistoryFensavio : ComponentBase
 
             // This query runs after Commit, so the deleted row is no longer returned; the
             // per-entry reload and the Pflegers refresh are not repeated here.
-            var history = await await uow.GetTdLock(() => uow.Context.TblSenior2s
+            var history = await uow.GetTdLock(() => uow.Context.TblSenior2s
                                         .Where(x => x.SeniorId == SeniorId && x.VonDatum >= VonDatum && x.VonDatum <= BisDatum.GetValueOrDefault(new DateTime(2077, 12, 31))).ToListAsync());
             History = history.Where(x => DatenmeldungConstants.CtlNames.Contains(x.CtlName)).ToList(); 
             StateHasChanged();

@@ -16,6 +16,7 @@ public class MainAppMessageComponent : ComponentBase, IAsyncDisposable
 {
     [Inject] private IJSRuntime JS { get; set; }
     [Inject] private IMainAppMessageService MainAppMessageService { get; set; }
+    [Inject] private IConfiguration Configuration { get; set; }
 
     private IJSObjectReference? module;
     private DotNetObjectReference<MainAppMessageComponent>? dotNetHelper;
@@ -32,11 +33,11 @@ public class MainAppMessageComponent : ComponentBase, IAsyncDisposable
             }
             // The helper is set before the listener is added, so a message from the parent cannot
             // arrive before there is an object to call back.
-            module = await JS.InvokeAsync<IJSObjectReference>("import", "./Components/MainAppMessageComponent.razor.js");
+            module = await JS.InvokeAsync<IJSObjectReference>("import", "./Components/MainAppMessageComponent.js");
             dotNetHelper = DotNetObjectReference.Create(this);
             await module.InvokeVoidAsync("MessageHelpers.setDotNetHelper", dotNetHelper);
             await module.InvokeVoidAsync("MessageHelpers.registerGotMessage");
-            await module.InvokeVoidAsync("MessageHelpers.addMessageListener", "https://test.mainapp.example");
+            await module.InvokeVoidAsync("MessageHelpers.addMessageListener", Configuration.GetValue<string>("MainApp:Origin"));
         }
         await base.OnAfterRenderAsync(firstRender);
     }

@@ -37,7 +37,7 @@ namespace Ixletor.AppV.Components
         {
             // GetTdLock returns a task that wraps the query task, so both layers are awaited to
             // reach the list.
-            Entities = await await _uow.GetTdLock(() => _uow.Context.TblVersicherungs.ToListAsync());
+            Entities = await _uow.GetTdLock(() => _uow.Context.TblVersicherungs.ToListAsync());
             StateHasChanged();
         }
 

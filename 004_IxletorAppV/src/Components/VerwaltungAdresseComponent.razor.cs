@@ -104,11 +104,11 @@ public partial class VerwaltungAdresseComponent :
 
             // Suggestion list for the relationship field, loaded once per unit of work, sorted by
             // name.
-            OptBeziehung = await await _uow.GetTdLock2<string[]>(static async c =>
+            OptBeziehung = await _uow.GetTdLock2<string[]>(static async c =>
             {
                 var sql = "SELECT Bezeichnung FROM tblBeziehungsBezeichnung ORDER BY Bezeichnung";
                 var r = await c.QueryAsync<dynamic>(sql);
-                return r.Select(x => string.Format("{0}", x.Bezeichnung)).ToArray();
+                return r.Select(x => (string)string.Format("{0}", x.Bezeichnung)).ToArray();
             }, default
                 );
         }
@@ -187,10 +187,10 @@ public partial class VerwaltungAdresseComponent :
 
             // Count after removal, so a zero in both link tables means no client or employee still
             // uses this address and it may be offered for deletion.
-            var senior_bez = await await _uow!.GetTdLock<int>(() =>
+            var senior_bez = await _uow!.GetTdLock<int>(() =>
                 this._uow!.Context.TblSeniorBezugspersonens.Where(x => x.BpersonId == del_pid).CountAsync());
 
-            var pfleger_bez = await await _uow!.GetTdLock<int>(() =>
+            var pfleger_bez = await _uow!.GetTdLock<int>(() =>
                 this._uow!.Context.TblPflegerBezugspersonens.Where(x => x.BpersonId == del_pid).CountAsync());
 
             if (senior_bez == 0 && pfleger_bez == 0 &&

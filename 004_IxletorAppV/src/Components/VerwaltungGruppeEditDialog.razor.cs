@@ -30,17 +30,17 @@ public partial class VerwaltungGruppeEditDialog : ComponentBase, IDisposable
         {
             case GroupEditDialogType.Group:
                 // GetTdLock returns a task wrapping the query task, hence the double await.
-                _groups = await await
+                _groups = await
                     _uow.GetTdLock(() => _uow.Context.TblGruppeSeniors
                         .Include(x => x.TblSeniorGruppes).ToListAsync());
                 break;
             case GroupEditDialogType.Team:
-                _teams = await await
+                _teams = await
                     _uow.GetTdLock(() => _uow.Context.TblGruppePflegerZrs.Where(x => (x.Bereich & 1) == 1)
                         .Include(x => x.TblPflegerGruppeZrs).ToListAsync());
                 break;
             case GroupEditDialogType.Person:
-                _persons = await await
+                _persons = await
                     _uow.GetTdLock(() => _uow.Context.TblGruppeBezugspeople
                         .Include(x => x.TblBezugspersonGruppes).ToListAsync());
                 break;

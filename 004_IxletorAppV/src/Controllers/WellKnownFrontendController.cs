@@ -6,7 +6,7 @@ using Ixletor.AppV.Pages.Datenmeldung;
 using Ixletor.AppV.Pages.Drucken;
 using Ixletor.AppV.Pages.Senior;
 using Ixletor.Shared.Models;
-using Ixletor.AppV.Permissions;
+using Ixletor.App.Permissions;
 
 namespace Ixletor.AppV.Controllers;
 

@@ -15,6 +15,23 @@ public static class IDialogServiceExtensions
         return dm.Show(new DialogComponentContent<T>(), type, false, "", "", false);
     }
    
+    /// <summary>
+    /// Opens the content as a dialog that closes itself (CloseSelf); no buttons of the main app.
+    /// </summary>
+    public static Task<DialogResult> Show(this IDialogService dm, DialogContent dialogContent)
+    {
+        return dm.Show(dialogContent, DialogResult.None, false, "", "", false);
+    }
+
+    /// <summary>
+    /// The main app's dialog frame takes one width: the largest allowed. A URL dialog shows the page's own
+    /// markup, so isHtmlForbidden changes nothing.
+    /// </summary>
+    public static Task<DialogResult> Show(this IDialogService dm, DialogContent dialogContent, DialogResult type, bool fullScreen, string minWidth, string maxWidth, bool isHtmlForbidden)
+    {
+        return dm.Show(dialogContent, type, fullScreen, maxWidth, "", false);
+    }
+
     public static Task<DialogResult> Show(this IDialogService dm, string content, DialogResult type)
     {
         return dm.Show(new DialogTextContent(content), type, false, "", "", false);

@@ -1,5 +1,5 @@
 using Microsoft.AspNetCore.Components.Authorization;
-using Ixletor.AppV.Permissions;
+using Ixletor.App.Permissions;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 

@@ -6,6 +6,3 @@ ALTER TABLE tblPfleger1 ADD COLUMN IF NOT EXISTS Geburtstag timestamp, ADD COLUM
     ADD COLUMN IF NOT EXISTS AnzKinder smallint, ADD COLUMN IF NOT EXISTS AlterKinder varchar,
     ADD COLUMN IF NOT EXISTS Notiz varchar;
 ALTER TABLE tblPflegerBezugspersonen RENAME COLUMN PflegerBezugID TO BezugID;
--- The resident list's second column: '0' makes frmSeniorAuswahl select the number 0, which its
--- string column cannot take; the room of the current stay ('3') is the code's own default.
-UPDATE tblEinstellungText SET Wert = '3' WHERE Bezeichnung = 'frmSeniorAuswahlSpalte2' AND Wert = '0';

@@ -45,13 +45,13 @@ async function loadMenu() {
   }
   const items = await response.json();
   menu.textContent = items.length ? '' : 'Keine Menüpunkte.';
-  let group = null;
+  const groups = new Map(); // menu groups in the order they first appear
   for (const item of items) {
-    if (item.group !== group) {
-      group = item.group;
-      menu.appendChild(document.createElement('h3')).textContent = group;
+    if (!groups.has(item.group)) {
+      groups.set(item.group, menu.appendChild(document.createElement('div')));
+      groups.get(item.group).appendChild(document.createElement('h3')).textContent = item.group;
     }
-    const button = menu.appendChild(document.createElement('button'));
+    const button = groups.get(item.group).appendChild(document.createElement('button'));
     button.textContent = item.title;
     button.title = (item.features || []).join(', ');
     button.item = item;

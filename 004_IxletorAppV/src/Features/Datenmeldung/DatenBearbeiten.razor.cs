@@ -11,7 +11,7 @@ using Ixletor.Db.Services;
 using Ixletor.App.Legacy;
 using Ixletor.Db;
 using Dapper;
-using dalnono.StatLpReader;
+using static dalnono.StatLpReader;
 using Vodamep.StatLp.Model;
 using Ixletor.AppV.Services;
 
@@ -233,7 +233,7 @@ WHERE (sb.Status & 1) = 1 AND (LEN(coalesce(s.Mandant,'')) = 0 OR s.Mandant like
                                 .ToArray();
                             return res;
                         });
-                        var stays = await allStays;
+                        var stays = allStays;
                         // The list pattern means at least one stay, so grouping is never asked to
                         // handle an empty array.
                         if (stays is [_, ..])
@@ -244,7 +244,7 @@ WHERE (sb.Status & 1) = 1 AND (LEN(coalesce(s.Mandant,'')) = 0 OR s.Mandant like
                     }
                 }
 
-                var entriesInDB = await await uow.GetTdLock(() => uow.Context.TblSenior2s
+                var entriesInDB = await uow.GetTdLock(() => uow.Context.TblSenior2s
                     .Where(x => x.SeniorId == SeniorId)
                     .ToListAsync());
 

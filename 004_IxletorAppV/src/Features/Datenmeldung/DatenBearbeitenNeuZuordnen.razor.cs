@@ -11,7 +11,7 @@ using Ixletor.Db.Models;
 using Ixletor.Db.Services;
 using Vodamep;
 using Vodamep.StatLp.Model;
-using dalnono.StatLpReader;
+using static dalnono.StatLpReader;
 
 public partial class DatenBearbeitenNeuZuordnen : ComponentBase, IDisposable
 {

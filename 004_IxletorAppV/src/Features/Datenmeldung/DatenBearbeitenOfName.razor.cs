@@ -80,7 +80,7 @@ public partial class DatenBearbeitenOfName : ComponentBase
 
         // The settings key is built as "VodamepSettings:<VodamepName>", so each report name keeps
         // its own filter and institution values.
-        dbSettingsVodamep = await settingService.EinstellungBasPar($"{nameof(VodamepSettings)}:{VodamepName}", tdcEinstellung.User);
+        dbSettingsVodamep = await settingService.EinstellungBasPar($"VodamepSettings:{VodamepName}", tdcEinstellung.User);
         IEnumerable<ActivitySetting>? activitySettings;
         // A missing or malformed FilterLeistungsart value gives null activity settings and does
         // not stop the page from loading.

@@ -164,7 +164,7 @@ namespace Ixletor.AppV.Features.Datenmeldung
       {
         // Sorting newest first means DistinctBy below keeps the latest entry for each month. With
         // two logs for March, the later one fills the March cell.
-        List<TblVodamepLog> logs1 = await await uow.GetTdLock(() => uow.Context.TblVodamepLogs
+        List<TblVodamepLog> logs1 = await uow.GetTdLock(() => uow.Context.TblVodamepLogs
           .Where(x => x.Mandant == vodamepSettings.EinrichtungsNummer && x.Jahr == SelectedDate!.Value.Year && BerichtTyp == x.BerichtTyp)
           .OrderByDescending(x => x.Zeitpunkt)
           .ToListAsync()
@@ -330,7 +330,7 @@ namespace Ixletor.AppV.Features.Datenmeldung
       {
         // Any failure in reading, validating or sending is shown as a dialog. The loading flag
         // below is still cleared afterwards.
-        await DialogService.Show(new Components.DialogTextContent(ex.Message), Shared.Messages.DialogResult.Error);
+        await DialogService.Show(new Components.DialogTextContent(ex.Message), Ixletor.Shared.Messages.DialogResult.Error);
       }
       LoadingReport = false;
       StateHasChanged();

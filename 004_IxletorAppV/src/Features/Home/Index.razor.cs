@@ -41,8 +41,8 @@ public class Index : ComponentBase
             {
                 // OpenElement writes a plain element with this text as its tag name, not a
                 // component instance.
-                contentBuilder.OpenElement(5, "Ixletor.AppV.Features.SeniorUebersicht.SeniorUebersichtComponent");
-                contentBuilder.CloseElement();
+                contentBuilder.OpenComponent<global::Ixletor.App.Features.SeniorUebersicht.SeniorUebersichtComponent>(5);
+                contentBuilder.CloseComponent();
             }));
             childBuilder.AddAttribute(6, "NotAuthorized", (RenderFragment<AuthenticationState>)(context => contentBuilder =>
             {

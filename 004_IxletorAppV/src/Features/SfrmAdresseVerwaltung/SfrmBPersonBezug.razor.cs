@@ -43,14 +43,14 @@ public partial class SfrmBPersonBezug : ComponentBase
             case BPersonBezugType.Pfleger:
                 // GetTdLock returns a task whose result is the query task, so it is awaited twice;
                 // a single await would leave the list unloaded.
-                _pflger = await await _uow.GetTdLock(() =>
+                _pflger = await _uow.GetTdLock(() =>
                     _uow.Context.TblPflegerBezugspersonens
                         .Where(x => x.BpersonId == PersonId)
                         .Include(x => x.Pfleger)
                         .ToListAsync());
                 break;
             case BPersonBezugType.Senior:
-                _seniors = await await _uow.GetTdLock(() =>
+                _seniors = await _uow.GetTdLock(() =>
                     _uow.Context.TblSeniorBezugspersonens
                         .Where(x => x.BpersonId == PersonId)
                         .Include(x => x.Senior)

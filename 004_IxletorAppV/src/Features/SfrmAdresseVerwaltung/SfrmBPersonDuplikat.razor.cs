@@ -64,7 +64,7 @@ public class SfrmBPersonDuplikat : ComponentBase
         // Matches on first and last name via LIKE, so wildcard characters stored in a name act as
         // patterns. The viewed record itself is excluded.
         string strSQL = $"SELECT b.*, b1.BPersonID AS BPersonID_1 FROM dbo.tblBezugspersonen b INNER JOIN dbo.tblBezugspersonen b1 ON b.Vorname LIKE b1.Vorname AND b.Nachname LIKE b1.Nachname AND NOT (b.BPersonID = b1.BPersonID) Where b1.BPersonID = {PersonId}";
-        Entries = await await _uow.GetTdLock2<List<Entry>>(async con =>
+        Entries = await _uow.GetTdLock2<List<Entry>>(async con =>
         {
             var rows = await con.QueryAsync(strSQL);
             return rows.Select(x => new Entry
@@ -107,7 +107,7 @@ public class SfrmBPersonDuplikat : ComponentBase
         LEFT JOIN (SELECT * FROM tblAbrechnung WHERE Status & 16=16) aSRP ON sRP.AbrechnungID = aSRP.AbrechnungID 
         WHERE bPersonID = {old_id} AND not (aSRP.AbrechnungID is null and ar.AbrechnungID is null)";
         
-        var   joinedEntriesOk = await await _uow.GetTdLock2<bool>(
+        var   joinedEntriesOk = await _uow.GetTdLock2<bool>(
             async (DbConnection con) =>
             {
                 var result = await con.QueryAsync(strSQL);
@@ -139,7 +139,7 @@ public class SfrmBPersonDuplikat : ComponentBase
         LEFT JOIN tblSeniorRechnungsPosten sRP ON bRP.SenRechnungsPostenID = sRP.SenRechnungspostenID 
         LEFT JOIN (SELECT * FROM tblAbrechnung WHERE Status & 16=16) aSRP ON sRP.AbrechnungID = aSRP.AbrechnungID 
         WHERE bPersonID = {old_id} AND not (aSRP.AbrechnungID is null and ar.AbrechnungID is null)";
-            joinedEntriesOk = await await _uow.GetTdLock2<bool>(
+            joinedEntriesOk = await _uow.GetTdLock2<bool>(
                 async (DbConnection con) =>
                 {
                     var result = await con.QueryAsync(strSQL);

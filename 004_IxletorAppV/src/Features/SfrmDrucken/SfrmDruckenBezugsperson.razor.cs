@@ -37,7 +37,7 @@ public partial class SfrmDruckenBezugsperson : ComponentBase, IDisposable
 
         // The outer await yields the task that the lambda returns, and the inner await yields the
         // string array.
-        beziehung_options = await await _uow.GetTdLock2(async c =>
+        beziehung_options = await _uow.GetTdLock2(async c =>
         {
             // "%" is added as an option so the combobox can select all relationships, since it is
             // passed straight to LIKE.
@@ -297,7 +297,7 @@ public partial class SfrmDruckenBezugsperson : ComponentBase, IDisposable
         // relationship matches the LIKE pattern are kept, so the default "%" matches every
         // relationship. GROUP BY leaves each address once even when it is linked to several
         // clients.
-        SelectedBPersonIds = await await _uow.GetTdLock2(async c => 
+        SelectedBPersonIds = await _uow.GetTdLock2(async c => 
         {
             var query = $"SELECT sb.BPersonID FROM tblSeniorBezugspersonen sb\n"
                         + $"WHERE sb.Beziehung like @Beziehung AND sb.SeniorID IN ({string.Join(",", SelectedSeniorIds.Select(x=>$"'{x}'"))})\n"

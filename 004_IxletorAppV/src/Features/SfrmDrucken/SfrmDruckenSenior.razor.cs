@@ -29,7 +29,7 @@ public partial class SfrmDruckenSenior : ComponentBase, IDisposable
     [Inject] private IJSRuntime JSRuntime { get; set; } = null!;
     [Inject] private ReportContextRepository ReportRepository { get; set; } = null!;
     [Inject] public Services.IDialogService DialogService { get; set; } = null!;
-    [Inject] private Shared.Interfaces.ISelectionService SelectionService { get; set; } = null!;
+    [Inject] private Ixletor.Shared.Interfaces.ISelectionService SelectionService { get; set; } = null!;
     #endregion
 
     private string _actual_report = string.Empty;
@@ -360,7 +360,7 @@ public partial class SfrmDruckenSenior : ComponentBase, IDisposable
         _uow = _uow ?? await dataContext.GetUow();
 
         // Lade verfügbare Hilfsmittel-Bezeichnungen für die Auswahl im Bericht
-        HilfsmittelOptions = await await _uow.GetTdLock2(async c =>
+        HilfsmittelOptions = await _uow.GetTdLock2(async c =>
         {
             var rows = await c.QueryAsync("SELECT Bezeichnung FROM tblSeniorHilfsmittel GROUP BY Bezeichnung ORDER BY Bezeichnung");
             // Rows with a null or empty Bezeichnung are left out, so the datalist never shows
@@ -368,7 +368,7 @@ public partial class SfrmDruckenSenior : ComponentBase, IDisposable
             return rows.Where(x => !string.IsNullOrEmpty(x.Bezeichnung)).Select(x => (string)x.Bezeichnung).ToArray();
         });
         // dann lädst du alle Stufen-Systeme, die Verwaltung == true haben
-        stufeSystems = await await _uow.GetTdLock(() => _uow.Context.TblPflegeStufeSystems
+        stufeSystems = await _uow.GetTdLock(() => _uow.Context.TblPflegeStufeSystems
                             .Where(x => x.Verwaltung == true)
                             .ToListAsync());
         // Rerenders once both lookups have arrived, so the datalist and system select fill in.
@@ -420,12 +420,12 @@ public partial class SfrmDruckenSenior : ComponentBase, IDisposable
         // report first.
         if (string.IsNullOrEmpty(actual_report))
         {
-            await DialogService.Show("Bitte wählen Sie einen Bericht aus der Liste aus.", Shared.Messages.DialogResult.OKOnly);
+            await DialogService.Show("Bitte wählen Sie einen Bericht aus der Liste aus.", Ixletor.Shared.Messages.DialogResult.OKOnly);
             return;
         }
         if (selectSeniors.Length < 1)// kein Klient ausgewählt
         {
-            await DialogService.Show("Bitte wählen Sie zumindestens einen Klienten aus der Liste aus.", Shared.Messages.DialogResult.OKOnly);
+            await DialogService.Show("Bitte wählen Sie zumindestens einen Klienten aus der Liste aus.", Ixletor.Shared.Messages.DialogResult.OKOnly);
             return;
         }
         var listOfSenior = selectSeniors;
@@ -582,7 +582,7 @@ public partial class SfrmDruckenSenior : ComponentBase, IDisposable
             }
         };
         var _returnvalue = await DialogService.Show(
-            _parameter1, Shared.Messages.DialogResult.Close);
+            _parameter1, Ixletor.Shared.Messages.DialogResult.Close);
 
         // Rerenders after the preview dialog closes.
         StateHasChanged();

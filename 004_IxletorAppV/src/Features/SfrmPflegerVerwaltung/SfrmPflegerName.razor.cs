@@ -4,7 +4,7 @@ using Microsoft.AspNetCore.Components.Authorization;
 using Microsoft.AspNetCore.Components.Forms;
 using Microsoft.EntityFrameworkCore;
 using Ixletor.AppV.Components;
-using Ixletor.AppV.Permissions;
+using Ixletor.App.Permissions;
 using Ixletor.Db.Models;
 using Ixletor.Db.Services;
 using Microsoft.AspNetCore.Components.Web;

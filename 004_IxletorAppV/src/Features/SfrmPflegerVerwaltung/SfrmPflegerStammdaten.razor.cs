@@ -58,7 +58,7 @@ public partial class SfrmPflegerStammdaten : ComponentBase
 
         // GetTdLock returns a task wrapping the query task, hence the double await; the insurer
         // names feed the Krankenversicherung typeahead.
-        OptVersicherung = await await _uow.GetTdLock(() => _uow.Context.TblVersicherungs.Select(x => x.Versicherung).ToArrayAsync());
+        OptVersicherung = await _uow.GetTdLock(() => _uow.Context.TblVersicherungs.Select(x => x.Versicherung).ToArrayAsync());
 
         await LoadData();
     }
@@ -68,7 +68,7 @@ public partial class SfrmPflegerStammdaten : ComponentBase
         // A PflegerId of 0 loads nothing, leaving Entity null so the form is not rendered;
         // SingleAsync throws if no or several rows match.
         if (PflegerId != 0)
-            Entity = await await _uow!.GetTdLock(() =>
+            Entity = await _uow!.GetTdLock(() =>
                 _uow.Context.TblPfleger1s
                     .Where(x => x.PflegerId == PflegerId)
                     .SingleAsync());

@@ -41,7 +41,7 @@ public class EinstufungEditModel : IDbEditModel
     {
         // The double await is needed because GetTdLock returns a task wrapping the query's own
         // task. Only levels from the current level's system are offered.
-        OptionsStufen = await await uow.GetTdLock(() => uow.Context.TblPflegeStuves
+        OptionsStufen = await uow.GetTdLock(() => uow.Context.TblPflegeStuves
             .Where(x => x.PflegeStufeSystemId == _entity.PflegeStufe.PflegeStufeSystemId).ToArrayAsync());
     }
     public int SeniorPflegeStufeId { get => _entity.SeniorPflegeStufeId; }

@@ -48,7 +48,7 @@ public partial class PfrmCheckSeniorBelegungAufnahmeNr : ComponentBase, IDisposa
 
         // GetTdLock2 returns a task that is awaited here to get the rows; Entries stays the empty
         // array until this completes, so the page shows the empty hint meanwhile.
-        Entries = await result;
+        Entries = result;
 
         // Needed because LoadData runs after an await inside initialization.
         StateHasChanged();

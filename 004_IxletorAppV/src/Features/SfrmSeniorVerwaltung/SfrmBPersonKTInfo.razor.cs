@@ -51,7 +51,7 @@ public class SfrmBPersonKTInfo : ComponentBase, IDisposable
             // GetTdLock returns a task whose result is the query task, so the double await first
             // obtains the inner task and then its entity. SingleOrDefaultAsync throws if more than
             // one record exists for the person.
-            var entity = await await _uow.GetTdLock(() => 
+            var entity = await _uow.GetTdLock(() => 
                 _uow.Context.TblBezugspersonKostenträgerInfos.Where(x => x.BpersonId == PersonId).SingleOrDefaultAsync());
             if (entity != null)
             {

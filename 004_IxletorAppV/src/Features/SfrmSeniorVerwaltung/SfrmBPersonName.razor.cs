@@ -8,13 +8,11 @@ using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Forms;
 using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.EntityFrameworkCore;
-using Sentry;
 using Ixletor.AppV.Components;
 using Dapper;
 using Ixletor.AppV.Features.SfrmSeniorVerwaltung;
 using Ixletor.AppV.Services;
 using Ixletor.Db.Services;
-using Ixletor.Shared.Configuration;
 using Ixletor.Shared.Models;
 using Ixletor.Db.Models;
 using vNext.BlazorComponents.FluentValidation;
@@ -55,7 +53,7 @@ public class SfrmBPersonName : ComponentBase, IDisposable
         // The double await unwraps the task returned by the lock wrapper around the async query.
         // The ??= keeps the type list from being queried again when the component is initialised
         // more than once.
-        optPersonType ??= await await _uow!.GetTdLock2(async c =>
+        optPersonType ??= await _uow!.GetTdLock2(async c =>
         {
             var rows = await c.QueryAsync(sql: "SELECT tblBezugspersonTyp.BezugsTypID, tblBezugspersonTyp.Bezeichnung, tblBezugspersonTyp.Maske FROM tblBezugspersonTyp ORDER BY tblBezugspersonTyp.Bezeichnung");
 
@@ -99,7 +97,7 @@ public class SfrmBPersonName : ComponentBase, IDisposable
             // SingleAsync throws when no row or more than one row matches BpersonId, so the null
             // check below does not catch a missing person. The query runs inside the unit of
             // work's lock so it does not overlap other use of the shared context.
-            var data = await await _uow.GetTdLock(() => _uow.Context.TblBezugspersonens.Where(x => x.BpersonId == PersonId)
+            var data = await _uow.GetTdLock(() => _uow.Context.TblBezugspersonens.Where(x => x.BpersonId == PersonId)
                 ?.SingleAsync());
 
             if (data != null)
@@ -137,7 +135,7 @@ public class SfrmBPersonName : ComponentBase, IDisposable
             return Task.FromResult(Enumerable.Empty<string>());
         }
 
-        return Task.FromResult(editModel.PLZLocationSerch(query));
+        return Task.FromResult<IEnumerable<string>>(editModel.PLZLocationSerch(query));
     }
 
     /* ***********************************

@@ -11,7 +11,7 @@ using Ixletor.AppV.Features.SfrmAdresseVerwaltung;
 using Ixletor.AppV.Features.SfrmPflegerVerwaltung;
 using Ixletor.Shared.Messages;
 using Microsoft.AspNetCore.Components.Authorization;
-using Ixletor.AppV.Permissions;
+using Ixletor.App.Permissions;
 
 namespace Ixletor.AppV.Features.SfrmSeniorVerwaltung
 {

@@ -15,7 +15,8 @@ public class DruckenStation : ComponentBase
     {
         builder.OpenElement(0, "div");
         builder.AddAttribute(1, "class", "card-main-view");
-        builder.OpenComponent<SfrmDruckenStation>(2);
+        builder.OpenComponent<global::Ixletor.App.Components.DialogManager>(3);
+        builder.AddAttribute(4, "ChildContent", (RenderFragment)(b => { b.OpenComponent<SfrmDruckenStation>(2); b.CloseComponent(); }));
         builder.CloseComponent();
         builder.CloseElement();
     }

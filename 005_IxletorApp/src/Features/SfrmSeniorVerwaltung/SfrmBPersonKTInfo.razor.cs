@@ -48,7 +48,7 @@ public partial class SfrmBPersonKTInfo : StateFullComponentBase
 		{
 			// The outer await yields the task returned by the lambda, and the inner await yields
 			// the entity that was read.
-			var entry = await _uow.GetTdLock<TblBezugspersonKostenträgerInfo>(async () => await _uow.Context.TblBezugspersonKostenträgerInfos.Where(x => x.BpersonId == PersonId).SingleAsync());
+			var entry = await _uow.GetTdLock<TblBezugspersonKostenträgerInfo>(async () => await _uow.Context.TblBezugspersonKostenträgerInfos.Where(x => x.BpersonId == PersonId).SingleOrDefaultAsync());
 			if(entry != null)
 			{
 				editmodel = entry;

@@ -2,11 +2,10 @@ using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Authorization;
 using Microsoft.EntityFrameworkCore;
 using Ixletor.AppV.Components;
-using Ixletor.AppV.Permissions;
+using Ixletor.App.Permissions;
 using Ixletor.AppV.Services;
 using Ixletor.Db.Models;
 using Ixletor.Db.Services;
-using Ixletor.Shared.Extensions;
 using Ixletor.Shared.Messages;
 
 namespace Ixletor.AppV.Features.SfrmSeniorVerwaltung.Abwesenheit
@@ -50,7 +49,7 @@ namespace Ixletor.AppV.Features.SfrmSeniorVerwaltung.Abwesenheit
             // Clearing first means SeniorId 0 shows the empty-state message instead of stale rows.
             _abwesenheiten = [];
             if (SeniorId != 0)
-                _abwesenheiten = await await _uow.GetTdLock(() =>
+                _abwesenheiten = await _uow.GetTdLock(() =>
                     _uow.Context.TblSeniorAbwesenheits.AsNoTracking()
                         .Where(x => x.SeniorId == SeniorId && (_showDeleted || x.Status == 1))
                         .Include(x => x.Pfleger)

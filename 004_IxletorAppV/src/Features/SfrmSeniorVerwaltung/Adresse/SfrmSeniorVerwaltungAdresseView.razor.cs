@@ -2,7 +2,6 @@ using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.AspNetCore.Components.Web;
 using Microsoft.EntityFrameworkCore;
-using Ixletor.AppV.Features.SfrmSeniorVerwaltung.Seite1;
 using Ixletor.AppV.Services;
 using Ixletor.Db.Models;
 using Ixletor.Db.Services;
@@ -61,7 +60,7 @@ public class SfrmSeniorVerwaltungAdresseView : ComponentBase, IDisposable
         {
             // The double await is needed because GetTdLock returns a task that wraps the query's
             // own task; a single await would hand back the inner task instead of the list.
-            _relations = await await _uow!.GetTdLock(
+            _relations = await _uow!.GetTdLock(
                 () => _uow.Context.TblSeniorBezugspersonens.AsNoTracking()
                     .Where(x => x.SeniorId == SeniorId)
                     .Include(x => x.Bperson)

@@ -8,7 +8,7 @@ using Microsoft.EntityFrameworkCore;
 
 using Ixletor.AppV.Components;
 
-using Ixletor.AppV.Permissions;
+using Ixletor.App.Permissions;
 using Ixletor.AppV.Services;
 using Ixletor.Db.Models;
 using Ixletor.Db.Services;

@@ -6,7 +6,7 @@ using System.Linq.Expressions;
 using System.Threading.Tasks;
 using Ixletor.AppV.Components;
 using Ixletor.AppV.Features.Shared;
-using Ixletor.AppV.Permissions;
+using Ixletor.App.Permissions;
 using Ixletor.AppV.Services;
 using Ixletor.Db.Models;
 using Ixletor.Db.Services;
@@ -109,7 +109,7 @@ public class SfrmSeniorVerwaltungBelegungEditDialog : ComponentBase, IDisposable
             // Loads the stay with Pfleger included, because the footer of the form shows that
             // person's name. If the id does not exist, _entry stays null, no EditContext is built
             // and nothing is rendered.
-            _entry = await await _uow.GetTdLock(() =>
+            _entry = await _uow.GetTdLock(() =>
                 _uow.Context.TblSeniorBelegungs.Where(x => x.BelegungId == BelegungId).Include(x => x.Pfleger).FirstOrDefaultAsync());
         }
 
@@ -117,7 +117,7 @@ public class SfrmSeniorVerwaltungBelegungEditDialog : ComponentBase, IDisposable
         {
             // Fetches the senior's other active stays untracked, so they can feed the model's
             // checks without being saved back by Commit.
-            var currentStays = await await _uow.GetTdLock(() =>
+            var currentStays = await _uow.GetTdLock(() =>
                 _uow.Context.TblSeniorBelegungs.AsNoTracking()
                     .Where(x => x.SeniorId == this.SeniorId && x.Status == 1)
                     .ToListAsync());
@@ -182,7 +182,7 @@ public class SfrmSeniorVerwaltungBelegungEditDialog : ComponentBase, IDisposable
     }
     private async Task LoadRooms()
     {
-        _optionsZimmer = await await _uow.GetTdLock2(act);
+        _optionsZimmer = await _uow.GetTdLock2(act);
     }
     public class RoomOption
     {
@@ -224,7 +224,7 @@ public class SfrmSeniorVerwaltungBelegungEditDialog : ComponentBase, IDisposable
             {SeniorId} AND (sb.Status & 1) = 1 GROUP BY sb.AufnahmeNr,sb.SeniorID order by sb.AufnahmeNr desc 
             """;
 
-        var d = await await _uow.GetTdLock2(c => LoadAufNrEntries(c, strSQL));
+        var d = await _uow.GetTdLock2(c => LoadAufNrEntries(c, strSQL));
         // Step 1 uses the senior's own highest active number, if any.
         if (d != null && d.Count > 0)
         {
@@ -258,7 +258,7 @@ public class SfrmSeniorVerwaltungBelegungEditDialog : ComponentBase, IDisposable
                 Left(sb.AufnahmeNr,2) ='{DateTime.Today:yy}' and (sb.Status & 1)=1 GROUP BY sb.AufnahmeNr, sb.SeniorID
                 order by sb.AufnahmeNr desc 
                 """;
-            d = await await _uow.GetTdLock2(c => LoadAufNrEntries(c, strSQL));
+            d = await _uow.GetTdLock2(c => LoadAufNrEntries(c, strSQL));
             if (d != null && d.Count > 0)
             {
                 this._entry!.AufnahmeNr = d[0].Jahr + (int.Parse(d[0].Haputnummer!) + 1).ToString("00000") + "000";
@@ -277,7 +277,7 @@ public class SfrmSeniorVerwaltungBelegungEditDialog : ComponentBase, IDisposable
                     Left(sb.AufnahmeNr,1) like '[0]' and (sb.Status & 1)=1 GROUP BY sb.AufnahmeNr, sb.SeniorID
                     order by sb.AufnahmeNr desc 
                     """;
-                d = await await _uow.GetTdLock2(c => LoadAufNrEntries(c, strSQL));
+                d = await _uow.GetTdLock2(c => LoadAufNrEntries(c, strSQL));
                 if (d != null && d.Count > 0)
                 {
                     await _dialogService.Show($"Für dieses Jahr ist keine vorausgehende Nummer vorhanden. " +

@@ -58,7 +58,7 @@ public partial class SfrmSeniorVerwaltungName : ComponentBase, IDisposable
             // SingleAsync throws when no resident has this SeniorId, so the null check below never
             // skips a missing record; the split query runs one SQL statement per included
             // collection.
-            var senior = await await _uow.GetTdLock(()=>_uow.Context.TblSeniors
+            var senior = await _uow.GetTdLock(()=>_uow.Context.TblSeniors
                 .AsNoTracking()
                 .Where(x => x.SeniorId == SeniorId)
                 .Include(x => x.TblSenior1)
@@ -71,7 +71,7 @@ public partial class SfrmSeniorVerwaltungName : ComponentBase, IDisposable
                 .ThenInclude(x=>x.PflegeStufeSystem)
                 .AsSplitQuery().SingleAsync());
             var gruppeSeniors =
-                await await _uow.GetTdLock(()=> _uow.Context.TblSeniorGruppes
+                await _uow.GetTdLock(()=> _uow.Context.TblSeniorGruppes
                     .AsNoTracking()
                     .Where(x => x.SeniorId == SeniorId)
                     .Include(x => x.GruppeSenior).ToListAsync());

@@ -11,7 +11,7 @@ using Microsoft.AspNetCore.Components.Web;
 using Microsoft.EntityFrameworkCore;
 using Ixletor.AppV.Components;
 using Ixletor.AppV.Features.Shared;
-using Ixletor.AppV.Permissions;
+using Ixletor.App.Permissions;
 using Ixletor.AppV.Services;
 using Ixletor.Db.Models;
 using Ixletor.Db.Services;

@@ -4,7 +4,7 @@ using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.AspNetCore.Components.Web;
 using Microsoft.EntityFrameworkCore;
 using Ixletor.AppV.Components;
-using Ixletor.AppV.Permissions;
+using Ixletor.App.Permissions;
 using Ixletor.AppV.Services;
 using Ixletor.Db.Models;
 using Ixletor.Db.Services;
@@ -105,11 +105,11 @@ public class SfrmSeniorVerwaltungPflegestufeView : ComponentBase, IDisposable
             _filterEinstufungID = _optionsSysteme.First().PflegeStufeSystemId;
         }
 
-        var locked = !await _authenticationStateProvider.HasPermission(PermissionDefinition.Td231KlientÄndern);
+        var locked = !await _authenticationStateProvider.HasPermission(nameof(PermissionDefinition.Roles.td231KlientÄndern));
         // Editing is locked when the user lacks the client change permission, or when they hold
         // the separate deny permission for care levels. The deny permission wins even if the
         // change permission is granted.
-        _locked = locked || await _authenticationStateProvider.HasPermission(PermissionDefinition.Td231KlientÄndernDenyPflegeStufe);
+        _locked = locked || await _authenticationStateProvider.HasPermission(nameof(PermissionDefinition.Roles.td231KlientÄndernDenyPflegestufe));
     }
 
     protected override async Task OnParametersSetAsync()

@@ -15,7 +15,7 @@ using Ixletor;
 using Ixletor.App.Legacy;
 using Ixletor.AppV;
 using Ixletor.AppV.Components;
-using Ixletor.AppV.Permissions;
+using Ixletor.App.Permissions;
 using Ixletor.AppV.Services;
 using Ixletor.Db;
 using Ixletor.Db.Services;
@@ -94,6 +94,8 @@ namespace Microsoft.Extensions.DependencyInjection
                 );
             });
             services.AddScoped<tdCurBenutzer>();
+            services.AddScoped<Ixletor.App.Services.StateContainer>();
+            Microsoft.FluentUI.AspNetCore.Components.ServiceCollectionExtensions.AddFluentUIComponents(services);
             services.AddScoped<tdSQLBenutzer>();
 
 
@@ -156,7 +158,7 @@ namespace Microsoft.Extensions.DependencyInjection
 
             // GetTdLock yields a task wrapping the query task, so two awaits are needed to reach
             // the array. Sorted by display name.
-            var countries = (await await uow.GetTdLock(() => uow.Context.TblLands.Select(x => new { x.Land, x.Bezeichnung }).OrderBy(x => x.Bezeichnung).ToArrayAsync()));
+            var countries = (await uow.GetTdLock(() => uow.Context.TblLands.Select(x => new { x.Land, x.Bezeichnung }).OrderBy(x => x.Bezeichnung).ToArrayAsync()));
 
             // Tuple is (code, name), with the code first.
             return countries.Select(x => ValueTuple.Create(x.Land, x.Bezeichnung));
@@ -166,7 +168,7 @@ namespace Microsoft.Extensions.DependencyInjection
             using var uow = await ctx.GetUow();
             // Same locking and double await as for countries. Sorted by place name, giving (postal
             // code, place) pairs.
-            var locations = (await await uow.GetTdLock(() => uow.Context.TblPlzs.Select(x => new { x.Plz, x.Ort }).OrderBy(x => x.Ort).ToArrayAsync()));
+            var locations = (await uow.GetTdLock(() => uow.Context.TblPlzs.Select(x => new { x.Plz, x.Ort }).OrderBy(x => x.Ort).ToArrayAsync()));
 
             return locations.Select(x => (x.Plz, x.Ort));
         }

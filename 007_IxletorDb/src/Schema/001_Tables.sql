@@ -43,7 +43,7 @@ CREATE TABLE tblSeniorBelegung (
     Zimmer varchar, AufnahmeNr varchar,
     vonDatum timestamp NOT NULL, bisDatum timestamp NOT NULL,
     Abrechnung sqlbit NOT NULL DEFAULT 0,
-    AufnahmeArt varchar, GrundEntlassung varchar, letzteÄnderung timestamp, Nummer int);
+    AufnahmeArt varchar, GrundEntlassung varchar, letzteÄnderung timestamp, Nummer int NOT NULL DEFAULT 0);
 CREATE INDEX ix_tblSeniorBelegung_SeniorID ON tblSeniorBelegung (SeniorID);
 
 CREATE TABLE tblSeniorAbwesenheit (

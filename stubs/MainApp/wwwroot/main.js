@@ -149,8 +149,15 @@ window.addEventListener('message', e => {
       if (key) { setIds(key, ids(key).filter(id => id !== d.entryId)); selectionChanged(key, e.source); }
       break;
     }
-    case 'KlientCreatedMsg': setIds('seniors', [d.id, ...ids('seniors')]); break;
-    case 'AdressCreatedMsg': setIds('addresses', [d.id, ...ids('addresses')]); break;
+    case 'KlientCreatedMsg': case 'AdressCreatedMsg': {
+      // A create dialog ends with this message instead of closing itself: the new entry becomes the selection.
+      const key = msg.type === 'KlientCreatedMsg' ? 'seniors' : 'addresses';
+      const dialog = dialogs.find(x => x.frame?.contentWindow === e.source);
+      if (dialog) close(dialog, 4); // DialogResult.Ok
+      setIds(key, [d.id]);
+      selectionChanged(key, null);
+      break;
+    }
   }
 });
 

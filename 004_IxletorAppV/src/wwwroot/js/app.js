@@ -17,3 +17,6 @@ window.jsfunction = {
     // The browser's own undo of the last edit in the focused field.
     undo: function () { document.execCommand('undo'); }
 };
+
+// The custom elements of TdSelect/TdCombobox (el-select, el-autocomplete): the stand-in, as the CDN script is not reachable.
+import(new URL('_content/TailwindElements/elements.js', document.baseURI).href);

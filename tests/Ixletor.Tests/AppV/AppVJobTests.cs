@@ -1,0 +1,133 @@
+extern alias appv;
+using appv::Ixletor.AppV.Components;
+using appv::Ixletor.AppV.Features.Datenmeldung;
+using appv::Ixletor.AppV.Features.SfrmAdresseVerwaltung;
+using appv::Ixletor.AppV.Features.SfrmDrucken;
+using appv::Ixletor.AppV.Features.SfrmSeniorVerwaltung;
+using appv::Ixletor.AppV.Features.SfrmSeniorVerwaltung.Abwesenheit;
+using appv::Ixletor.AppV.Features.SfrmSeniorVerwaltung.Adresse;
+using appv::Ixletor.AppV.Features.SfrmSeniorVerwaltung.Belegung;
+using appv::Ixletor.AppV.Features.SfrmSeniorVerwaltung.Name;
+using appv::Ixletor.AppV.Features.SfrmSeniorVerwaltung.Pflegestufe;
+using Bunit;
+using Ixletor.Shared.Messages;
+using Xunit;
+using static Ixletor.Tests.App.AppTestContext;
+
+namespace Ixletor.Tests.AppV;
+
+/// <summary>The jobs of Ixletor.AppV (spec J1–J11) through its real screens on the test database.</summary>
+[Collection("ixletor_test")]
+public class AppVJobTests
+{
+    private static readonly TimeSpan Wait = TimeSpan.FromSeconds(10);
+
+    [Fact] // J1: a new client from the name dialog; the main app hears of it
+    public async Task J1_Klient_anlegen_im_Namensdialog()
+    {
+        using var ctx = new AppVTestContext();
+        var cut = ctx.Render<SfrmSeniorVerwaltungNameEditDialog>(p => p.Add(x => x.SeniorId, 0));
+        var name = "Huber" + Guid.NewGuid().ToString("N")[..6];
+        cut.WaitForElement("input[placeholder='Nachname']", Wait).Change(name);
+        cut.Find("input[placeholder='Vorname']").Change("Anna");
+        cut.FindAll("button").First(b => b.TextContent.Trim() == "Erstellen").Click();
+        cut.WaitForAssertion(() => Assert.NotEmpty(ctx.Sent.OfType<KlientCreatedMsg>()), Wait);
+        var created = ctx.Last<KlientCreatedMsg>();
+        Assert.Equal(name, await Scalar<string>("SELECT Nachname FROM tblSenior WHERE SeniorID = @Id", new { created.Id }));
+    }
+
+    [Fact] // J2: the client's addresses
+    public async Task J2_Adressen_des_Klienten()
+    {
+        using var ctx = new AppVTestContext();
+        var id = await NewSenior("Adressen");
+        var bperson = await Scalar<int>("INSERT INTO tblBezugspersonen (Nachname, Vorname) VALUES ('Maier', 'Josef') RETURNING BPersonID");
+        await Scalar<int>("INSERT INTO tblSeniorBezugspersonen (SeniorID, BPersonID, Beziehung) VALUES (@id, @bperson, 'Sohn') RETURNING SeniorID", new { id, bperson });
+        var cut = ctx.Render<SfrmSeniorVerwaltungAdresseView>(p => p.Add(x => x.SeniorId, id));
+        // The view loads twice (initialisation and parameters), emptying the list in between: one snapshot is checked.
+        cut.WaitForAssertion(() => Assert.Matches("Maier.*Sohn", cut.Markup.ReplaceLineEndings(" ")), Wait);
+    }
+
+    [Fact] // J3: the client's stays, with the admissions grouped by number
+    public async Task J3_Belegung_des_Klienten()
+    {
+        using var ctx = new AppVTestContext();
+        var id = await NewSenior("Belegung");
+        await Scalar<int>("INSERT INTO tblSeniorBelegung (SeniorID, Status, Zimmer, AufnahmeNr, vonDatum, bisDatum, Nummer) VALUES (@id, 1, '101', '2000012001', '20200101', '20201231', 1) RETURNING SeniorID", new { id });
+        var cut = ctx.Render<SfrmSeniorVerwaltungBelegung>(p => p.Add(x => x.SeniorId, id));
+        cut.WaitForAssertion(() => Assert.Matches("101.*01.01.2020", cut.Markup.ReplaceLineEndings(" ")), Wait);
+    }
+
+    [Fact] // J4: a new absence from the dialog
+    public async Task J4_Abwesenheit_anlegen()
+    {
+        using var ctx = new AppVTestContext();
+        var id = await NewSenior("Abwesenheit");
+        var cut = ctx.Render<SfrmSeniorVerwaltungAbwesenheitEditDialog>(p => p.Add(x => x.SeniorId, id).Add(x => x.AbwesenheitId, 0));
+        cut.WaitForElement("input[type=text]", Wait).Input("Urlaub");
+        cut.FindAll("button").First(b => b.TextContent.Trim() == "Speichern").Click();
+        cut.WaitForAssertion(() => Assert.Equal(DialogResult.OK, ctx.Last<DialogCloseSelfMsg>().Result), Wait);
+        Assert.Equal(1, await Scalar<int>("SELECT count(*) FROM tblSeniorAbwesenheit WHERE SeniorID = @id AND Status = 1", new { id }));
+    }
+
+    [Fact] // J5: the care levels; "Neuer Eintrag" opens the edit dialog through the main app
+    public async Task J5_Einstufung_neu_oeffnet_Dialog()
+    {
+        using var ctx = new AppVTestContext();
+        var id = await NewSenior("Einstufung");
+        var cut = ctx.Render<SfrmSeniorVerwaltungPflegestufeView>(p => p.Add(x => x.SeniorId, id));
+        cut.WaitForAssertion(() => Assert.Contains("Keine Einstufung bisher erfasst.", cut.Markup), Wait);
+        cut.FindAll("button").First(b => b.TextContent.Contains("Neuer Eintrag")).Click();
+        cut.WaitForAssertion(() => Assert.EndsWith($"Klient/edit/Pflegestufe/{id}/0", ctx.Last<ShowUrlDialogMsg>().DialogUrl), Wait);
+    }
+
+    [Fact] // J6: addresses with the same name are offered for merging
+    public async Task J6_Duplikate_gefunden()
+    {
+        using var ctx = new AppVTestContext();
+        var name = "Dup" + Guid.NewGuid().ToString("N")[..6];
+        var a = await Scalar<int>("INSERT INTO tblBezugspersonen (Nachname, Vorname) VALUES (@name, 'Eva') RETURNING BPersonID", new { name });
+        var b = await Scalar<int>("INSERT INTO tblBezugspersonen (Nachname, Vorname, Ort) VALUES (@name, 'Eva', 'Dornbirn') RETURNING BPersonID", new { name });
+        var cut = ctx.Render<SfrmBPersonDuplikat>(p => p.Add(x => x.PersonId, a));
+        cut.WaitForAssertion(() => Assert.Contains("Dornbirn", cut.Markup), Wait);
+    }
+
+    [Fact] // J7: client report preview: selection from the main app, report registered, PDF view opened as dialog
+    public void J7_Klientenliste_Vorschau()
+    {
+        using var ctx = new AppVTestContext { SelectedSeniors = [1] };
+        var cut = ctx.Render<SfrmDruckenSenior>();
+        // The screen re-renders while its lists load: an element found before that is retried.
+        cut.WaitForAssertion(() => cut.FindAll("label.report-list__item").First(l => l.TextContent.Trim() == "Klientenliste").QuerySelector("input")!.Change("on"), Wait);
+        cut.WaitForAssertion(() => cut.FindAll("button.td-btn").First(b => b.TextContent.Contains("Vorschau")).Click(), Wait);
+        cut.WaitForAssertion(() => Assert.Matches(@"/Drucken/pdfShow/Report/[^{]+$", ctx.Last<ShowUrlDialogMsg>().DialogUrl), Wait);
+    }
+
+    [Fact] // J8: address reports list the selected seniors' addresses
+    public void J8_Adressberichte()
+    {
+        using var ctx = new AppVTestContext { SelectedSeniors = [1] };
+        var cut = ctx.Render<SfrmDruckenBezugsperson>();
+        cut.WaitForAssertion(() => Assert.Contains(ctx.Sent.OfType<ReturnDataMsg>(), m => m.Type == nameof(GetSelectedSeniorsMsg)), Wait);
+        Assert.Contains("Adressenliste", cut.Markup);
+    }
+
+    [Fact] // J9: occupancy reports: Ixletor.App's screen inside its dialog manager, as the page renders it
+    public void J9_Belegungsberichte()
+    {
+        using var ctx = new AppVTestContext();
+        var cut = ctx.Render<appv::Ixletor.AppV.Pages.Drucken.DruckenStation>();
+        cut.WaitForAssertion(() => Assert.Contains("Klientenliste der aktuellen Belegung", cut.Markup), Wait);
+    }
+
+    [Fact] // J10/J11: without Vodamep settings both Datenmeldung screens say so instead of failing
+    public async Task J10_J11_Datenmeldung_ohne_Einstellungen()
+    {
+        using var ctx = new AppVTestContext();
+        var id = await NewSenior("Meldung");
+        var edit = ctx.Render<DatenBearbeiten>(p => p.Add(x => x.SeniorId, id));
+        edit.WaitForAssertion(() => Assert.Contains("Es sind keine Mandanten hinterlegt", edit.Markup), Wait);
+        var send = ctx.Render<appv::Ixletor.AppV.Pages.Datenmeldung.DatenmeldungSenden>();
+        send.WaitForAssertion(() => Assert.Contains("Prüfen", send.Markup), Wait);
+    }
+}

@@ -45,7 +45,6 @@ public partial class AdressDeleteComponent : ComponentBase, IDisposable
     private async Task updateBezugspersonen()
     {
         var bPersonsId = string.Join(",", BPersonsToDeleteID);
-        // The lock call returns a task wrapping the query task, hence the double await.
         Bezugspersonen = await uow.GetTdLock(() => uow.Context.TblBezugspersonens
             .Where(x => BPersonsToDeleteID.Contains(x.BpersonId)).ToListAsync());
         selectAll();

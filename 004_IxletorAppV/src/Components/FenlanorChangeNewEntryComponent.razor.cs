@@ -92,8 +92,7 @@ public class FenlanorChangeNewEntryComponent : ComponentBase
     {
         using var uow = await DataContext.GetUow();
 
-        // The outer await unwraps the task that GetTdLock returns, and the inner one the query
-        // result. Each query runs separately through GetTdLock on the same unit of work.
+        // Each query runs separately through GetTdLock on the same unit of work.
         ContentData.PflegegeldBezug = (await uow.GetTdLock(() => uow.Context.TblSenior2s.Where(x => x.SeniorId == ContentData.SeniorId
                                            && x.VonDatum >= ContentData.From
                                            && x.VonDatum <= SelectedDate

@@ -35,8 +35,6 @@ namespace Ixletor.AppV.Components
         }
         private async Task LoadData()
         {
-            // GetTdLock returns a task that wraps the query task, so both layers are awaited to
-            // reach the list.
             Entities = await _uow.GetTdLock(() => _uow.Context.TblVersicherungs.ToListAsync());
             StateHasChanged();
         }

@@ -29,7 +29,6 @@ public partial class VerwaltungGruppeEditDialog : ComponentBase, IDisposable
         switch (Type)
         {
             case GroupEditDialogType.Group:
-                // GetTdLock returns a task wrapping the query task, hence the double await.
                 _groups = await
                     _uow.GetTdLock(() => _uow.Context.TblGruppeSeniors
                         .Include(x => x.TblSeniorGruppes).ToListAsync());

@@ -53,8 +53,6 @@ public class AdressDeleteComponent : ComponentBase, IDisposable
 
     private async Task updateBezugspersonen()
     {
-        // GetTdLock returns a task wrapping the query task, so two awaits are needed to reach the
-        // list.
         Bezugspersonen = await uow.GetTdLock(
             async () =>
                 await uow.Context.TblBezugspersonens.Where(x => BPersonsToDeleteID.Contains(x.BpersonId)).ToListAsync());

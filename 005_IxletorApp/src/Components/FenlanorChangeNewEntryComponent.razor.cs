@@ -64,7 +64,6 @@ public partial class FenlanorChangeNewEntryComponent : ComponentBase
     {
         using (UnitOfWork uow = await DataContext.GetUow())
         {
-            // GetTdLock returns a task wrapping the query task, so it is awaited twice.
             ContentData.PflegegeldBezug = (await uow.GetTdLock(() => 
                 uow.Context.TblSenior2s
                     .Where(x => x.SeniorId == ContentData.SeniorId

@@ -89,7 +89,7 @@ public partial class InputDataList : ComponentBase
     }
 
     /// <summary>
-    /// Reads the text straight from the combobox element through script when an option changes.
+    /// Reads the text straight from the combobox element through script when it loses focus.
     /// Comparing first avoids a second round of change notifications when the value is already
     /// current.
     /// </summary>

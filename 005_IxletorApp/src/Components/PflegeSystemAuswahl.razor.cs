@@ -25,7 +25,6 @@ public partial class PflegeSystemAuswahl : ComponentBase
     {
         await base.OnInitializedAsync();
         using var uow = await dataContext.GetUow();
-        // GetTdLock returns a task whose result is the query's own task, so it is awaited twice.
         Options = await uow.GetTdLock(() => uow.Context.TblPflegeStufeSystems
             .Where(x => x.Verwaltung == true)
             .Select(x => new Tuple<int,string> (x.PflegeStufeSystemId, x.Bezeichnung)).ToArrayAsync());

@@ -37,8 +37,7 @@ public class VerwaltungAdresseDbPflegerStrategy : IVerwaltungAdresseDbStrategy
 
     public async Task<List<ITblXXXBezugspersonen>> Query(UnitOfWork uow, int entityId)
     {
-        // The second await unwraps the task that GetTdLock returns, so both lists are fully loaded
-        // before Union runs.
+        // Both lists are fully loaded before Union runs.
         List<ITblXXXBezugspersonen> addr = await uow.GetTdLock(
             () => uow.Context.TblPflegerBezugspersonens
                 .Where(x => x.PflegerId == entityId && x.Beziehung == "Adresse").Include(x => x.Bperson)

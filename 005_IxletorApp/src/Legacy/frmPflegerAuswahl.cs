@@ -355,8 +355,7 @@ public class frmPflegerAuswahl : IDisposable, INotifyPropertyChanged, IHandleUpd
 
         strSQL += "GROUP BY  p.PflegerID, p.Nachname, p.Vorname, p.Status  ORDER BY  p.Nachname, p.Vorname";
 
-        // GetTdLock2 returns a task that wraps the query task, which is why it is awaited twice. A
-        // null result is treated as an empty list.
+        // A null result is treated as an empty list.
         var items = await uow.GetTdLock2(async c =>
         {
             var lstResults = await c.QueryAsync(strSQL, parameters);

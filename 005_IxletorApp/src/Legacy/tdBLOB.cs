@@ -48,8 +48,6 @@ namespace Ixletor.App.Legacy
                       "FROM tblBLOB WHERE Bezeichnung like @name ORDER BY Version desc";
 
 
-                // The call is awaited, and then the task it yields is awaited, to get the row
-                // tuple.
                 var result = await unitOfWork
                         .GetTdLock2<(string Version, byte[] byBLOB)>(async cn =>
                         {

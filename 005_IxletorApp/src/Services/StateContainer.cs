@@ -231,9 +231,7 @@ namespace Ixletor.App.Services
                 return;
             }
             using var uow = await this._dataContext.GetUow();
-            // The double await is needed because GetTdLock returns a task whose result is the
-            // query task. A missing row gives " " for the name, made of the null parts and the
-            // separator.
+            // A missing row gives " " for the name, made of the null parts and the separator.
             TblPfleger pfleger = await uow.GetTdLock(() => uow.Context.TblPflegers.Where(x => x.PflegerId == PflegerId).AsNoTracking().FirstOrDefaultAsync());
             await Apply(SetPropertyAction.Create(x => x.PflegerName, $"{pfleger?.Nachname} {pfleger?.Vorname}"));
         }

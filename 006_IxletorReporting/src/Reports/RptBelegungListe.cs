@@ -128,8 +128,6 @@ namespace Ixletor.Reporting.Reports
                 strSQL += "WHERE (z.imaginaer = 0) And (sb.Status & 1 = 1) ORDER BY LetzteAufn, sb.vonDatum";
             }
 
-            // The outer await unwraps the task returned by the lock helper, the inner one the
-            // query itself.
             var result = await uow.GetTdLock2(con => con.QueryAsync(strSQL, parameters));
 
             var dlist = result.Select(x => new BelegungListe()

@@ -132,7 +132,6 @@ public class RptBelegungPflegestufe
                      "INNER JOIN tblPflegeStufeSystem pss ON pss.PflegeStufeSystemID = ps.PflegeStufeSystemID " +
                      "WHERE (z.imaginaer = 0)  and ps.PflegeStufeSystemID = " + query.PSS;
 
-        // GetTdLock2 returns a task wrapping the query task, hence the double await.
         var raw = await uow.GetTdLock2(con => con.QueryAsync<dynamic>(strSQL));
         var x = raw.Select(x => new BelegungPflegestufe
         {

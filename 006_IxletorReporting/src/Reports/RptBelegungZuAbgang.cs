@@ -132,8 +132,6 @@ public class RptBelegungZuAbgang
                         "(sb.vonDatum > '" + (query.Von).ToDateTime().ToLocalTime().ToString("yyyyMMdd") + " 00:00:00' AND sb.bisDatum < '" + (query.Bis).ToDateTime().ToLocalTime().ToString("yyyyMMdd") + " 23:59:00') OR " +
                         "(sb.vonDatum BETWEEN '" + (query.Von).ToDateTime().ToLocalTime().ToString("yyyyMMdd") + " 00:00:00' AND '" + (query.Bis).ToDateTime().ToLocalTime().ToString("yyyyMMdd") + " 23:59:00'))";
 
-        // Both awaits are needed because GetTdLock2 returns a task whose result is itself the
-        // query task.
         IEnumerable<dynamic> data = await uow.GetTdLock2<IEnumerable<object>>(con =>
         {
             return con.QueryAsync(strSQL);

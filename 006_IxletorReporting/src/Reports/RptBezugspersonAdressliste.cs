@@ -96,7 +96,6 @@ LEFT OUTER JOIN tblLand l ON b.Land = l.Land  WHERE b.BPersonID IN (0";
 
         strSQL += $"{ids_str})";
 
-        // GetTdLock2 yields a task whose result is itself the query task, hence the double await.
         var enu = await uow.GetTdLock2((con) => con.QueryAsync(strSQL));
 
         try

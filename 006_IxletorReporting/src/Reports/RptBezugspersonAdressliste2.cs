@@ -85,8 +85,6 @@ public static class RptBezugspersonAdressliste2
         foreach (var id in ids) { strSQL += $", @id{n}"; parameters.Add($"id{n}", id); n++; }
         strSQL += ")";
 
-        // GetTdLock2 yields a task that itself wraps the query task, so it is awaited twice to
-        // reach the rows.
         var rBezugsperson = await uow.GetTdLock2<IEnumerable<dynamic>>((con) =>
             con.QueryAsync(strSQL, parameters));
 

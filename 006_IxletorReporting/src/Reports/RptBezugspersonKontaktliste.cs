@@ -19,9 +19,8 @@ namespace Ixletor.Reporting.Reports
     {
         public static async Task<Stream> GetReport(RptBezugspersonKontaktlisteQuery query, UnitOfWork uow)
         {
-            // The outer await yields the task returned by GetTdLock and the inner await yields the
-            // list, so the query runs inside the lock and is fully materialized before the lock
-            // result is used.
+            // The query runs inside the lock and is fully materialized before the lock result is
+            // used.
             var data_list = await uow.GetTdLock(async () =>
             {
                // Include loads each person's contacts in the same query, so the nested contact

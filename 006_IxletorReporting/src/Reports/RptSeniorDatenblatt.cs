@@ -157,8 +157,6 @@ public static partial class RptSeniorDatenblatt
         }
 
         strSQL += ")";
-        // The outer await yields the task returned by the callback; the second await runs the
-        // query itself and produces the list.
         return await uow.GetTdLock2(async (con) =>
         {
             var result = await con.QueryAsync(strSQL);

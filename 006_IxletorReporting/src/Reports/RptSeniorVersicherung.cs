@@ -113,7 +113,6 @@ public static class RptSeniorVersicherung
         }
         strSQL += ")";
 
-        // GetTdLock2 returns a task that itself yields the query task, hence the double await.
         var query = await uow.GetTdLock2(con =>
         {
             return con.QueryAsync(strSQL);

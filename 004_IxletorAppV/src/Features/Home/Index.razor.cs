@@ -39,8 +39,6 @@ public class Index : ComponentBase
             childBuilder.AddComponentParameter(3, "Policy", "td200Verwaltung");
             childBuilder.AddAttribute(4, "Authorized", (RenderFragment<AuthenticationState>)(context => contentBuilder =>
             {
-                // OpenElement writes a plain element with this text as its tag name, not a
-                // component instance.
                 contentBuilder.OpenComponent<global::Ixletor.App.Features.SeniorUebersicht.SeniorUebersichtComponent>(5);
                 contentBuilder.CloseComponent();
             }));

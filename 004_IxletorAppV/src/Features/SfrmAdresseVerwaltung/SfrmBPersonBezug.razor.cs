@@ -41,8 +41,6 @@ public partial class SfrmBPersonBezug : ComponentBase
         switch (Type)
         {
             case BPersonBezugType.Pfleger:
-                // GetTdLock returns a task whose result is the query task, so it is awaited twice;
-                // a single await would leave the list unloaded.
                 _pflger = await _uow.GetTdLock(() =>
                     _uow.Context.TblPflegerBezugspersonens
                         .Where(x => x.BpersonId == PersonId)

@@ -35,8 +35,6 @@ public partial class SfrmDruckenBezugsperson : ComponentBase, IDisposable
         SelectionService.OnSeniorIdsChanged += SelectionServiceOnOnSeniorIdsChanged;
         await SelectionService.ShowAddressSelection();
 
-        // The outer await yields the task that the lambda returns, and the inner await yields the
-        // string array.
         beziehung_options = await _uow.GetTdLock2(async c =>
         {
             // "%" is added as an option so the combobox can select all relationships, since it is

@@ -56,8 +56,7 @@ public partial class SfrmPflegerStammdaten : ComponentBase
         // The unit of work is created once and shared with the edit form.
         _uow ??= await dataContext.GetUow();
 
-        // GetTdLock returns a task wrapping the query task, hence the double await; the insurer
-        // names feed the Krankenversicherung typeahead.
+        // The insurer names feed the Krankenversicherung typeahead.
         OptVersicherung = await _uow.GetTdLock(() => _uow.Context.TblVersicherungs.Select(x => x.Versicherung).ToArrayAsync());
 
         await LoadData();

@@ -39,8 +39,7 @@ public class EinstufungEditModel : IDbEditModel
 
     private async Task LoadOptionsStufen(UnitOfWork uow)
     {
-        // The double await is needed because GetTdLock returns a task wrapping the query's own
-        // task. Only levels from the current level's system are offered.
+        // Only levels from the current level's system are offered.
         OptionsStufen = await uow.GetTdLock(() => uow.Context.TblPflegeStuves
             .Where(x => x.PflegeStufeSystemId == _entity.PflegeStufe.PflegeStufeSystemId).ToArrayAsync());
     }

@@ -55,9 +55,8 @@ public class PfmrCheckSeniorBelegungMehrfachbelegung : ComponentBase, IDisposabl
             }).ToArray();
         });
 
-        // GetTdLock2 hands back a task that is awaited a second time to get the rows. Entries is
-        // assigned only after the whole query has materialised, so a render never sees a partial
-        // array.
+        // Entries is assigned only after the whole query has materialised, so a render never sees a
+        // partial array.
         Entries = a;
         // LoadData runs inside OnInitializedAsync, so this re-render is an extra request on top of
         // the one the framework does after initialisation.

@@ -46,8 +46,8 @@ public partial class PfrmCheckSeniorBelegungAufnahmeNr : ComponentBase, IDisposa
             }).ToArray();
         });
 
-        // GetTdLock2 returns a task that is awaited here to get the rows; Entries stays the empty
-        // array until this completes, so the page shows the empty hint meanwhile.
+        // Entries stays the empty array until this completes, so the page shows the empty hint
+        // meanwhile.
         Entries = result;
 
         // Needed because LoadData runs after an await inside initialization.

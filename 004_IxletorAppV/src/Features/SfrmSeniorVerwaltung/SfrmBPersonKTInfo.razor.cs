@@ -48,9 +48,7 @@ public class SfrmBPersonKTInfo : ComponentBase, IDisposable
         editContext = null;
         if (PersonId != 0)
         {
-            // GetTdLock returns a task whose result is the query task, so the double await first
-            // obtains the inner task and then its entity. SingleOrDefaultAsync throws if more than
-            // one record exists for the person.
+            // SingleOrDefaultAsync throws if more than one record exists for the person.
             var entity = await _uow.GetTdLock(() => 
                 _uow.Context.TblBezugspersonKostenträgerInfos.Where(x => x.BpersonId == PersonId).SingleOrDefaultAsync());
             if (entity != null)

@@ -50,7 +50,6 @@ public class SfrmBPersonName : ComponentBase, IDisposable
         // parent's context. Otherwise it opens its own, which Dispose releases.
         _uow ??= ExternalUoW ?? await dataContext.GetUow(); ;
 
-        // The double await unwraps the task returned by the lock wrapper around the async query.
         // The ??= keeps the type list from being queried again when the component is initialised
         // more than once.
         optPersonType ??= await _uow!.GetTdLock2(async c =>

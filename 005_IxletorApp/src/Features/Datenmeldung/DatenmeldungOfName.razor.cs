@@ -199,8 +199,6 @@ namespace Ixletor.App.Features.Datenmeldung
             // The unit of work is disposed when this method ends, so the query has to finish
             // inside it.
             using var uow = await dataContext.GetUow();
-            // GetTdLock returns a task that wraps the query task, so both levels have to be
-            // awaited to get the list.
             var temp = await uow.GetTdLock(
                 () =>
                     uow

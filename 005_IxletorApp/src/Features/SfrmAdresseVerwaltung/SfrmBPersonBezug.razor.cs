@@ -54,9 +54,6 @@ public partial class SfrmBPersonBezug : StateFullComponentBase
         switch (Type)
         {
             case BPersonBezugType.Pfleger:
-                // GetTdLock hands back the task it runs, so the outer await waits for the lock and
-                // the inner one for the query; with only one await, the task would be assigned
-                // instead of the list.
                 _pflger = await _uow.GetTdLock(() => _uow.Context.TblPflegerBezugspersonens
                     .Where(x => x.BpersonId == stateContainer.PersonId)
                     .Include(x => x.Pfleger)

@@ -75,8 +75,6 @@ namespace Ixletor.App.Features.SfrmAdresseVerwaltung
                                             dbo.tblBezugspersonen b1 ON b.Vorname LIKE b1.Vorname AND b.Nachname LIKE b1.Nachname AND 
                                             NOT (b.BPersonID = b1.BPersonID)
                                             Where b1.BPersonID = @PersonId";
-            // GetTdLock2 returns a task of a task here, so the double await is needed to get the
-            // list.
             var entries = await _uow.GetTdLock2(async con =>
             {
                 var entities = await con.QueryAsync(strSQL, new { PersonId = personId });

@@ -163,8 +163,6 @@ public class SfrmDruckenBezugsperson : StateFullComponentBase, IDisposable
         // The unit of work is created once per component instance and disposed in OnDispose.
         _uow ??= await dataContext.GetUow();
 
-        // GetTdLock2 yields a task wrapping the lambda's task, so the double await is needed to
-        // reach the string array itself.
         beziehung_options = await _uow.GetTdLock2(async c =>
         {
             // The literal '%' row is unioned in so the list always offers a match-all choice,

@@ -384,7 +384,6 @@ public partial class SfrmDruckenSenior : StateFullComponentBase, IDisposable
         // The unit of work is created once per component, and OnDispose releases it.
         _uow ??= await dataContext.GetUow();
 
-        // GetTdLock2 yields a task of a task, so both levels are awaited to get the array.
         HilfsmittelOptions = await _uow.GetTdLock2<string[]>( async c =>
         {
             var rows = await c.QueryAsync("SELECT Bezeichnung FROM tblSeniorHilfsmittel GROUP BY Bezeichnung ORDER BY Bezeichnung");

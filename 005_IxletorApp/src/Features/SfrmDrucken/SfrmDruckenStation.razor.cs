@@ -430,9 +430,6 @@ public partial class SfrmDruckenStation : StateFullComponentBase
     #endregion
 
 
-    /// <summary>
-    /// GetTdLock returns a task that yields the inner query task, so both have to be awaited.
-    /// </summary>
     protected override async Task OnInitializedAsync()
     {
         _uow ??= await dataContext.GetUow();

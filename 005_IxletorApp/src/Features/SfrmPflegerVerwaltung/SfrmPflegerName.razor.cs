@@ -114,8 +114,7 @@ public class SfrmPflegerName : StateFullComponentBase, IDisposable
         // stays in place.
         if (PflegerId != 0)
         {
-            // The outer await gets the task produced under the lock and the inner await gets the
-            // entity. SingleAsync throws if the id has no matching row.
+            // SingleAsync throws if the id has no matching row.
             Pfleger = await _uow.GetTdLock(async () => await
                 _uow.Context.TblPflegers.Where(x => x.PflegerId == PflegerId).SingleAsync());
         }

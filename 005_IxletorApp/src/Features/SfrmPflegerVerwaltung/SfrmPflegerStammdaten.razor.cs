@@ -47,8 +47,8 @@ namespace Ixletor.App.Features.SfrmPflegerVerwaltung
         {
             await base.OnInitializedAsync();
             _uow ??= await dataContext!.GetUow();
-            // GetTdLock returns a task of a task, hence the double await; the insurer names are
-            // read once here and are not refreshed after the edit dialog closes.
+            // The insurer names are read once here and are not refreshed after the edit dialog
+            // closes.
             OptVersicherung = await _uow.GetTdLock(() => _uow.Context.TblVersicherungs.Select(x => x.Versicherung).ToArrayAsync());
             await LoadData();
         }

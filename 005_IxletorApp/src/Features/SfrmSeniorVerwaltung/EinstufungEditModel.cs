@@ -34,7 +34,6 @@ public class EinstufungEditModel : IDbEditModel
     
     private async Task LoadOptionsStufen(UnitOfWork uow)
     {
-        // GetTdLock returns a task that wraps the query task, hence the double await.
         var loadedTblPflegeStufe = await uow.GetTdLock(() => uow.Context.TblPflegeStuves.Where(x => x.PflegeStufeSystemId == _entity.PflegeStufe.PflegeStufeSystemId).ToArrayAsync());
         OptionsStufen = loadedTblPflegeStufe;
     }

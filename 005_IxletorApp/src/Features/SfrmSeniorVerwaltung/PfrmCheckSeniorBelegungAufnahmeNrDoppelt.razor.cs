@@ -40,8 +40,6 @@ public partial class PfrmCheckSeniorBelegungAufnahmeNrDoppelt : ComponentBase, I
                            ON sb.AufnahmeNr = q1.AufnahmeNr";
 
 
-        // GetTdLock2 hands back a task, so the result is awaited a second time below before it is
-        // assigned.
         var a = await _uow.GetTdLock2(async c =>
         {
 

@@ -46,8 +46,6 @@ public partial class SfrmBPersonKTInfo : StateFullComponentBase
 
 		if(PersonId != 0)
 		{
-			// The outer await yields the task returned by the lambda, and the inner await yields
-			// the entity that was read.
 			var entry = await _uow.GetTdLock<TblBezugspersonKostenträgerInfo>(async () => await _uow.Context.TblBezugspersonKostenträgerInfos.Where(x => x.BpersonId == PersonId).SingleOrDefaultAsync());
 			if(entry != null)
 			{

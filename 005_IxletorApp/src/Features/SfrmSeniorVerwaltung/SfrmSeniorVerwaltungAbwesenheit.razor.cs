@@ -158,9 +158,7 @@ namespace Ixletor.App.Features.SfrmSeniorVerwaltung
             {
                 if(!ShowDeleted)
                 {
-                    // GetTdLock yields a task that wraps the query task. The first await is for
-                    // the lock and the second for the list. Status 1 marks an active entry, so
-                    // this branch hides deleted ones.
+                    // Status 1 marks an active entry, so this branch hides deleted ones.
                     Abwesenheiten = await _uow.GetTdLock(() =>_uow.Context.TblSeniorAbwesenheits.Where(x => x.SeniorId == SeniorId && x.Status == 1).Include(x => x.Pfleger).ToListAsync());
                 }
                 else

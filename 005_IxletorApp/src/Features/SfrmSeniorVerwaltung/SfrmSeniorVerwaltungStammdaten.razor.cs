@@ -126,9 +126,8 @@ public class SfrmSeniorVerwaltungStammdaten : StateFullComponentBase
     {
         if (SeniorId != 0)
         {
-            // GetTdLock returns a task that wraps the query task, so the double await first waits
-            // for the lock and then for the query itself. SingleAsync throws if the senior row is
-            // missing or duplicated, so the null check below never sees null from this query.
+            // SingleAsync throws if the senior row is missing or duplicated, so the null check below
+            // never sees null from this query.
             var senior = await _uow.GetTdLock(() => _uow.Context.TblSenior1s.Where(x => x.SeniorId == SeniorId).SingleAsync());
             // The insurer list is read without tracking because it only feeds the two dropdowns
             // and is never saved through this unit of work.

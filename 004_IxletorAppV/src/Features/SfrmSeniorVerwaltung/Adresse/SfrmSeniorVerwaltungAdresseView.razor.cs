@@ -58,8 +58,6 @@ public class SfrmSeniorVerwaltungAdresseView : ComponentBase, IDisposable
         _relations = [];
         if (SeniorId != 0)
         {
-            // The double await is needed because GetTdLock returns a task that wraps the query's
-            // own task; a single await would hand back the inner task instead of the list.
             _relations = await _uow!.GetTdLock(
                 () => _uow.Context.TblSeniorBezugspersonens.AsNoTracking()
                     .Where(x => x.SeniorId == SeniorId)

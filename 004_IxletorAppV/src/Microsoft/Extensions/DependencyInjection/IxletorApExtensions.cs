@@ -156,8 +156,7 @@ namespace Microsoft.Extensions.DependencyInjection
             // gets the countries from DDV but with the logic of getting them from the "old" database
             using var uow = await ctx.GetUow();
 
-            // GetTdLock yields a task wrapping the query task, so two awaits are needed to reach
-            // the array. Sorted by display name.
+            // Sorted by display name.
             var countries = (await uow.GetTdLock(() => uow.Context.TblLands.Select(x => new { x.Land, x.Bezeichnung }).OrderBy(x => x.Bezeichnung).ToArrayAsync()));
 
             // Tuple is (code, name), with the code first.
@@ -166,7 +165,7 @@ namespace Microsoft.Extensions.DependencyInjection
         internal static async Task<IEnumerable<ValueTuple<string, string>>> GetLegacyLocations(DataContext ctx)
         {
             using var uow = await ctx.GetUow();
-            // Same locking and double await as for countries. Sorted by place name, giving (postal
+            // Same locking as for countries. Sorted by place name, giving (postal
             // code, place) pairs.
             var locations = (await uow.GetTdLock(() => uow.Context.TblPlzs.Select(x => new { x.Plz, x.Ort }).OrderBy(x => x.Ort).ToArrayAsync()));
 

@@ -85,8 +85,6 @@ public static class IxletorApExtensions
             return new CountryProvider(async () =>
             {
                 using var uow = await dc.GetUow();
-                // The double await unwraps the task from GetTdLock and then the query task it
-                // returns.
                 var items = await uow.GetTdLock(() => uow.Context.TblLands
                     .Select(x => new { x.Land, x.Bezeichnung })
                     .OrderBy(x => x.Bezeichnung)

@@ -19,31 +19,36 @@ public class ReaderTests
         ?? "Server=localhost,5432;Database=ixletor_test;User ID=postgres;Password=ixletor";
 
     private const string TestData = """
-        DELETE FROM tblSeniorBelegung WHERE SeniorID IN (9101, 9102, 9103);
-        DELETE FROM tblSenior2 WHERE SeniorID IN (9101, 9102, 9103);
-        DELETE FROM tblSeniorAbrechnung WHERE SeniorID IN (9101, 9102, 9103);
-        DELETE FROM tblSeniorGruppeZR WHERE SeniorID IN (9101, 9102, 9103);
-        DELETE FROM tblSeniorBezugspersonen WHERE SeniorID IN (9101, 9102, 9103);
+        DELETE FROM tblSeniorBelegung WHERE SeniorID IN (9101, 9102, 9103, 9104);
+        DELETE FROM tblSenior2 WHERE SeniorID IN (9101, 9102, 9103, 9104);
+        DELETE FROM tblSeniorAbrechnung WHERE SeniorID IN (9101, 9102, 9103, 9104);
+        DELETE FROM tblSeniorGruppeZR WHERE SeniorID IN (9101, 9102, 9103, 9104);
+        DELETE FROM tblSeniorBezugspersonen WHERE SeniorID IN (9101, 9102, 9103, 9104);
         DELETE FROM tblBezugspersonen WHERE BPersonID = 9101;
-        DELETE FROM tblSenior1 WHERE SeniorID IN (9101, 9102, 9103);
-        DELETE FROM tblSenior WHERE SeniorID IN (9101, 9102, 9103);
+        DELETE FROM tblSeniorPflegeStufe WHERE SeniorID = 9104;
+        DELETE FROM tblSenior1 WHERE SeniorID IN (9101, 9102, 9103, 9104);
+        DELETE FROM tblSenior WHERE SeniorID IN (9101, 9102, 9103, 9104);
         DELETE FROM tblGruppeSeniorZR WHERE GruppeSeniorZRID = 9101;
-        INSERT INTO tblSenior (SeniorID, Nachname, Vorname) VALUES (9101, 'Testklient', 'Anna'), (9102, 'Testklient', 'Bruno'), (9103, 'Testklient', 'Carla');
+        INSERT INTO tblSenior (SeniorID, Nachname, Vorname) VALUES (9101, 'Testklient', 'Anna'), (9102, 'Testklient', 'Bruno'), (9103, 'Testklient', 'Carla'), (9104, 'Testklient', 'Doris');
         INSERT INTO tblSenior1 (SeniorID, Geschlecht, Geburtsdatum, vorherPLZ, vorherOrt, vorherLand, Staatsangehörigkeit) VALUES
             (9101, 'weiblich', '1940-05-01', '6900', 'Bregenz', 'A', 'Österreich'),
             (9102, 'männlich', '1938-11-20', '6850', 'Dornbirn', 'A', 'Österreich'),
-            (9103, 'weiblich', '1935-01-02', '6800', 'Feldkirch', 'A', 'Österreich');
+            (9103, 'weiblich', '1935-01-02', '6800', 'Feldkirch', 'A', 'Österreich'),
+            (9104, 'weiblich', '1936-03-04', '6900', 'Bregenz', 'A', 'Österreich');
         INSERT INTO tblSeniorBelegung (SeniorID, Status, Zimmer, vonDatum, bisDatum, AufnahmeArt, GrundEntlassung) VALUES
             (9101, 1, '101', '2023-01-10', '2023-12-31', 'Dauerpflege', NULL),
             (9102, 1, '102', '2023-02-01', '2023-02-20', 'Dauerpflege', 'verstorben'),
             (9103, 1, '102', '2023-01-05', '2023-01-31', 'Dauerpflege', NULL),
-            (9103, 1, '101', '2023-01-20', '2023-02-10', 'Urlaub', NULL);
+            (9103, 1, '101', '2023-01-20', '2023-02-10', 'Urlaub', NULL),
+            (9104, 1, '101', '2025-02-03', '2077-12-31', 'Dauerpflege', NULL);
         INSERT INTO tblSenior2 (SeniorID, ctlName, WertText, vonDatum, bisDatum)
             SELECT s.id, f.ctl, f.wert, s.von, '2077-12-31'
-            FROM (VALUES (9101, timestamp '2023-01-10'), (9102, timestamp '2023-02-01')) s(id, von)
+            FROM (VALUES (9101, timestamp '2023-01-10'), (9102, timestamp '2023-02-01'), (9104, timestamp '2025-02-03')) s(id, von)
             CROSS JOIN (VALUES ('Wohnform', 'ZuhauseAlleineLebend'), ('HauptbetreuungspersonBeziehung', 'Kind'),
                 ('HauptbetreuungspersonWohnort', 'AnderesHausBis30'), ('GruendePersoenlich.EigenerWunsch', 'ja'),
                 ('Finanzierung', 'Selbst'), ('PflegegeldGesetzStufe', 'Stufe3')) f(ctl, wert);
+        INSERT INTO tblSeniorPflegeStufe (SeniorID, PflegeStufeID, vonDatum, bisDatum)
+            SELECT 9104, PflegeStufeID, '2025-02-03', '2077-12-31' FROM tblPflegeStufe WHERE PflegeStufeSystemID = 1 AND PS = '5';
         INSERT INTO tblSeniorAbrechnung (SeniorID, vonDatum, bisDatum, LeistungsartID, Anz, Tarif) VALUES
             (9101, '2023-03-05', '2023-03-05', 9101, 10, 0), (9101, '2023-03-20', '2023-03-20', 9101, 5, 0),
             (9102, '2023-03-06', '2023-03-06', 9101, 4, 0),
@@ -87,6 +92,16 @@ public class ReaderTests
         var failure = Assert.Single(result.Errors);
         Assert.Equal("Der Sterbeort fehlt.", failure.ErrorMessage);
         Assert.Equal("Person: Testklient Bruno", new StatLpReportValidationResultFormatter(ResultFormatterTemplate.Text).GetInfo(report, failure.PropertyName));
+    }
+
+    [Fact]
+    public async Task StatLp_From2025_TakesTheCareAllowanceFromTheCareLevelsNotTheForm()
+    {
+        var report = await new StatLpReader(Db.Value, Settings(0, 0, 0), _ => { }).Read(2025, 3);
+
+        // The form says Stufe3; from 2025 on the stored care level (5) counts.
+        var attribute = Assert.Single(report.Attributes, x => x.PersonId == "9104" && x.CareAllowance != Vodamep.StatLp.Model.CareAllowance.None);
+        Assert.Equal(Vodamep.StatLp.Model.CareAllowance.StufeFive, attribute.CareAllowance);
     }
 
     [Fact]

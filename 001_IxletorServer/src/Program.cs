@@ -1,5 +1,4 @@
 using System.Globalization;
-using System.Text;
 using Ixletor.App.Services;
 using Ixletor.Db.Security;
 using Ixletor.Reporting.Controllers;
@@ -22,7 +21,6 @@ public class Program
     {
         CultureInfo.DefaultThreadCurrentCulture = CultureInfo.CurrentCulture = new CultureInfo("de-DE");
         CultureInfo.DefaultThreadCurrentUICulture = CultureInfo.CurrentUICulture = new CultureInfo("de-DE");
-        Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
 
         var builder = WebApplication.CreateBuilder(args);
         // Serves the referenced projects' assets (_content/...) from the build output in every environment.

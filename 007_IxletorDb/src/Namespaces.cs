@@ -1,20 +1,13 @@
-// Namespaces the code only imports (spec 1.0): each holds one internal placeholder so the using directives resolve.
+// Namespaces that the code imports and that hold no type: each holds one internal placeholder so the using directives resolve.
 namespace Ixletor.Db.Models.TblReport { internal static class NamespacePlaceholder { } }
 namespace Ixletor.Db.Entities { internal static class NamespacePlaceholder { } }
 namespace Ixletor.Db.Entities.Enums { internal static class NamespacePlaceholder { } }
 namespace Ixletor.Db.Common { internal static class NamespacePlaceholder { } }
-namespace Ixletor.Db.DbIO { internal static class NamespacePlaceholder { } }
 namespace Ixletor.Db.Ext { internal static class NamespacePlaceholder { } }
 namespace Ixletor.Db.Extensions { internal static class NamespacePlaceholder { } }
 namespace Ixletor.Db.Repositories { internal static class NamespacePlaceholder { } }
 namespace Ixletor.Db.Static { internal static class NamespacePlaceholder { } }
 namespace Ixletor.Db.Tools { internal static class NamespacePlaceholder { } }
-
-namespace Ixletor.Db.DbSys
-{
-    /// <summary>Only named by a using alias in the legacy Datenblatt report.</summary>
-    public static class DbSyst { }
-}
 
 namespace Ixletor.Db.CtlConfig
 {

@@ -47,7 +47,8 @@ public class AppJobTests
         cut.WaitForElement("select", AppTestContext.Wait);
         await AppTestContext.Fire(() => cut.Find("select"), e => e.ChangeAsync(new() { Value = "101" }));
         await ctx.Commit();
-        Assert.Equal("101", await AppTestContext.Scalar<string>("SELECT Zimmer FROM tblSeniorBelegung WHERE SeniorID = @id AND Status = 1 AND BisDatum > now()", new { id }));
+        // The new stay carries the signed-in carer, whom the shared connection passes on as SESSION_CONTEXT.
+        Assert.Equal($"101/{ctx.PflegerId}", await AppTestContext.Scalar<string>("SELECT Zimmer || '/' || PflegerID FROM tblSeniorBelegung WHERE SeniorID = @id AND Status = 1 AND BisDatum > now()", new { id }));
     }
 
     [Fact]

@@ -16,7 +16,7 @@ using static Ixletor.Tests.App.AppTestContext;
 
 namespace Ixletor.Tests.AppV;
 
-/// <summary>The jobs of Ixletor.AppV (spec J1–J11) through its real screens on the test database.</summary>
+/// <summary>The jobs of Ixletor.AppV through its real screens on the test database.</summary>
 [Collection("ixletor_test")]
 public class AppVJobTests
 {

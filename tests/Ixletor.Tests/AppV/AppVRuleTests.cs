@@ -52,11 +52,13 @@ public class AppVRuleTests
     [InlineData(201, "/Drucken/Belegung")]
     [InlineData(202, "/Datenmeldung/Senden")]
     [InlineData(0, "/?error")]
+    [InlineData(-202, "/?error")] // expired yesterday
     public async Task Token_login_signs_in_and_goes_to_the_use_case(int useCase, string target)
     {
         var token = Guid.NewGuid();
         if (useCase != 0)
-            await Scalar<int>("INSERT INTO tblPflegerToken (Token, PflegerID, UseCase) VALUES (@token, 1, @useCase) RETURNING PflegerID", new { token, useCase });
+            await Scalar<int>("INSERT INTO tblPflegerToken (Token, PflegerID, UseCase, GültigBis) VALUES (@token, 1, @useCase, @bis) RETURNING PflegerID",
+                new { token, useCase = Math.Abs(useCase), bis = useCase < 0 ? DateTime.Today.AddDays(-1) : (DateTime?)null });
         var settings = new TdSettings();
         settings.ConnectionStrings.Add("ixletor_test", Cs);
         settings.Tenants.Add(new TenantConfig { Database = "ixletor_test" });
@@ -71,7 +73,7 @@ public class AppVRuleTests
             new Td45TokenHandler(settings, NullLogger<Td45TokenHandler>.Instance), new AccountEventService(), NullLogger<LoginMiddleware>.Instance);
 
         Assert.Equal("http://appv" + target, context.Response.Headers.Location.ToString());
-        Assert.Equal(useCase != 0, context.Response.Headers.SetCookie.ToString().Contains("TokenLogin=CfDJ"));
+        Assert.Equal(useCase > 0, context.Response.Headers.SetCookie.ToString().Contains("TokenLogin=CfDJ"));
     }
 
     [Theory]

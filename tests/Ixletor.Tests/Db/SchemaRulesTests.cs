@@ -1,4 +1,3 @@
-using System.Data;
 using Dapper;
 using Ixletor.Db;
 using Npgsql;
@@ -19,30 +18,6 @@ public class SchemaRulesTests
         var con = new NpgsqlConnection(Microsoft.Data.SqlClient.SqlServerStandIn.ToNpgsql(Cs));
         await con.OpenAsync();
         return (con, await con.BeginTransactionAsync());
-    }
-
-    [Fact]
-    public async Task TokenCheck_KnownTokenGivesPflegerAndUseCase_UnknownOrExpiredGivesNull()
-    {
-        var (con, tx) = await Open();
-        await using var _ = con;
-        Guid ok = Guid.NewGuid(), expired = Guid.NewGuid();
-        await con.ExecuteAsync("INSERT INTO tblPflegerToken (Token, PflegerID, UseCase, GültigBis) VALUES (@ok, 1, 202, NULL), (@expired, 1, 202, @gestern)",
-            new { ok, expired, gestern = DateTime.Today.AddDays(-1) }, tx);
-
-        async Task<(object Pfleger, object UseCase)> Check(Guid token)
-        {
-            await using var cmd = new NpgsqlCommand("proctblPflegerTokenCheck", con, tx) { CommandType = CommandType.StoredProcedure };
-            cmd.Parameters.AddWithValue("Token", token);
-            foreach (var name in new[] { "PflegerId", "SeniorId", "HostId", "UseCase" })
-                cmd.Parameters.Add(new NpgsqlParameter(name, NpgsqlTypes.NpgsqlDbType.Integer) { Direction = ParameterDirection.Output });
-            await cmd.ExecuteNonQueryAsync();
-            return (cmd.Parameters["PflegerId"].Value!, cmd.Parameters["UseCase"].Value!);
-        }
-
-        Assert.Equal((1, 202), await Check(ok));
-        Assert.Equal((DBNull.Value, DBNull.Value), await Check(expired));
-        Assert.Equal((DBNull.Value, DBNull.Value), await Check(Guid.NewGuid()));
     }
 
     [Fact]

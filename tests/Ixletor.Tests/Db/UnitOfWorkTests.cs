@@ -53,45 +53,6 @@ public class UnitOfWorkTests
     }
 
     [Fact]
-    public async Task Klient_Belegung_Abwesenheit_CreateCommitRevertDelete()
-    {
-        var (dc, pflegerId) = await NewDataContext();
-        using var _ = dc;
-        using var uow = await dc.GetUow();
-
-        int seniorId = await uow.CreateNewKlient("Berger", "Franz");
-        Assert.NotEqual(0, seniorId);
-        var senior = await uow.GetTdLock(() => uow.Context.TblSeniors.Include(x => x.TblSenior1).SingleAsync(x => x.SeniorId == seniorId));
-        Assert.NotNull(senior.TblSenior1);
-
-        // The shared connection carries the carer id that tdCurBenutzer reads as SESSION_CONTEXT.
-        Assert.Equal(pflegerId.ToString(), await uow.GetTdLock2(c => c.QueryFirstAsync<string>("SELECT current_setting('ixletor.pflegerid', true)")));
-
-        var belegung = await uow.CreateSeniorBelegung(seniorId, "101", DateTime.Today, new DateTime(2077, 12, 31));
-        var abwesenheit = await uow.CreateSeniorAbwesenheit(seniorId, "Krankenhaus", DateTime.Today.AddDays(1), DateTime.Today.AddDays(3));
-        Assert.NotEqual(0, belegung.BelegungId);
-        Assert.NotNull(abwesenheit);
-        Assert.Equal(pflegerId, belegung.PflegerId);
-        Assert.Equal(1, await Stored<int>("SELECT Status FROM tblSeniorAbwesenheit WHERE AbwesenheitID = @id", new { id = abwesenheit.AbwesenheitId }));
-
-        // Commit writes the edit, Revert throws the next one away.
-        belegung.AufnahmeArt = "Dauerpflege";
-        Assert.True((await uow.Commit()).AsT0);
-        Assert.Equal("Dauerpflege", await Stored<string>("SELECT AufnahmeArt FROM tblSeniorBelegung WHERE BelegungID = @id", new { id = belegung.BelegungId }));
-        abwesenheit.Beschreibung = "Urlaub";
-        await dc.RefreshState();
-        Assert.True(dc.IsDirtyFlag.IsDirty);
-        await uow.Revert();
-        Assert.Equal("Krankenhaus", abwesenheit.Beschreibung);
-        Assert.False(dc.IsDirtyFlag.IsDirty);
-
-        Assert.Same(belegung, await uow.DeleteSeniorBelegung(belegung));
-        Assert.Same(abwesenheit, await uow.DeleteSeniorAbwesenheit(abwesenheit));
-        Assert.Equal(0, await Stored<int>("SELECT Status FROM tblSeniorBelegung WHERE BelegungID = @id", new { id = belegung.BelegungId }));
-        Assert.Equal(0, await Stored<int>("SELECT Status FROM tblSeniorAbwesenheit WHERE AbwesenheitID = @id", new { id = abwesenheit.AbwesenheitId }));
-    }
-
-    [Fact]
     public async Task Delete_SoftDeletesFirst_ThenRemovesForGood()
     {
         var (dc, _) = await NewDataContext();

@@ -22,8 +22,8 @@ public class AppVJobTests
 {
     private static readonly TimeSpan Wait = TimeSpan.FromSeconds(10);
 
-    [Fact] // J1: a new client from the name dialog; the main app hears of it
-    public async Task J1_Klient_anlegen_im_Namensdialog()
+    [Fact] // a new client from the name dialog; the main app hears of it
+    public async Task Klient_anlegen_im_Namensdialog()
     {
         using var ctx = new AppVTestContext();
         var cut = ctx.Render<SfrmSeniorVerwaltungNameEditDialog>(p => p.Add(x => x.SeniorId, 0));
@@ -36,8 +36,8 @@ public class AppVJobTests
         Assert.Equal(name, await Scalar<string>("SELECT Nachname FROM tblSenior WHERE SeniorID = @Id", new { created.Id }));
     }
 
-    [Fact] // J2: the client's addresses
-    public async Task J2_Adressen_des_Klienten()
+    [Fact] // the client's addresses
+    public async Task Adressen_des_Klienten()
     {
         using var ctx = new AppVTestContext();
         var id = await NewSenior("Adressen");
@@ -48,8 +48,8 @@ public class AppVJobTests
         cut.WaitForAssertion(() => Assert.Matches("Maier.*Sohn", cut.Markup.ReplaceLineEndings(" ")), Wait);
     }
 
-    [Fact] // J3: the client's stays, with the admissions grouped by number
-    public async Task J3_Belegung_des_Klienten()
+    [Fact] // the client's stays, with the admissions grouped by number
+    public async Task Belegung_des_Klienten()
     {
         using var ctx = new AppVTestContext();
         var id = await NewSenior("Belegung");
@@ -58,8 +58,8 @@ public class AppVJobTests
         cut.WaitForAssertion(() => Assert.Matches("101.*01.01.2020", cut.Markup.ReplaceLineEndings(" ")), Wait);
     }
 
-    [Fact] // J4: a new absence from the dialog
-    public async Task J4_Abwesenheit_anlegen()
+    [Fact] // a new absence from the dialog
+    public async Task Abwesenheit_anlegen()
     {
         using var ctx = new AppVTestContext();
         var id = await NewSenior("Abwesenheit");
@@ -70,8 +70,8 @@ public class AppVJobTests
         Assert.Equal(1, await Scalar<int>("SELECT count(*) FROM tblSeniorAbwesenheit WHERE SeniorID = @id AND Status = 1", new { id }));
     }
 
-    [Fact] // J5: the care levels; "Neuer Eintrag" opens the edit dialog through the main app
-    public async Task J5_Einstufung_neu_oeffnet_Dialog()
+    [Fact] // the care levels; "Neuer Eintrag" opens the edit dialog through the main app
+    public async Task Einstufung_neu_oeffnet_Dialog()
     {
         using var ctx = new AppVTestContext();
         var id = await NewSenior("Einstufung");
@@ -81,8 +81,8 @@ public class AppVJobTests
         cut.WaitForAssertion(() => Assert.EndsWith($"Klient/edit/Pflegestufe/{id}/0", ctx.Last<ShowUrlDialogMsg>().DialogUrl), Wait);
     }
 
-    [Fact] // J6: addresses with the same name are offered for merging
-    public async Task J6_Duplikate_gefunden()
+    [Fact] // addresses with the same name are offered for merging
+    public async Task Duplikate_gefunden()
     {
         using var ctx = new AppVTestContext();
         var name = "Dup" + Guid.NewGuid().ToString("N")[..6];
@@ -92,8 +92,8 @@ public class AppVJobTests
         cut.WaitForAssertion(() => Assert.Contains("Dornbirn", cut.Markup), Wait);
     }
 
-    [Fact] // J7: client report preview: selection from the main app, report registered, PDF view opened as dialog
-    public void J7_Klientenliste_Vorschau()
+    [Fact] // client report preview: selection from the main app, report registered, PDF view opened as dialog
+    public void Klientenliste_Vorschau()
     {
         using var ctx = new AppVTestContext { SelectedSeniors = [1] };
         var cut = ctx.Render<SfrmDruckenSenior>();
@@ -103,8 +103,8 @@ public class AppVJobTests
         cut.WaitForAssertion(() => Assert.Matches(@"/Drucken/pdfShow/Report/[^{]+$", ctx.Last<ShowUrlDialogMsg>().DialogUrl), Wait);
     }
 
-    [Fact] // J8: address reports list the selected seniors' addresses
-    public void J8_Adressberichte()
+    [Fact] // address reports list the selected seniors' addresses
+    public void Adressberichte()
     {
         using var ctx = new AppVTestContext { SelectedSeniors = [1] };
         var cut = ctx.Render<SfrmDruckenBezugsperson>();
@@ -112,16 +112,16 @@ public class AppVJobTests
         Assert.Contains("Adressenliste", cut.Markup);
     }
 
-    [Fact] // J9: occupancy reports: Ixletor.App's screen inside its dialog manager, as the page renders it
-    public void J9_Belegungsberichte()
+    [Fact] // occupancy reports: Ixletor.App's screen inside its dialog manager, as the page renders it
+    public void Belegungsberichte()
     {
         using var ctx = new AppVTestContext();
         var cut = ctx.Render<appv::Ixletor.AppV.Pages.Drucken.DruckenStation>();
         cut.WaitForAssertion(() => Assert.Contains("Klientenliste der aktuellen Belegung", cut.Markup), Wait);
     }
 
-    [Fact] // J10/J11: without Vodamep settings both Datenmeldung screens say so instead of failing
-    public async Task J10_J11_Datenmeldung_ohne_Einstellungen()
+    [Fact] // without Vodamep settings both Datenmeldung screens say so instead of failing
+    public async Task Datenmeldung_ohne_Einstellungen()
     {
         using var ctx = new AppVTestContext();
         var id = await NewSenior("Meldung");

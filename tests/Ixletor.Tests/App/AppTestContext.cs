@@ -100,6 +100,7 @@ public sealed class AppTestContext : BunitContext
 
     public static async Task<T?> Scalar<T>(string sql, object? param = null)
     {
+        _ = Upgraded.Value;
         using var db = new TdContext { ConnectionString = Cs };
         return await db.Database.GetDbConnection().QueryFirstOrDefaultAsync<T>(sql, param);
     }

@@ -18,5 +18,5 @@ window.jsfunction = {
     undo: function () { document.execCommand('undo'); }
 };
 
-// The custom elements of TdSelect/TdCombobox (el-select, el-autocomplete): the stand-in, as the CDN script is not reachable.
-import(new URL('_content/TailwindElements/elements.js', document.baseURI).href);
+// The custom elements of TdSelect/TdCombobox (el-select, el-autocomplete): the npm package's script, as the CDN script is not reachable.
+import(new URL('lib/tailwindplus-elements/index.js', document.baseURI).href);

@@ -1,7 +1,9 @@
 using System.Globalization;
 using System.Text;
 using Ixletor.App.Services;
+using Ixletor.Db.Models;
 using Ixletor.Db.Security;
+using Ixletor.Db.Validators;
 using Ixletor.Reporting.Controllers;
 using Majorsoft.Blazor.Components.Common.JsInterop;
 using Microsoft.AspNetCore.Authentication.Cookies;
@@ -78,6 +80,9 @@ public class Program
             .Select(x => x.Value).Where(x => !string.IsNullOrEmpty(x)).ToArray()!));
         services.Configure<Deprecated>(configuration.GetSection("Deprecated"));
         services.AddJsInteropExtensions();
+        services.AddTransient<FluentValidation.IValidator<TblSenior1>, tblSenior1Validator>();
+        services.AddTransient<FluentValidation.IValidator<TblSeniorAbwesenheit>, TblSeniorAbwesenheitValidator>();
+        services.AddTransient<FluentValidation.IValidator<TblSenior>, TblSeniorValidator>();
         services.AddControllers().AddApplicationPart(typeof(ReportsController).Assembly);
 
         var tenants = configuration.GetSection("ConnectionStrings").GetChildren().Select(x => x.Value)

@@ -26,6 +26,10 @@ public partial class DeactivateOnInvalidForm : ComponentBase, IDisposable
         {
             dataContext.Validator.PropertyChanged += DataContext_PropertyChanged;
         }
+        // The form's own messages are written after the shared validator has reported, so the
+        // greying is weighed again when they change.
+        if (editContext != null)
+            editContext.OnValidationStateChanged += EditContext_OnValidationStateChanged;
         base.OnInitialized();
     }
 
@@ -60,8 +64,13 @@ public partial class DeactivateOnInvalidForm : ComponentBase, IDisposable
         });
     }
 
+    private void EditContext_OnValidationStateChanged(object? sender, ValidationStateChangedEventArgs e)
+        => DataContext_PropertyChanged(this, new PropertyChangedEventArgs(nameof(editContext)));
+
     public void Dispose()
     {
+        if (editContext != null)
+            editContext.OnValidationStateChanged -= EditContext_OnValidationStateChanged;
         if (dataContext != null)
         {
             // Unsubscribes so the validator holds no reference to a disposed component.

@@ -71,10 +71,15 @@ public class UnitOfWork : IDisposable
         return result;
     }
 
-    /// <summary>Undoes every pending change: added entities are dropped, changed and deleted ones get their original values back.</summary>
+    /// <summary>
+    /// Undoes every pending change: added entities are dropped, changed and deleted ones get their
+    /// original values back. Each reverted entity is then published as changed, so the forms showing
+    /// it show its restored values.
+    /// </summary>
     public Task Revert() => GetTdLock(() =>
     {
-        foreach (var entry in Context.ChangeTracker.Entries().ToList())
+        var reverted = Context.ChangeTracker.Entries().Where(x => x.State != EntityState.Unchanged).ToList();
+        foreach (var entry in reverted)
         {
             switch (entry.State)
             {
@@ -88,6 +93,8 @@ public class UnitOfWork : IDisposable
                     break;
             }
         }
+        foreach (var entry in reverted)
+            Context.PublishFieldChangedEvent(this, entry.Entity, string.Empty);
         return _dataContext.UpdateState(Context);
     });
 

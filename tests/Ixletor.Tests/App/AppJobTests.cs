@@ -6,6 +6,8 @@ using Ixletor.App.Features.SeniorAuswahl;
 using Ixletor.App.Features.SfrmDrucken;
 using Ixletor.App.Features.SfrmPflegerVerwaltung;
 using Ixletor.App.Features.SfrmSeniorVerwaltung;
+using Ixletor.Db.Services;
+using Microsoft.Extensions.DependencyInjection;
 using Xunit;
 
 namespace Ixletor.Tests.App;
@@ -31,6 +33,36 @@ public class AppJobTests
         await AppTestContext.Fire(() => name.Find("input[placeholder='Nachname']"), e => e.ChangeAsync(new() { Value = "Huber" }));
         await ctx.Commit();
         Assert.Equal("Huber", await AppTestContext.Scalar<string>("SELECT Nachname FROM tblSenior WHERE SeniorID = @id", new { id }));
+    }
+
+    [Fact]
+    public async Task Name_leer_zeigt_Meldung_und_wird_nicht_gesichert()
+    {
+        using var ctx = new AppTestContext();
+        var id = await AppTestContext.NewSenior("Leer");
+        await ctx.Select(id);
+        var name = ctx.RenderInApp<SfrmSeniorVerwaltungName>();
+        name.WaitForElement("input[placeholder='Nachname']", AppTestContext.Wait);
+        await AppTestContext.Fire(() => name.Find("input[placeholder='Nachname']"), e => e.ChangeAsync(new() { Value = "" }));
+        name.WaitForAssertion(() => Assert.Equal("'Nachname' darf nicht leer sein.", name.Find(".validation-message").TextContent), AppTestContext.Wait);
+        // The form keeps its field open for the correction (not greyed out).
+        name.WaitForAssertion(() => Assert.Empty(name.FindAll("[style*=pointer-events] input[placeholder='Nachname']")), AppTestContext.Wait);
+        using var uow = await ctx.Services.GetRequiredService<DataContext>().GetUow();
+        Assert.False((await uow.Commit()).AsT0);
+        Assert.Equal("Leer", await AppTestContext.Scalar<string>("SELECT Nachname FROM tblSenior WHERE SeniorID = @id", new { id }));
+    }
+
+    [Fact]
+    public async Task Verwerfen_zeigt_alten_Wert()
+    {
+        using var ctx = new AppTestContext();
+        await ctx.Select(await AppTestContext.NewSenior("Alt"));
+        var name = ctx.RenderInApp<SfrmSeniorVerwaltungName>();
+        var bar = ctx.Render<IsDirtyIndicatorComponent>();
+        name.WaitForElement("input[placeholder='Nachname']", AppTestContext.Wait);
+        await AppTestContext.Fire(() => name.Find("input[placeholder='Nachname']"), e => e.ChangeAsync(new() { Value = "Bzz" }));
+        await AppTestContext.Fire(() => bar.WaitForElement("btn.btn-xs", AppTestContext.Wait), e => e.ClickAsync(new()));
+        name.WaitForAssertion(() => Assert.Equal("Alt", name.Find("input[placeholder='Nachname']").GetAttribute("value")), AppTestContext.Wait);
     }
 
     [Fact]
@@ -61,6 +93,21 @@ public class AppJobTests
         await AppTestContext.Fire(() => cut.Find("button.tdbtnpm"), e => e.ClickAsync(new()));
         cut.WaitForAssertion(async () => Assert.Equal(1, await AppTestContext.Scalar<int>(
             "SELECT count(*) FROM tblSeniorAbwesenheit WHERE SeniorID = @id AND Status = 1", new { id })), AppTestContext.Wait);
+    }
+
+    [Fact]
+    public async Task Abwesenheit_Bis_vor_Von_wird_nicht_gesichert()
+    {
+        using var ctx = new AppTestContext();
+        var id = await AppTestContext.NewSenior("Bis");
+        await ctx.Select(id);
+        var cut = ctx.RenderInApp<SfrmSeniorVerwaltungAbwesenheit>();
+        await AppTestContext.Fire(() => cut.WaitForElement("button.tdbtnpm", AppTestContext.Wait), e => e.ClickAsync(new()));
+        await AppTestContext.Fire(() => cut.WaitForElements("input[type=date]", 2, AppTestContext.Wait)[1], e => e.ChangeAsync(new() { Value = "2000-01-01" }));
+        cut.WaitForAssertion(() => Assert.Contains("Das Bis-Datum darf nicht vor dem Von-Datum liegen.", cut.Markup), AppTestContext.Wait);
+        using var uow = await ctx.Services.GetRequiredService<DataContext>().GetUow();
+        Assert.False((await uow.Commit()).AsT0);
+        Assert.Equal(0, await AppTestContext.Scalar<int>("SELECT count(*) FROM tblSeniorAbwesenheit WHERE SeniorID = @id AND BisDatum < VonDatum", new { id }));
     }
 
     [Fact]

@@ -9,6 +9,7 @@ using Ixletor.Db;
 using Ixletor.Db.Models;
 using Ixletor.Db.RestApi;
 using Ixletor.Db.Security;
+using Ixletor.Db.Validators;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Authorization;
 using Microsoft.EntityFrameworkCore;
@@ -60,6 +61,9 @@ public sealed class AppTestContext : BunitContext
         Services.AddHttpContextAccessor();
         Services.AddTransient<IAuthenticationContext, AuthenticationContext>();
         Services.AddScoped<TokenProvider>();
+        Services.AddTransient<FluentValidation.IValidator<TblSenior1>, tblSenior1Validator>();
+        Services.AddTransient<FluentValidation.IValidator<TblSeniorAbwesenheit>, TblSeniorAbwesenheitValidator>();
+        Services.AddTransient<FluentValidation.IValidator<TblSenior>, TblSeniorValidator>();
         Services.Configure<Deprecated>(_ => { });
         Services.AddAuthorizationCore();
         // bUnit's placeholder authorization service gives way to the real one (PermissionPolicyProvider/Handler).

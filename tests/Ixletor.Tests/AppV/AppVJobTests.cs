@@ -36,6 +36,18 @@ public class AppVJobTests
         Assert.Equal(name, await Scalar<string>("SELECT Nachname FROM tblSenior WHERE SeniorID = @Id", new { created.Id }));
     }
 
+    [Fact] // a birth date in the future neither locks the edit dialog nor stops its save
+    public async Task Klient_bearbeiten_Geburtsdatum_in_Zukunft()
+    {
+        using var ctx = new AppVTestContext();
+        var id = await NewSenior("Zukunft");
+        var cut = ctx.Render<SfrmSeniorVerwaltungNameEditDialog>(p => p.Add(x => x.SeniorId, id));
+        cut.WaitForElement("input[type=date]", Wait).Change("2099-01-01");
+        cut.FindAll("button").First(b => b.TextContent.Trim() == "Speichern").Click();
+        cut.WaitForAssertion(() => Assert.Equal(DialogResult.OK, ctx.Last<DialogCloseSelfMsg>().Result), Wait);
+        Assert.Equal(new DateTime(2099, 1, 1), await Scalar<DateTime>("SELECT Geburtsdatum FROM tblSenior1 WHERE SeniorID = @id", new { id }));
+    }
+
     [Fact] // J2: the client's addresses
     public async Task J2_Adressen_des_Klienten()
     {

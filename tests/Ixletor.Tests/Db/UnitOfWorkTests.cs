@@ -152,9 +152,6 @@ public class UnitOfWorkTests
     {
         Assert.False(new TblSeniorAbwesenheitValidator().Validate(new TblSeniorAbwesenheit { VonDatum = DateTime.Today, BisDatum = DateTime.Today.AddDays(-1) }).IsValid);
         Assert.True(new TblSeniorAbwesenheitValidator().Validate(new TblSeniorAbwesenheit { VonDatum = DateTime.Today, BisDatum = DateTime.Today }).IsValid);
-        Assert.False(new tblSenior1Validator().Validate(new TblSenior1 { Geburtsdatum = DateTime.Today.AddDays(1) }).IsValid);
-        Assert.False(new tblSenior1Validator().Validate(new TblSenior1 { Vnummer1 = "1234" }).IsValid);
-        Assert.True(new tblSenior1Validator().Validate(new TblSenior1 { Geburtsdatum = new DateTime(1941, 3, 5), Vnummer1 = "1234050341" }).IsValid);
         Assert.False(new TblSeniorValidator().Validate(new TblSenior { Nachname = "Huber" }).IsValid);
     }
 

@@ -130,6 +130,8 @@ public class SfrmSeniorVerwaltungName : StateFullComponentBase
         builder.OpenComponent<DeactivateOnInvalidForm>(1);
         builder.AddAttribute(2, "ChildContent", (RenderFragment)RenderEditLayout);
         builder.CloseComponent();
+        builder.OpenComponent<ValidationSummary>(3);
+        builder.CloseComponent();
     }
 
     private void RenderEditLayout(RenderTreeBuilder builder)

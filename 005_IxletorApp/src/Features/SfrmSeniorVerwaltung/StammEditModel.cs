@@ -257,10 +257,7 @@ public class StammEditModel : IDbEditModel
 
 public class StammEditModelValidator : AbstractValidator<StammEditModel>
 {
-    /// <summary>
-    /// Validation is delegated to the entity validator, so the rules apply to the stored values
-    /// such as the completed insurance number.
-    /// </summary>
+    /// <summary>Validation is delegated to the entity validator.</summary>
     public StammEditModelValidator() =>
         RuleFor(x => x.Entity).SetValidator(new tblSenior1Validator());
 }

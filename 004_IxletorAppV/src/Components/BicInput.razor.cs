@@ -27,7 +27,7 @@ namespace Ixletor.AppV.Components
 
         /// <summary>
         /// Typing updates Value with spaces and hyphens stripped and upper-cased, e.g. "deut de-ff"
-        /// becomes "DEUTDEFF"; the raw text stays as typed until the next parameter change.
+        /// becomes "DEUTDEFF"; the raw text stays as typed until Value changes from outside.
         /// </summary>
         private string InputStr {
             get => _input_str;
@@ -36,9 +36,13 @@ namespace Ixletor.AppV.Components
                 if (_input_str == value)
                     return;
                 _input_str = value;
-                // Only the local property changes; ValueChanged is raised later in OnParametersSet
-                // once Value differs from _value.
-                Value = FormatInputToConiniousString(_input_str);
+                // The typed value goes to the parent and the edit context at once, as IBANInput does.
+                _value = FormatInputToConiniousString(_input_str);
+                Value = _value;
+                if (ValueChanged.HasDelegate)
+                    _ = InvokeAsync(async () => await ValueChanged.InvokeAsync(_value));
+                if (FieldIdentifier.Model != null && FieldIdentifier.FieldName != null)
+                    EditContext?.NotifyFieldChanged(FieldIdentifier);
             }
         }
 

@@ -49,9 +49,14 @@ public class BicInput : ComponentBase, IDisposable
                 return;
 
             _input_str = value;
-            // Only Value is set here; the change is reported from OnParametersSet, which compares
-            // Value against _value. Example: "deut de-ff" becomes "DEUTDEFF".
-            Value = FormatInputToConiniousString(_input_str);
+            // The typed value goes to the parent and the edit context at once, as IBANInput does.
+            // Example: "deut de-ff" becomes "DEUTDEFF".
+            _value = FormatInputToConiniousString(_input_str);
+            Value = _value;
+            if (ValueChanged.HasDelegate)
+                InvokeAsync(async () => await ValueChanged.InvokeAsync(_value));
+            if (FieldIdentifier.Model != null && FieldIdentifier.FieldName != null)
+                EditContext?.NotifyFieldChanged(FieldIdentifier);
         }
     }
 
@@ -69,8 +74,8 @@ public class BicInput : ComponentBase, IDisposable
 
     protected override void OnParametersSet()
     {
-        // Both outside parameter updates and typed input arrive here; only a real change notifies
-        // the parent and the edit context.
+        // Outside parameter updates arrive here; only a real change notifies the parent and the
+        // edit context.
         if (_value != Value)
         {
             _value = Value;

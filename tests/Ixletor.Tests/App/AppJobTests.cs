@@ -78,6 +78,20 @@ public class AppJobTests
     }
 
     [Fact]
+    public async Task Kostentraeger_BIC_wird_gespeichert()
+    {
+        using var ctx = new AppTestContext();
+        var id = await AppTestContext.Scalar<int>("INSERT INTO tblBezugspersonen (Nachname, Vorname) VALUES ('Bank', 'Kasse') RETURNING BPersonID");
+        await AppTestContext.Scalar<int>("INSERT INTO tblBezugspersonKostenträgerInfo (BPersonID) VALUES (@id) RETURNING BPersonID", new { id });
+        await ctx.State.Apply(Ixletor.App.Services.SetPropertyAction.Create<int>(x => x.PersonId, id));
+        var cut = ctx.RenderInApp<SfrmBPersonKTInfo>();
+        cut.WaitForElement("input[onkeypress*=Bic]", AppTestContext.Wait);
+        await AppTestContext.Fire(() => cut.Find("input[onkeypress*=Bic]"), e => e.ChangeAsync(new() { Value = "bkau at-ww" }));
+        await ctx.Commit();
+        Assert.Equal("BKAUATWW", await AppTestContext.Scalar<string>("SELECT BIC FROM tblBezugspersonKostenträgerInfo WHERE BPersonID = @id", new { id }));
+    }
+
+    [Fact]
     public async Task Pfleger_anlegen_und_Stammdaten()
     {
         using var ctx = new AppTestContext();

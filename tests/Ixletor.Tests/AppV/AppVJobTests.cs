@@ -10,7 +10,11 @@ using appv::Ixletor.AppV.Features.SfrmSeniorVerwaltung.Belegung;
 using appv::Ixletor.AppV.Features.SfrmSeniorVerwaltung.Name;
 using appv::Ixletor.AppV.Features.SfrmSeniorVerwaltung.Pflegestufe;
 using Bunit;
+using Ixletor.Db.Services;
+using Ixletor.Reporting.Queries;
 using Ixletor.Shared.Messages;
+using Microsoft.AspNetCore.Components;
+using Microsoft.Extensions.DependencyInjection;
 using Xunit;
 using static Ixletor.Tests.App.AppTestContext;
 
@@ -34,6 +38,15 @@ public class AppVJobTests
         cut.WaitForAssertion(() => Assert.NotEmpty(ctx.Sent.OfType<KlientCreatedMsg>()), Wait);
         var created = ctx.Last<KlientCreatedMsg>();
         Assert.Equal(name, await Scalar<string>("SELECT Nachname FROM tblSenior WHERE SeniorID = @Id", new { created.Id }));
+    }
+
+    [Fact] // J1: the pencil of the group assignment opens the group edit dialog at its route
+    public void J1_Gruppen_bearbeiten_oeffnet_Dialog()
+    {
+        using var ctx = new AppVTestContext();
+        var cut = ctx.Render<SfrmSeniorVerwaltungGruppeAssignDialog>(p => p.Add(x => x.SeniorId, 1));
+        cut.WaitForElement("button[title='Gruppen bearbeiten']", Wait).Click();
+        cut.WaitForAssertion(() => Assert.Equal(ctx.Services.GetRequiredService<NavigationManager>().BaseUri + "Klient/edit/Gruppe", ctx.Last<ShowUrlDialogMsg>().DialogUrl), Wait);
     }
 
     [Fact] // J2: the client's addresses
@@ -92,6 +105,19 @@ public class AppVJobTests
         cut.WaitForAssertion(() => Assert.Contains("Dornbirn", cut.Markup), Wait);
     }
 
+    [Fact] // J6: a BIC typed in the address detail dialog is stored with the dialog
+    public async Task J6_BIC_im_Adressdialog_gespeichert()
+    {
+        using var ctx = new AppVTestContext();
+        var id = await Scalar<int>("INSERT INTO tblBezugspersonen (Nachname, Vorname) VALUES ('Bank', 'Kasse') RETURNING BPersonID");
+        await Scalar<int>("INSERT INTO tblBezugspersonKostenträgerInfo (BPersonID) VALUES (@id) RETURNING BPersonID", new { id });
+        var cut = ctx.Render<SfrmBPersonDetailEditDialog>(p => p.Add(x => x.PersonId, id));
+        cut.WaitForAssertion(() => cut.Find("input[onkeypress*=Bic]").Change("bkau at-ww"), Wait);
+        cut.FindAll("button").First(b => b.TextContent.Trim() == "Speichern").Click();
+        cut.WaitForAssertion(() => Assert.Equal(DialogResult.OK, ctx.Last<DialogCloseSelfMsg>().Result), Wait);
+        Assert.Equal("BKAUATWW", await Scalar<string>("SELECT BIC FROM tblBezugspersonKostenträgerInfo WHERE BPersonID = @id", new { id }));
+    }
+
     [Fact] // J7: client report preview: selection from the main app, report registered, PDF view opened as dialog
     public void J7_Klientenliste_Vorschau()
     {
@@ -112,21 +138,43 @@ public class AppVJobTests
         Assert.Contains("Adressenliste", cut.Markup);
     }
 
-    [Fact] // J9: occupancy reports: Ixletor.App's screen inside its dialog manager, as the page renders it
-    public void J9_Belegungsberichte()
+    [Fact] // J9: occupancy reports: Ixletor.App's screen inside its dialog manager, as the page renders it; the list
+           // of the "ausgewählte" clients takes the main app's selection
+    public void J9_Belegungsliste_der_ausgewaehlten_Klienten()
     {
-        using var ctx = new AppVTestContext();
+        using var ctx = new AppVTestContext { SelectedSeniors = [1, 2] };
         var cut = ctx.Render<appv::Ixletor.AppV.Pages.Drucken.DruckenStation>();
-        cut.WaitForAssertion(() => Assert.Contains("Klientenliste der aktuellen Belegung", cut.Markup), Wait);
+        // The screen's period is set once it has loaded; a report with a period shows it.
+        cut.WaitForAssertion(() => cut.FindAll("fluent-option").First(o => o.TextContent.Contains("Zimmerbelegungstage")).Click(), Wait);
+        cut.WaitForAssertion(() => Assert.Contains("Zeitraum: 01.01.", cut.Markup), Wait);
+        cut.FindAll("fluent-option").First(o => o.TextContent.Contains("Liste der Belegungen")).Click();
+        // The page asks the main app after its first render; nothing renders on the answer.
+        Assert.True(SpinWait.SpinUntil(() => ctx.Services.GetRequiredService<Ixletor.App.Services.StateContainer>().SeniorIds.Length == 2, Wait));
+        cut.WaitForAssertion(() => cut.Find("button.tdbtn1:not([disabled])"), Wait);
+        // The preview's click waits for its dialog to close; found and clicked on the renderer's thread.
+        _ = cut.InvokeAsync(() => cut.Find("button.tdbtn1:not([disabled])").Click());
+        var reports = ctx.Services.GetRequiredService<Dictionary<string, (ReportQueryContainer, DataContext)>>();
+        cut.WaitForAssertion(() => Assert.Equal(new[] { 1, 2 }, reports.Values.Single().Item1.RptBelegungListe.SeniorIds), Wait);
     }
 
-    [Fact] // J10/J11: without Vodamep settings both Datenmeldung screens say so instead of failing
-    public async Task J10_J11_Datenmeldung_ohne_Einstellungen()
+    [Fact] // J11: Daten bearbeiten with the one Vodamep name of the seed shows the stay's stored admission data;
+           // its discharge dialog opens at its route
+    public async Task J11_Daten_bearbeiten_zeigt_Aufnahmedaten()
     {
         using var ctx = new AppVTestContext();
         var id = await NewSenior("Meldung");
+        await Scalar<int>("INSERT INTO tblSeniorBelegung (SeniorID, Status, Zimmer, AufnahmeNr, vonDatum, bisDatum, Nummer) VALUES (@id, 1, '101', '2000012001', '20200101', '20201231', 1) RETURNING SeniorID", new { id });
+        await Scalar<int>("INSERT INTO tblSenior2 (SeniorID, ctlName, WertText, vonDatum, bisDatum) VALUES (@id, 'Wohnform', 'ZuhauseAlleineLebend', '20200101', '20200101') RETURNING SeniorID", new { id });
         var edit = ctx.Render<DatenBearbeiten>(p => p.Add(x => x.SeniorId, id));
-        edit.WaitForAssertion(() => Assert.Contains("Es sind keine Mandanten hinterlegt", edit.Markup), Wait);
+        edit.WaitForAssertion(() => Assert.Contains("zu Hause alleine lebend", edit.Markup), Wait);
+        edit.FindAll(".td-section__head").First(h => h.TextContent.Contains("Daten der Entlassung")).QuerySelector("button")!.Click();
+        edit.WaitForAssertion(() => Assert.Equal(ctx.Services.GetRequiredService<NavigationManager>().BaseUri + "Datenmeldung/EntlassungDialog", ctx.Last<ShowUrlDialogMsg>().DialogUrl), Wait);
+    }
+
+    [Fact] // J10: the send screen offers the check
+    public void J10_Datenmeldung_senden()
+    {
+        using var ctx = new AppVTestContext();
         var send = ctx.Render<appv::Ixletor.AppV.Pages.Datenmeldung.DatenmeldungSenden>();
         send.WaitForAssertion(() => Assert.Contains("Prüfen", send.Markup), Wait);
     }

@@ -51,10 +51,9 @@ public class DatenBearbeiten : ComponentBase
             return;
         }
 
-        // Tabs appear only with more than one client name and aligned entries. A single name falls
-        // through to the branches below, and with aligned entries and no error it reaches the "no
-        // clients" message.
-        if (Names.Length > 1 && _entriesAlignWithStays)
+        // Tabs appear with at least one client name and aligned entries; without names, aligned
+        // entries and no error reach the "no clients" message below.
+        if (Names.Length > 0 && _entriesAlignWithStays)
         {
             builder.OpenElement(1, "div");
             builder.AddAttribute(2, "role", "tablist");

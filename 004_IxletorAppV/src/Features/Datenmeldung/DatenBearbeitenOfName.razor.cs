@@ -242,31 +242,11 @@ public partial class DatenBearbeitenOfName : ComponentBase
             return;
         }
 
-        // Pflege-/Finanzierungsänderungen NACH Beginn der Belegung (nicht BISDATUM gefiltert)
-        var senior2Entries = await _uow.GetTdLock(async () =>
-            (await _uow.Context.TblSenior2s?.Where(x => x.SeniorId == SeniorId && x.VonDatum >= stay.From
-                    &&
-                    (x.CtlName == "PflegegeldBezug" ||
-                    x.CtlName == "Finanzierung"))
-                .ToListAsync())
-            ?.OrderBy(x => stay.From.Subtract(x.VonDatum).TotalDays)
-            .DistinctBy(x => x.CtlName)
-            .ToList());
-
-        // Einträge die während des Seniorenaufenthaltes gemacht wurden (Finanzierung und Pflegegeldbezug)
-        var entries = senior2Entries ?? [];
-        // Entries inside the stay window [From, To) are added to the first list, so the edit model
-        // gets both later changes and those within the stay; one row per CtlName is kept in each
-        // list.
-        var senior2Pflege = await _uow.GetTdLock(async () =>
-            (await _uow.Context.TblSenior2s?
-                .Where(x => x.SeniorId == SeniorId && x.VonDatum >= stay.From && x.VonDatum < stay.To
-                    && (x.CtlName == "PflegegeldBezug" || x.CtlName == "Finanzierung")).ToListAsync())
-            ?.OrderBy(x => stay.From.Subtract(x.VonDatum).TotalDays)
-            .DistinctBy(x => x.CtlName)
-            .ToList());
-        // With no rows found the query result may be null; then only the first list is passed on.
-        if (senior2Pflege != null) entries.AddRange(senior2Pflege);
+        // The stay's own rows: the edit model reads and writes admission data on the rows dated on
+        // the stay's start and discharge data on those dated on its end.
+        var entries = await _uow.GetTdLock(() => _uow.Context.TblSenior2s
+            .Where(x => x.SeniorId == SeniorId && (x.VonDatum == stay.From || x.VonDatum == stay.To))
+            .ToListAsync());
 
         EditModel = new DatenmeldungEditModel(entries, SeniorId, stay.From, stay.To, addToConext, _uow);
         EditContext = new EditContext(EditModel);

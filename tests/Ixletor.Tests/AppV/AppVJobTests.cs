@@ -59,6 +59,10 @@ public class AppVJobTests
         var cut = ctx.Render<SfrmSeniorVerwaltungGruppeAssignDialog>(p => p.Add(x => x.SeniorId, 1));
         cut.WaitForElement("button[title='Gruppen bearbeiten']", Wait).Click();
         cut.WaitForAssertion(() => Assert.Equal(ctx.Services.GetRequiredService<NavigationManager>().BaseUri + "Klient/edit/Gruppe", ctx.Last<ShowUrlDialogMsg>().DialogUrl), Wait);
+        // the same for the groups of an address
+        var adresse = ctx.Render<SfrmBPersonVerwaltungGruppeAssignDialog>(p => p.Add(x => x.BpersonId, 1));
+        adresse.WaitForElement("button[title='Gruppen bearbeiten']", Wait).Click();
+        adresse.WaitForAssertion(() => Assert.EndsWith("/Adresse/edit/Gruppe", ctx.Last<ShowUrlDialogMsg>().DialogUrl), Wait);
     }
 
     [Fact] // the client's addresses

@@ -184,7 +184,13 @@ public partial class TdContext : DbContext
             e.HasKey(x => x.SeniorId);
             e.HasOne(x => x.Bild).WithMany().HasForeignKey(x => x.BildId);
         });
-        modelBuilder.Entity<TblSenior2>(e => e.HasKey(x => x.Senior2Id));
+        modelBuilder.Entity<TblSenior2>(e =>
+        {
+            e.HasKey(x => x.Senior2Id);
+            // Rows the code adds without these dates take the table's defaults (entry time, open end).
+            e.Property(x => x.BisDatum).HasDefaultValueSql("'2077-12-31'");
+            e.Property(x => x.EintragAm).HasDefaultValueSql("localtimestamp");
+        });
         modelBuilder.Entity<TblSeniorAbwesenheit>(e =>
         {
             e.HasKey(x => x.AbwesenheitId);

@@ -86,6 +86,19 @@ public class UnitOfWorkTests
     }
 
     [Fact]
+    public async Task Datenmeldung_entry_is_dated_and_open_ended()
+    {
+        var (dc, _) = await NewDataContext();
+        using var __ = dc;
+        using var uow = await dc.GetUow();
+        int seniorId = await uow.CreateNewKlient("Lang", "Eva");
+        using (var model = new Ixletor.App.Features.Datenmeldung.DatenmeldungEditModel([], seniorId, DateTime.Today, null, x => uow.Context.Add(x).Entity, uow))
+            model.Wohnform = "ZuhauseAlleineLebend";
+        Assert.True((await uow.Commit()).AsT0);
+        Assert.Equal(1, await Stored<int>("SELECT count(*) FROM tblSenior2 WHERE SeniorID = @seniorId AND bisDatum = '2077-12-31' AND EintragAm > now() - interval '1 hour'", new { seniorId }));
+    }
+
+    [Fact]
     public async Task Settings_TenantWideUnderEveryName_PerUserForItsUser()
     {
         var (dc, _) = await NewDataContext();

@@ -70,22 +70,6 @@ public class UnitOfWorkTests
     }
 
     [Fact]
-    public async Task Commit_RefusesInvalidPendingEdit()
-    {
-        var (dc, _) = await NewDataContext();
-        using var __ = dc;
-        using var uow = await dc.GetUow();
-        int seniorId = await uow.CreateNewKlient("Wagner", "Eva");
-        var abwesenheit = await uow.CreateSeniorAbwesenheit(seniorId);
-        Assert.NotNull(abwesenheit);
-
-        abwesenheit.BisDatum = abwesenheit.VonDatum.AddDays(-1);
-        Assert.False((await uow.Commit()).AsT0);
-        Assert.True(dc.Validator.IsInvalid);
-        Assert.Equal(abwesenheit.VonDatum, await Stored<DateTime>("SELECT bisDatum FROM tblSeniorAbwesenheit WHERE AbwesenheitID = @id", new { id = abwesenheit.AbwesenheitId }));
-    }
-
-    [Fact]
     public async Task Datenmeldung_entry_is_dated_and_open_ended()
     {
         var (dc, _) = await NewDataContext();

@@ -187,6 +187,17 @@ public class AppVJobTests
         edit.WaitForAssertion(() => Assert.Equal(ctx.Services.GetRequiredService<NavigationManager>().BaseUri + "Datenmeldung/EntlassungDialog", ctx.Last<ShowUrlDialogMsg>().DialogUrl), Wait);
     }
 
+    [Fact] // a stay the Belegung dialog stores without an end (31.12.2077 23:59) counts as open
+    public async Task Daten_bearbeiten_offene_Belegung_ohne_Entlassung()
+    {
+        using var ctx = new AppVTestContext();
+        var id = await NewSenior("Offen");
+        await Scalar<int>("INSERT INTO tblSeniorBelegung (SeniorID, Status, Zimmer, AufnahmeNr, vonDatum, bisDatum, Nummer) VALUES (@id, 1, '101', '2000012002', '20261201', '20771231 23:59', 1) RETURNING SeniorID", new { id });
+        var edit = ctx.Render<DatenBearbeiten>(p => p.Add(x => x.SeniorId, id));
+        edit.WaitForAssertion(() => Assert.Contains("Die Belegung ist noch nicht beendet.", edit.Markup), Wait);
+        Assert.DoesNotContain("31.12.2077", edit.Markup);
+    }
+
     [Fact] // the send screen offers the check
     public void Datenmeldung_senden()
     {

@@ -447,9 +447,9 @@ public partial class DatenBearbeitenOfName: StateFullComponentBase
             await loadDataOfStay();
         }
         
-        // 31.12.2077 is treated as an open end and shown as "jetzt". DateTime.Parse depends on the
+        // An end on or after 31.12.2077 is treated as an open end and shown as "jetzt". DateTime.Parse depends on the
         // current culture.
-        var strToDate = selectedStay.To.HasValue && selectedStay.To != DateTime.Parse("31.12.2077") ? selectedStay.To.Value.ToString("dd.MM.yyyy") : "jetzt";
+        var strToDate = selectedStay.To.HasValue && selectedStay.To < DateTime.Parse("31.12.2077") ? selectedStay.To.Value.ToString("dd.MM.yyyy") : "jetzt";
         
         var historyContent = new DialogComponentContent<HistoryFensavio>
         {

@@ -72,10 +72,10 @@ public class DatenmeldungEditModel : IDbEditModel, IDisposable
         // Discharge fields belong to the end date of the stay, not the start date.
         if (DatenmeldungConstants.CtlNamesEntlassung.Contains(ctlName))
         {
-            // With no end date, or with the 31.12.2077 open-end marker, a discharge value is
+            // With no end date, or with an end on or after the 31.12.2077 open-end marker, a discharge value is
             // silently dropped. DateTime.Parse uses the current culture, so this comparison relies
             // on a day-first date format.
-            if ((_toDate == null) || (_toDate == DateTime.Parse("31.12.2077")))
+            if ((_toDate == null) || (_toDate >= DateTime.Parse("31.12.2077")))
                 return; //wer die wert nicht übergibt kann auch nur einen unbefristeten eintrag löschen
 
             dateForEntry = _toDate.Value;

@@ -160,13 +160,13 @@ public class FenlanorChangeNewEntryComponent : ComponentBase
     private bool IsDateUsed => ContentData.Date.HasValue && ContentData.DatesUsed.Contains(ContentData.Date.Value);
 
     /// <summary>
-    /// An empty To means the range is open. The fixed far-future date is shown as open as well, and
+    /// An empty To means the range is open. The fixed far-future date, or any later one, is shown as open as well, and
     /// it also leaves the date input with no max attribute. DateTime.Parse uses the current
     /// culture, so the literal has to match its date format.
     /// </summary>
     private string FormatTo(string format)
     {
-        return ContentData.To.HasValue && ContentData.To.Value != DateTime.Parse("31.12.2077")
+        return ContentData.To.HasValue && ContentData.To.Value < DateTime.Parse("31.12.2077")
                    ? ContentData.To.Value.ToString(format)
                    : string.Empty;
     }

@@ -198,6 +198,30 @@ public class AppVJobTests
         Assert.DoesNotContain("31.12.2077", edit.Markup);
     }
 
+    [Fact] // entries that match no stay are reassigned to an open stay or deleted, and the screen follows each step
+    public async Task Daten_bearbeiten_Eintraege_neu_zuordnen()
+    {
+        using var ctx = new AppVTestContext { DialogAnswer = DialogResult.Yes };
+        var id = await NewSenior("Zuordnen");
+        await Scalar<int>("INSERT INTO tblSeniorBelegung (SeniorID, Status, Zimmer, AufnahmeNr, vonDatum, bisDatum, Nummer) VALUES (@id, 1, '101', '2000012003', '20261201', '20771231 23:59', 1) RETURNING SeniorID", new { id });
+        await Scalar<int>("INSERT INTO tblSenior2 (SeniorID, ctlName, WertText, vonDatum, bisDatum) VALUES (@id, 'Wohnform', 'ZuhauseAlleineLebend', '20261205', '20771231'), (@id, 'Entlassung.Wohin', 'NachhauseAlleine', '20261210', '20261210') RETURNING SeniorID", new { id });
+        var edit = ctx.Render<DatenBearbeiten>(p => p.Add(x => x.SeniorId, id));
+        AngleSharp.Dom.IElement Row(string ctlName) => edit.FindAll(".bz-row").First(r => r.QuerySelector(".bz-fname")!.TextContent == ctlName);
+        // The screen re-renders as its queries come in: each button is found and clicked in one step on the renderer.
+        void Click(Func<AngleSharp.Dom.IElement?> find) => edit.WaitForAssertion(() => edit.InvokeAsync(() => find()!.Click()).GetAwaiter().GetResult(), Wait);
+        Click(() => edit.Find(".bz-bel-btn"));
+        Assert.Equal("01.12.2026 –", string.Join(' ', edit.Find(".bz-bel-btn").TextContent.Split((char[]?)null, StringSplitOptions.RemoveEmptyEntries)));
+        Click(() => edit.FindAll(".bz-entry-btn").First(b => b.TextContent == "05.12.2026"));
+        Click(() => Row("Wohnform").QuerySelector("button[title=Zuordnen]"));
+        edit.WaitForAssertion(() => Assert.Equal(new[] { "10.12.2026" }, edit.FindAll(".bz-entry-btn").Select(b => b.TextContent)), Wait);
+        Assert.Equal(new DateTime(2026, 12, 1), await Scalar<DateTime>("SELECT vonDatum FROM tblSenior2 WHERE SeniorID = @id AND ctlName = 'Wohnform'", new { id }));
+        Click(() => edit.Find(".bz-entry-btn"));
+        edit.WaitForAssertion(() => Assert.Null(Row("Entlassung.Wohin").QuerySelector("button[title=Zuordnen]")), Wait);
+        Click(() => Row("Entlassung.Wohin").QuerySelector("button[title=Löschen]"));
+        Click(() => edit.FindAll("button").First(b => b.TextContent == "Zur Eingabe der Daten"));
+        edit.WaitForAssertion(() => Assert.Contains("Die Belegung ist noch nicht beendet.", edit.Markup), Wait);
+    }
+
     [Fact] // the send screen offers the check
     public void Datenmeldung_senden()
     {

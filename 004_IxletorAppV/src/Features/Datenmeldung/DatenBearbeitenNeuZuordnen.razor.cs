@@ -81,10 +81,10 @@ public partial class DatenBearbeitenNeuZuordnen : ComponentBase, IDisposable
         List<TblSenior2> f = await GetEntriesForDate(selectedStay!.Item1);
         StayEntries.AddRange(f);
 
-        // Entries at the stay's end are added only for a real end. 31.12.2077 marks an open stay.
+        // Entries at the stay's end are added only for a real end. An end on or after 31.12.2077 marks an open stay.
         if (selectedStay.Item2 != null && selectedStay.Item2.HasValue)
         {
-            if (selectedStay.Item2.Value != DateTime.Parse("31.12.2077"))
+            if (selectedStay.Item2.Value < DateTime.Parse("31.12.2077"))
             {
                 List<TblSenior2> s = await GetEntriesForDate(selectedStay.Item2.Value);
                 StayEntries.AddRange(s);
@@ -247,9 +247,9 @@ WHERE (sb.Status & 1) = 1 AND (LEN(coalesce(s.Mandant,'')) = 0 OR s.Mandant like
                     if (stay.Item2 == null)
                         continue;
 
-                    // A stay ending on 31.12.2077 has no real discharge, so no discharge entry is
+                    // A stay ending on or after 31.12.2077 has no real discharge, so no discharge entry is
                     // looked up for it.
-                    if (stay.Item2 == DateTime.Parse("31.12.2077"))
+                    if (stay.Item2 >= DateTime.Parse("31.12.2077"))
                         continue;
 
                     addmissionDate = new SqlParameter("@VonDatum", stay.Item2 ?? DateTime.Parse("31.12.2077"));
@@ -326,7 +326,7 @@ WHERE (sb.Status & 1) = 1 AND (LEN(coalesce(s.Mandant,'')) = 0 OR s.Mandant like
             return false;
 
         if (DatenmeldungConstants.CtlNamesEntlassung.Contains(entry.CtlName)
-            && (selectedStay.Item2 == null || selectedStay.Item2 == DateTime.Parse("31.12.2077")))
+            && (selectedStay.Item2 == null || selectedStay.Item2 >= DateTime.Parse("31.12.2077")))
             return false;
 
         // An entry already tied to a stay may only move onto that same stay. The tie is set up so
@@ -364,6 +364,7 @@ WHERE (sb.Status & 1) = 1 AND (LEN(coalesce(s.Mandant,'')) = 0 OR s.Mandant like
                 _unassignedEntries.Remove(entry);
                 _uow.Context.TblSenior2s.Remove(entry);
                 await _uow.Commit();
+                await GetUnassignedDates();
                 StateHasChanged();
             }
         }
@@ -402,6 +403,7 @@ WHERE (sb.Status & 1) = 1 AND (LEN(coalesce(s.Mandant,'')) = 0 OR s.Mandant like
             // StayEntries only after a successful commit.
             await _uow.Commit();
             StayEntries.Add(entry);
+            await GetUnassignedDates();
         }
     }
 

@@ -310,10 +310,10 @@ namespace dalnono
                 };
                 // An attribute row counts when the admission date lies between three days before
                 // its start and its end. This lets a form entered a few days after admission still
-                // apply. Ordering by the day difference returns the row whose start is latest on
-                // or before the date first. For example, an admission on the 10th matches a row
+                // apply. Ordering by the day difference, descending, returns the row whose start
+                // is latest first. For example, an admission on the 10th matches a row
                 // starting on the 12th, since that start is within the three-day offset.
-                var sqlSenior2 = $"SELECT top 1 s2.WertText FROM tblSenior2 s2 \nWHERE s2.ctlName like @CtlName AND s2.SeniorID = @PersonId\nAND @AdmissionDate BETWEEN DATEADD(day, -{_offsetDays}, s2.vonDatum) AND s2.bisDatum\nORDER BY DATEDIFF(day, @AdmissionDate, s2.vonDatum)";
+                var sqlSenior2 = $"SELECT top 1 s2.WertText FROM tblSenior2 s2 \nWHERE s2.ctlName like @CtlName AND s2.SeniorID = @PersonId\nAND @AdmissionDate BETWEEN DATEADD(day, -{_offsetDays}, s2.vonDatum) AND s2.bisDatum\nORDER BY DATEDIFF(day, @AdmissionDate, s2.vonDatum) DESC";
                 foreach (var entry in entries)
                 {
                     dynamic entryResult = await connection.QueryFirstOrDefaultAsync(sqlSenior2, new { CtlName = entry.Item1, PersonId = admission.PersonId, AdmissionDate = admission.AdmissionDateD });
@@ -378,7 +378,7 @@ namespace dalnono
                         }),
                     ("Abgang.AndererGrund", (Leaving l, string value) => l.DischargeReasonOther = value ?? string.Empty)
                 };
-                var sqlSenior2 = $"SELECT top 1 s2.WertText FROM tblSenior2 s2 \nWHERE s2.ctlName like @CtlName AND s2.SeniorID = @PersonId\nAND @LeavingDate BETWEEN DATEADD(day, -{_offsetDays}, s2.vonDatum) and s2.bisDatum\nORDER BY DATEDIFF(day, @LeavingDate, s2.vonDatum)";
+                var sqlSenior2 = $"SELECT top 1 s2.WertText FROM tblSenior2 s2 \nWHERE s2.ctlName like @CtlName AND s2.SeniorID = @PersonId\nAND @LeavingDate BETWEEN DATEADD(day, -{_offsetDays}, s2.vonDatum) and s2.bisDatum\nORDER BY DATEDIFF(day, @LeavingDate, s2.vonDatum) DESC";
                 foreach (var entry in entries)
                 {
                     dynamic entryResult = await connection.QueryFirstOrDefaultAsync(sqlSenior2, new { CtlName = entry.Item1, PersonId = leaving.PersonId, LeavingDate = leaving.LeavingDateD });

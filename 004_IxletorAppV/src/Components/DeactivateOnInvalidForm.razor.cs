@@ -45,8 +45,8 @@ public class DeactivateOnInvalidForm : ComponentBase, IDisposable
 
         if(InputAttributes != null)
         {
-            // A caller's style attribute is appended after the greying rules, because the whole
-            // set of attributes is spread after style and would otherwise replace it.
+            // A caller's style attribute is appended after the greying rules, because the combined
+            // style is written after the spread attributes and takes the place of the caller's one.
             styleList.AddRange(InputAttributes
                               .Where(x => string.Equals(x.Key, "style", StringComparison.OrdinalIgnoreCase))
                               .Select(x => $"{x.Value}"));
@@ -77,8 +77,8 @@ public class DeactivateOnInvalidForm : ComponentBase, IDisposable
     protected override void BuildRenderTree(RenderTreeBuilder builder)
     {
         builder.OpenElement(0, "div");
-        builder.AddAttribute(1, "style", style);
-        builder.AddMultipleAttributes(2, InputAttributes);
+        builder.AddMultipleAttributes(1, InputAttributes);
+        builder.AddAttribute(2, "style", string.IsNullOrEmpty(style) ? null : style);
         if(ChildContent != null)
         {
             builder.AddContent(3, ChildContent);

@@ -47,12 +47,13 @@ public class IBANInput : ComponentBase
 
     public override Task SetParametersAsync(ParameterView parameters)
     {
-        // The identifier is built from the previous ValueExpression, because
-        // base.SetParametersAsync has not yet assigned the new parameters at this point.
+        // The new parameters are assigned first, so the identifier is built from the current
+        // ValueExpression and EditContext.
+        parameters.SetParameterProperties(this);
         if (EditContext is not null)
             FieldIdentifier = FieldIdentifier.Create(ValueExpression!);
 
-        return base.SetParametersAsync(parameters);
+        return base.SetParametersAsync(ParameterView.Empty);
     }
 
     protected override void OnParametersSet()

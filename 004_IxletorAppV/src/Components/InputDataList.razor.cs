@@ -64,6 +64,7 @@ public class InputDataList : Microsoft.AspNetCore.Components.ComponentBase
 
     public override Task SetParametersAsync(ParameterView parameters)
     {
+        parameters.SetParameterProperties(this);
         // EditContext is null on the first call, so the cascaded context is adopted only when one
         // exists, and ValueExpression must be set in that case.
         if (EditContext is not null || CascadedEditContext is not null)
@@ -72,7 +73,8 @@ public class InputDataList : Microsoft.AspNetCore.Components.ComponentBase
             if (EditContext is null)
                 EditContext = CascadedEditContext;
         }
-        return base.SetParametersAsync(parameters);
+        _currentValue = Value;
+        return base.SetParametersAsync(ParameterView.Empty);
     }
     protected override void BuildRenderTree(RenderTreeBuilder __builder)
     {

@@ -137,10 +137,14 @@ public class TdContextEditForm : EditForm,IAsyncDisposable
         // validation.
         if (e.Source != this && IsMyEntity(e.Entity))
         {
-            EditContext.Validate();
-            // The event can arrive outside the renderer's sync context, so the rerender is
-            // marshalled through InvokeAsync.
-            this.InvokeAsync(() => this.StateHasChanged());
+            var editContext = EditContext;
+            // The event can arrive outside the renderer's sync context, so validation and the
+            // rerender are marshalled through InvokeAsync.
+            this.InvokeAsync(() =>
+            {
+                editContext.Validate();
+                this.StateHasChanged();
+            });
             
         }
     }

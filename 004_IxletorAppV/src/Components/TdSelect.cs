@@ -78,8 +78,7 @@ public   class TdSelect<TItem> : InputBase<TItem>
         // Both bound properties are set before the callbacks run, and ValueChanged fires before
         // ValueStrChanged, so parents bound to both see consistent values.
         ValueStr = newValue!;
-        Value = newItem;
-        await ValueChanged.InvokeAsync(Value);
+        CurrentValue = newItem;
         await ValueStrChanged.InvokeAsync(ValueStr);
     }
     

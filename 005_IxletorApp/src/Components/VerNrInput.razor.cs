@@ -104,14 +104,15 @@ public class VerNrInput : ComponentBase, IDisposable
 
     public override Task SetParametersAsync(ParameterView parameters)
     {
-        if (EditContext != null)
+        parameters.SetParameterProperties(this);
+        if (EditContext != null && ValueExpression != null)
         {
-            // This runs before base.SetParametersAsync, so EditContext and ValueExpression still
-            // hold the previous parameters on the very first call.
+            // Parameters are applied first, so EditContext and ValueExpression hold the current
+            // values, also on the very first call.
             FieldIdentifier = FieldIdentifier.Create(ValueExpression);
             SetState();
         }
-        return base.SetParametersAsync(parameters);
+        return base.SetParametersAsync(ParameterView.Empty);
     }
     private string FormatInputToContinuousString(string input)
     {

@@ -392,7 +392,8 @@ WHERE (sb.Status & 1) = 1 AND (LEN(coalesce(s.Mandant,'')) = 0 OR s.Mandant like
                     List<TblSenior2> stayEntriesAfterOldEntry = await _uow.GetTdLock(() => _uow.Context.TblSenior2s.Where(x => x.SeniorId == SeniorId && x.CtlName == entry.CtlName && x.VonDatum >= _selectedStay!.Item2).ToListAsync());
                     if (stayEntriesAfterOldEntry.Any())
                     {
-                        throw new NotSupportedException();
+                        _unassignedEntries.Add(entry);
+                        return;
                     }
                     entry.BisDatum = DateTime.Parse("31.12.2077");
                 }

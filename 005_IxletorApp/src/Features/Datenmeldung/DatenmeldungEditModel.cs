@@ -719,6 +719,7 @@ public class DatenmeldungEditModel : IDbEditModel, IDisposable
                 GruendeFamilieSozialKeineAngehoerigePflegeperson,
                 GruendeFamilieSozialFehlendeMahlzeiten,
                 GruendeFamilieSozialKeineBeaufsichtigung,
+                GruendeFamilieSozialKeineBetreuungsdienste,
                 GruendeFamilieSozialKeineHauskrankenpflege,
                 GruendeFamilieSozialAndereSozialeGruende,
                 GruendeWohnSituationHindernisseZugang,

@@ -62,8 +62,8 @@ namespace Ixletor.AppV.Features.Datenmeldung
             }
           }
 
-          // The logs are filtered by year, so they are loaded again only when the year changes.
-          // Within the same year, resetting the view is enough.
+          // The logs are filtered by year. Resetting the view empties them, so they are loaded
+          // again in both cases.
           if (_selectedDate.Year != value.Value.Year)
           {
             _selectedDate = value.Value;
@@ -74,6 +74,7 @@ namespace Ixletor.AppV.Features.Datenmeldung
           {
             _selectedDate = value.Value;
             ResetView();
+            LoadLogsFromDb();
           }
         }
       }

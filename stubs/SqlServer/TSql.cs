@@ -127,6 +127,8 @@ internal static class TSql
         while (i < t.Count)
         {
             if (t[i].Kind == K.Semi) { i++; continue; }
+            // SET XACT_ABORT ON|OFF: an error always ends a PostgreSQL transaction, so the setting has nothing to translate.
+            if (t[i].Is("set") && i + 2 < t.Count && t[i + 1].Is("xact_abort")) { i += 3; continue; }
             res.Add(ParseOne(t, ref i));
         }
         return res;

@@ -167,7 +167,7 @@ public class SfrmBPersonDuplikat : ComponentBase
 
         // All statements are sent as one batch inside one transaction. Every reference to old_id
         // is repointed or copied before the final DELETE of that person row.
-        strSQL = "BEGIN TRANSACTION T1 ";
+        strSQL = "SET XACT_ABORT ON BEGIN TRANSACTION T1 ";
         // These tables are simply repointed. Rows already pointing at new_id are left as they are.
         strSQL = strSQL + "UPDATE tblPflegerBezugspersonen SET BPersonID = " + new_id + " WHERE BPersonID = " + old_id + " ";
         strSQL = strSQL + "UPDATE tblSeniorBezugspersonen SET BPersonID = " + new_id + " WHERE BPersonID = " + old_id + " ";

@@ -2,6 +2,7 @@ using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.AspNetCore.Components.Web;
 using Microsoft.EntityFrameworkCore;
+using Microsoft.JSInterop;
 using Ixletor.AppV.Services;
 using Ixletor.Db.Models;
 using Ixletor.Db.Services;
@@ -16,6 +17,11 @@ namespace Ixletor.AppV.Features.SfrmSeniorVerwaltung.Adresse;
 public class SfrmSeniorVerwaltungAdresseView : ComponentBase, IDisposable
 {
     private UnitOfWork? _uow;
+
+    private bool _scrollToSelected;
+
+    [Inject]
+    private IJSRuntime JSRuntime { get; set; } = null!;
 
     [Inject]
     private DataContext DataContext { get; set; } = null!;
@@ -67,6 +73,7 @@ public class SfrmSeniorVerwaltungAdresseView : ComponentBase, IDisposable
 
         // Routed through InvokeAsync so the re-render runs on the renderer's context even when the
         // load finished elsewhere.
+        _scrollToSelected = true;
         await InvokeAsync(StateHasChanged);
     }
 
@@ -84,6 +91,18 @@ public class SfrmSeniorVerwaltungAdresseView : ComponentBase, IDisposable
     }
 
     public void Dispose() => _uow?.Dispose();
+
+    protected override async Task OnAfterRenderAsync(bool firstRender)
+    {
+        await base.OnAfterRenderAsync(firstRender);
+        // Runs after the rows are rendered and scrolls the selected row into view; "nearest"
+        // avoids moving when it is already visible.
+        if (_scrollToSelected)
+        {
+            _scrollToSelected = false;
+            await JSRuntime.InvokeVoidAsync("eval", "document.getElementById('selected-entry')?.scrollIntoView({ block: 'nearest' });");
+        }
+    }
 
     protected override void BuildRenderTree(RenderTreeBuilder builder)
     {
@@ -171,9 +190,6 @@ public class SfrmSeniorVerwaltungAdresseView : ComponentBase, IDisposable
 
         builder.CloseElement();
         builder.AddMarkupContent(41, "\n");
-        // Runs after the markup is inserted and scrolls the selected row into view; "nearest"
-        // avoids moving when it is already visible.
-        builder.AddMarkupContent(42, "<script>document.getElementById('selected-entry')?.scrollIntoView({ block: 'nearest' });</script>");
     }
 
     private List<TblSeniorBezugspersonen> _relations = [];

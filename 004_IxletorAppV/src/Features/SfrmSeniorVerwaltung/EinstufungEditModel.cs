@@ -11,6 +11,7 @@ namespace Ixletor.AppV.Features.SfrmSeniorVerwaltung;
 public class EinstufungEditModel : IDbEditModel
 {
     private readonly TblSeniorPflegeStufe _entity;
+    private readonly DbContext _context;
 
     public TblPflegeStufe[] OptionsStufen { get; set; } = [];
    
@@ -19,6 +20,7 @@ public class EinstufungEditModel : IDbEditModel
     public EinstufungEditModel(TblSeniorPflegeStufe entity, UnitOfWork uow)
     {
         _entity = entity;
+        _context = uow.Context;
         // Each detail's item reference is loaded first, because the ordering below and
         // PflegeStufeDetail sort by PflegeStufePunkt.SortNr.
         foreach (var pd in _entity.TblSeniorPflegeStufeDetails)
@@ -91,9 +93,21 @@ public class EinstufungEditModel : IDbEditModel
     /// </summary>
     DbEditContext IDbEditModel.DbEditContext() => new DbEditContext() {
         IsMyDbEntity = entity => { return (entity is TblSeniorPflegeStufe x && x == _entity ) ||(entity is TblSeniorPflegeStufeDetail a && _entity.TblSeniorPflegeStufeDetails.Contains(a)); } ,
-        GetValueHash = () => (Bemerkung, VonDatum, Stufe,PflegeStufeDetail,BemerkungPunkt).GetHashCode(),
+        GetValueHash = () => (Bemerkung, VonDatum, Stufe,DetailValueHash(),BemerkungPunkt).GetHashCode(),
         MapEditModel2DbEntity = MapEditModel2DbEntity
     };
+
+    private int DetailValueHash()
+    {
+        var hash = new HashCode();
+        foreach (var d in PflegeStufeDetail)
+        {
+            var values = _context.Entry(d).CurrentValues;
+            foreach (var p in values.Properties)
+                hash.Add(values[p]);
+        }
+        return hash.ToHashCode();
+    }
 
    static  IEnumerable<(object,string)> MapEditModel2DbEntity(object model, string fieldName)
     {

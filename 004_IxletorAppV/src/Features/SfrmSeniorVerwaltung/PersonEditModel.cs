@@ -86,13 +86,13 @@ public class PersonNameEditModel : IDbEditModel
 
 
     /// <summary>
-    /// Change detection hashes only id, first name and last name. Edits to other fields do not
-    /// change this hash.
+    /// Change detection hashes the id and all editable fields, so an edit to any of them
+    /// changes this hash.
     /// </summary>
     DbEditContext IDbEditModel.DbEditContext() => new DbEditContext()
     {
         IsMyDbEntity = entity => entity is TblBezugspersonen x && x == _entity,
-        GetValueHash = ()=>(PersonId, Vorname, Nachname).GetHashCode()
+        GetValueHash = ()=>(PersonId, Vorname, Nachname, Anrede, Titel, BezugsTyp, _entity.Land, _entity.Postleitzahl, _entity.Ort, Anschrift, Notizen, Feld1, Feld2).GetHashCode()
     };
 }
 

@@ -217,10 +217,10 @@ namespace Ixletor.AppV.Features.SfrmSeniorVerwaltung.Pflegestufe
 
             var punkte = _editModel.PflegeStufeDetail.Sum(x => x.Punkte);
 
-            // FirstOrDefaultAsync here has no ordering, so which qualifying level comes first
-            // depends on the database's row order.
+            // Ordering by BisPunkte makes the lowest qualifying level come first.
             var result = await _uow.GetTdLock(() => _uow.Context.TblPflegeStuves
                 .Where(x => x.PflegeStufeSystemId == _editModel.PflegeStufeSystemId && x.BisPunkte >= punkte)
+                .OrderBy(x => x.BisPunkte)
                 .FirstOrDefaultAsync());
 
             if (result != null)

@@ -148,11 +148,10 @@ public class SfrmSeniorVerwaltungPflegestufeView : ComponentBase, IDisposable
         {
             _entries = _entries.Where(x =>
                 {
-                    // An entry with no end date yields a null difference, the comparison is then
-                    // false, and the entry is dropped. An entry is kept while its end date is no
+                    // An entry with no end date is ongoing and is kept. An entry is kept while its end date is no
                     // more than 10 days in the past, e.g. ended 8 days ago gives -8 and stays,
                     // ended 12 days ago gives -12 and is hidden.
-                    if (_filterAktuelleBelegung && !((x.BisDatum - DateTime.Now)?.TotalDays >= -10))
+                    if (_filterAktuelleBelegung && x.BisDatum != null && !((x.BisDatum - DateTime.Now)?.TotalDays >= -10))
                     {
                         return false;
                     }

@@ -53,13 +53,18 @@ public partial class SfrmBPersonKontakt : ComponentBase, IDisposable
         if(PersonId == _loadedPersonId) return;
         _loadedPersonId = PersonId;
 
-        // With PersonId 0 nothing is queried and Contacts keeps its previous list.
+        // With PersonId 0 nothing is queried and Contacts starts as an empty list.
         if (PersonId != 0)
         {
             Contacts = await _uow.GetTdLock(() =>
                 _uow.Context.TblBezugspersonKontakts
                     .Where(x => x.BpersonId == PersonId)
                     .ToListAsync());
+        }
+        else
+        {
+            Contacts = new();
+            _errors = new();
         }
         StateHasChanged();
     }

@@ -246,6 +246,7 @@ namespace Ixletor.AppV.Features.SfrmSeniorVerwaltung
         public void CancelChanges()
         {
             ResetDisplayState();
+            StateHasChanged();
         }
 
         /// <summary>

@@ -198,7 +198,7 @@ public class StammEditModel(
         return new DbEditContext
         {
             GetValueHash = () => (SeniorId,Geschlecht,Staatsangehörigkeit,Geburtsdatum,GeburtsName,VorherLand,VorherAnschrift,
-                GeburtsLand, Versicherung1, Vnummer1, Versicherung2, Vnummer2, Versicherung2Bemerkung, Notiz, vorPLZOrt).GetHashCode(),
+                GeburtsLand, Versicherung1, Vnummer1, Versicherung2, Vnummer2, Versicherung2Bemerkung, Notiz, vorPLZOrt, GeburtsOrt).GetHashCode(),
             IsMyDbEntity = entity => entity is TblSenior1 s && s == _entity,
             MapEditModel2DbEntity = MapEditModel2DbEntity
 

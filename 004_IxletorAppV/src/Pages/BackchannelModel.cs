@@ -36,7 +36,7 @@ public class BackchannelModel : PageModel
                 return;
             }
             // notify user logout
-            var vUserId = lToken.Claims.Where(x => x.Type == "sid").Select(x => x.Value).FirstOrDefault();
+            var vUserId = lToken.Claims.Where(x => x.Type == "sub").Select(x => x.Value).FirstOrDefault();
             if (!string.IsNullOrEmpty(vUserId))
             {
                 _logoutNotificationService.Notify(vUserId);

@@ -29,7 +29,7 @@ public class CountryProvider
         if(code.Equals("A", StringComparison.OrdinalIgnoreCase))
             code = "AT";
 
-        return _entries.Where(x =>
+        return (_entries ?? Array.Empty<(string Code, string Name)>()).Where(x =>
                 string.Equals(code, x.Code, StringComparison.OrdinalIgnoreCase)).Select(x => x.Name)
                    .FirstOrDefault() ??
                string.Empty;
@@ -40,7 +40,7 @@ public class CountryProvider
         if (string.IsNullOrEmpty(name))
             return string.Empty;
         name = name.Trim();
-        return _entries.Where(x =>
+        return (_entries ?? Array.Empty<(string Code, string Name)>()).Where(x =>
                    string.Equals(name, x.Name, StringComparison.OrdinalIgnoreCase)).Select(x => x.Code)
                    .FirstOrDefault() ??
                string.Empty;

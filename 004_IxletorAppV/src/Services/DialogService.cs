@@ -140,7 +140,7 @@ public class DialogService : IDialogService
                     // values leave the placeholder as it was.
                     url = System.Text.RegularExpressions.Regex.Replace(
                         url,
-                        @"\{(?<name>[^:]+)(?::(?<type>[^}]+))?\}",
+                        @"\{(?<name>[^:}]+)(?::(?<type>[^}]+))?\}",
                         (match) =>
                         {
                             var varName = match.Groups["name"].Value; // Variable zwischen {}

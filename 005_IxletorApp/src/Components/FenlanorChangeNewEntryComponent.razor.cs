@@ -113,7 +113,7 @@ public partial class FenlanorChangeNewEntryComponent : ComponentBase
             // From can be shown but never created.
             if (ContentData.Date != null &&
                 ContentData.Date > ContentData.From &&
-                ContentData.Date <= ContentData.To &&
+                (ContentData.To == null || ContentData.Date <= ContentData.To) &&
                 !Array.Exists(ContentData.DatesUsed, x => x == ContentData.Date!.Value) &&
                 !string.IsNullOrEmpty(ContentData.PflegegeldBezug) &&
                 !string.IsNullOrEmpty(ContentData.Finanzierung))
@@ -132,7 +132,7 @@ public partial class FenlanorChangeNewEntryComponent : ComponentBase
         // Repeats the CreateDisabled check so a click cannot close the dialog with invalid data.
         if (ContentData.Date != null &&
             ContentData.Date > ContentData.From &&
-            ContentData.Date <= ContentData.To &&
+            (ContentData.To == null || ContentData.Date <= ContentData.To) &&
             !Array.Exists(ContentData.DatesUsed, x => x == ContentData.Date!.Value) &&
             !string.IsNullOrEmpty(ContentData.PflegegeldBezug) &&
             !string.IsNullOrEmpty(ContentData.Finanzierung))

@@ -120,7 +120,8 @@ public partial class InputDataList : ComponentBase
         {
             // FieldIdentifier can be null if the bind-Value attributes were
             // not used, which means ValueExpression is null.
-            FieldIdentifier = FieldIdentifier.Create(ValueExpression);
+            if (ValueExpression is not null)
+                FieldIdentifier = FieldIdentifier.Create(ValueExpression);
             EditContext ??= CascadedEditContext;
         }
         return base.SetParametersAsync(parameters);

@@ -41,7 +41,7 @@ public class InputTime : InputBase<TimeSpan>
         builder.AddAttribute(2, "class", CssClass);
         builder.AddMultipleAttributes(3, AdditionalAttributes);
         builder.AddAttribute(4, "value", BindConverter.FormatValue(TimeProxy, "HH:mm:ss", CultureInfo.InvariantCulture));
-        builder.AddAttribute(5, "onchange", EventCallback.Factory.CreateBinder(this, __value => TimeProxy = __value, TimeProxy, "HH:mm:ss", CultureInfo.InvariantCulture));
+        builder.AddAttribute(5, "onchange", EventCallback.Factory.CreateBinder<string?>(this, __value => CurrentValueAsString = __value, CurrentValueAsString));
         // Lets the binder know that the browser changes "value", so the user's edit is not
         // overwritten during diffing.
         builder.SetUpdatesAttributeName("value");

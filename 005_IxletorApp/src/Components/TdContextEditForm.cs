@@ -222,9 +222,9 @@ namespace Ixletor.App.Components
                 if (changesCommited)
                 {
                     // revert not applied changes to context ...
-                    var changeTrackingEntries = UoW.Context.ChangeTracker.Entries();
-                    // This pass covers every Modified entry in the context, including entries
-                    // IsMyEntity would not match; Added and Deleted entries stay as they are.
+                    var changeTrackingEntries = GetMyChangeTrackingEntries().ToList();
+                    // This pass covers only the Modified entries IsMyEntity matches; Added and
+                    // Deleted entries stay as they are.
                     foreach (var entry in changeTrackingEntries)
                     {
                         if (entry.State == EntityState.Modified)

@@ -74,8 +74,8 @@ namespace Ixletor.App.Features.Datenmeldung
                         }
                     }
 
-                    // The logs are filtered by year, so a change of year has to reload them.
-                    // Within the same year the existing filter still applies.
+                    // The logs are filtered by year. Resetting the view empties them, so they are
+                    // loaded again in both cases.
                     if (_selectedDate.Year != value.Value.Year)
                     {
                         _selectedDate = value.Value;
@@ -86,6 +86,7 @@ namespace Ixletor.App.Features.Datenmeldung
 
                     _selectedDate = value.Value;
                     ResetView();
+                    LoadLogsFromDb();
                 }
             }
         }

@@ -65,7 +65,7 @@ public class NavComponent : StateFullComponentBase
             else
                 await stateContainer.Apply(SetPropertyAction.Create(x => x.ContentKey, Items.Keys.First()));
         }
-        else
+        else if (Items.Count == 0)
         {
             await stateContainer.Apply(SetPropertyAction.Create(x => x.ContentKey, string.Empty));
         }

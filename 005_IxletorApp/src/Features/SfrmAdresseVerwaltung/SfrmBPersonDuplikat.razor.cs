@@ -170,7 +170,7 @@ namespace Ixletor.App.Features.SfrmAdresseVerwaltung
 
             // All statements run as one batch in a single named transaction, so the references are
             // moved, the data is copied and the old row is deleted together.
-            strSQL = @$"BEGIN TRANSACTION T1 ";
+            strSQL = @$"SET XACT_ABORT ON BEGIN TRANSACTION T1 ";
 
             strSQL += @$"UPDATE tblPflegerBezugspersonen SET BPersonID = @NewId WHERE BPersonID = @OldId ";
             strSQL += @$"UPDATE tblSeniorBezugspersonen SET BPersonID = @NewId WHERE BPersonID = @OldId ";

@@ -553,8 +553,8 @@ public partial class SfrmDruckenSenior : StateFullComponentBase, IDisposable
                         FormularDatenblatt = 
                             ( filterDatenblatt.Datenblatt ?
                                 (filterDatenblatt.DatenblattGesamtesFormular ?
-                                    FormularDatenblatt.DbCivosAzKurz :
-                                    FormularDatenblatt.DbCivosAz) :
+                                    FormularDatenblatt.DbCivosAz :
+                                    FormularDatenblatt.DbCivosAzKurz) :
                                 FormularDatenblatt.FormularnichtDrucken),
                         IcdDiagnosen = filterDatenblatt.IcdDiagnosen,
                         Einstufung = filterDatenblatt.Einstufung,

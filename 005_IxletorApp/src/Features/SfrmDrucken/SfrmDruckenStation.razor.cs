@@ -130,7 +130,7 @@ public partial class SfrmDruckenStation : StateFullComponentBase
         {
             await stateContainer.Apply(SetPropertyAction.Create<Boolean>(x => x.IsSeniorMultiSelect, true));
         }
-        else if (stateContainer.IsSeniorMultiSelect)
+        else if (stateContainer.IsSeniorMultiSelect && !(actual_report == "rptBelegungListe" && BelegungListe == 1))
         {
             await stateContainer.Apply(SetPropertyAction.Create<Boolean>(x => x.IsSeniorMultiSelect, false));
         }

@@ -106,9 +106,21 @@ public class EinstufungEditModel : IDbEditModel
                 // detail collection.
                 return e != null ? e == _entity : e1 != null ? _entity.TblSeniorPflegeStufeDetails.Contains(e1) : false;
             },
-            GetValueHash = () => (Bemerkung, VonDatum, Stufe, PflegeStufeDetail, BemerkungPunkt).GetHashCode(),
+            GetValueHash = () => (Bemerkung, VonDatum, Stufe, PflegeStufeDetailHash(), BemerkungPunkt).GetHashCode(),
             MapEditModel2DbEntity = MapEditModel2DbEntity
         };
+    }
+
+    private int PflegeStufeDetailHash()
+    {
+        var hash = new HashCode();
+        foreach (var d in PflegeStufeDetail)
+        {
+            hash.Add(d);
+            hash.Add(d.Bemerkung);
+            hash.Add(d.Punkte);
+        }
+        return hash.ToHashCode();
     }
 
     private static IEnumerable<(object DbEntity, string DbEntityPropertyName)> MapEditModel2DbEntity(object model, string fieldName)

@@ -133,7 +133,8 @@ public class PersonNameEditModel : IDbEditModel
                 var e = entity as TblBezugspersonen;
                 return e != null && e == _entity;
             },
-            GetValueHash = () => (PersonId, Vorname, Nachname).GetHashCode(),
+            GetValueHash = () => ((PersonId, Vorname, Nachname, Anrede, Titel, Feld1, Feld2),
+                (Anschrift, Notizen, BezugsTyp, _entity.Land, _entity.Postleitzahl, _entity.Ort)).GetHashCode(),
         };
     }
 }

@@ -68,7 +68,7 @@ public class SfrmBPersonName : StateFullComponentBase
         {
             var person =
                 await _uow.GetTdLock(async () =>
-                    await _uow.Context.TblBezugspersonens.Where(x => x.BpersonId == PersonId).SingleAsync());
+                    await _uow.Context.TblBezugspersonens.Where(x => x.BpersonId == PersonId).SingleOrDefaultAsync());
             if (person != null)
             {
                 // ToArray hands the model its own copy of the type list, so it does not share the

@@ -60,10 +60,10 @@ namespace Ixletor.App.Features.SfrmSeniorVerwaltung
                     {
                         erstAuf = belegung.VonDatum;
                     }
-                    // Only a stay that started before today and ends after today counts; a stay
-                    // starting or ending today does not, and one with no end date never matches.
+                    // Only a stay that started today or earlier and ends after today counts; a
+                    // stay ending today does not.
                     // The first match in query order wins.
-                    if (aktAuf is null && (belegung.VonDatum < DateTime.Today) && (belegung.BisDatum > DateTime.Today))
+                    if (aktAuf is null && (belegung.VonDatum <= DateTime.Today) && (belegung.BisDatum > DateTime.Today))
                     {
                         aktAuf = belegung.VonDatum;
                     }

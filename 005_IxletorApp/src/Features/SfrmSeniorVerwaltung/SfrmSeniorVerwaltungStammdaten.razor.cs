@@ -84,7 +84,7 @@ public class SfrmSeniorVerwaltungStammdaten : StateFullComponentBase
         // The first render produces no markup when EditContext is still null, and the Notiz
         // textarea cannot exist yet. The JS call and the validation are therefore only attempted
         // on later renders.
-        if (!firstRender)
+        if (!firstRender && EditContext != null)
         {
 
             if (!executed_JS)

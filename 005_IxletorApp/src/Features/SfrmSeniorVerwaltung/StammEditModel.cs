@@ -249,7 +249,7 @@ public class StammEditModel : IDbEditModel
                 (SeniorId, Geschlecht, Staatsangehörigkeit, Geburtsdatum, GeburtsName,
                     VorherLand,
                     VorherAnschrift, GeburtsLand, Versicherung1, Vnummer1, Versicherung2, Vnummer2,
-                    Versicherung2Bemerkung, Notiz, vorPLZOrt).GetHashCode(),
+                    Versicherung2Bemerkung, Notiz, vorPLZOrt, GeburtsOrt).GetHashCode(),
             MapEditModel2DbEntity = MapEditModel2DbEntity,
         };
     }

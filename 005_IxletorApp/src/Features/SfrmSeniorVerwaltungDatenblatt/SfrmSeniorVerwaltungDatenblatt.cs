@@ -57,10 +57,17 @@ public class SfrmSeniorVerwaltungDatenblatt : StateFullComponentBase
     {
       return;
     }
-    _seniorId = stateContainer.SeniorId;
-    _formulare = stateContainer.Formulare;
+    var seniorId = stateContainer.SeniorId;
+    var formulare = stateContainer.Formulare;
+    _seniorId = seniorId;
+    _formulare = formulare;
     // Always the care sheet in form format, dated now.
-    html = await basEinschaetzung.tdDatenblatt(stateContainer.SeniorId, 1, 1, DateTime.Now);
+    var result = await basEinschaetzung.tdDatenblatt(seniorId, 1, 1, DateTime.Now);
+    if (seniorId != _seniorId || !ReferenceEquals(formulare, _formulare))
+    {
+      return;
+    }
+    html = result;
     // StateHasChanged goes through InvokeAsync because the reload can finish outside the
     // renderer's context.
     await InvokeAsync(() =>

@@ -114,6 +114,7 @@ public class frmPflegerAuswahl : IDisposable, INotifyPropertyChanged, IHandleUpd
     public void Dispose()
     {
         _dataContext.UnSubscribe<Db.Models.TblPfleger>(this);
+        _stateContainer.PropertyChanged -= _stateContainer_PropertyChanged;
     }
 
     public string[] FilterTeamOptions => Team.Options;

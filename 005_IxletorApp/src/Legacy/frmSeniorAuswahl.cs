@@ -654,7 +654,7 @@ public class frmSeniorAuswahl : IDisposable, INotifyPropertyChanged, IHandleUpda
             {
                 Id = (int)x.SeniorID,
                 Name = (string)x.Name ?? string.Empty,
-                Spalte2 = (string)x.Spalte2 ?? string.Empty
+                Spalte2 = Convert.ToString((object)x.Spalte2) ?? string.Empty
             }).ToList();
         });
 

@@ -41,6 +41,7 @@ namespace Ixletor.App.Services
             _dataContext = dataContext;
             _dataContext.Subscribe<TblSenior>(this);
             _dataContext.Subscribe<TblBezugspersonen>(this);
+            _dataContext.Subscribe<TblPfleger>(this);
             this._genericAction2MethodInfoMap = new Dictionary<Type, MethodInfo>()
             {
                 { typeof(SetPropertyAction<>), GetMethodInfo(nameof(ApplySetPropertyAction)) },
@@ -411,10 +412,10 @@ namespace Ixletor.App.Services
 
         public void Dispose()
         {
-            // Pfleger updates are never subscribed in the constructor, so only the two
-            // subscriptions made there are removed here.
+            // The subscriptions made in the constructor are removed here.
             this._dataContext.UnSubscribe<TblSenior>(this);
             this._dataContext.UnSubscribe<TblBezugspersonen>(this);
+            this._dataContext.UnSubscribe<TblPfleger>(this);
         }
     }
 

@@ -39,7 +39,10 @@ public class ReportContextRepository
 	public string Register(ReportQueryContainer container, DataContext dataContext)
 	{
 		var token = $"{Guid.NewGuid()}";
-		_reportContextCache.Add(token, (container, dataContext));
+		lock (_reportContextCache)
+		{
+			_reportContextCache.Add(token, (container, dataContext));
+		}
 		return token;
 	}
 
@@ -49,7 +52,10 @@ public class ReportContextRepository
 	/// </summary>
 	public bool IsHtml(string token)
 	{
-		return _reportContextCache.ContainsKey(token) && _reportContextCache[token].container.QueryCase == ReportQueryContainer.QueryOneofCase.RptVerlegung;
+		lock (_reportContextCache)
+		{
+			return _reportContextCache.ContainsKey(token) && _reportContextCache[token].container.QueryCase == ReportQueryContainer.QueryOneofCase.RptVerlegung;
+		}
 	}
 
 	/// <summary>
@@ -58,7 +64,13 @@ public class ReportContextRepository
 	/// </summary>
 	public async Task<Stream> GetPdf(string token)
 	{
-		if (!_reportContextCache.TryGetValue(token, out var context))
+		bool found;
+		(ReportQueryContainer container, DataContext dataContext) context;
+		lock (_reportContextCache)
+		{
+			found = _reportContextCache.TryGetValue(token, out context);
+		}
+		if (!found)
 		{
 			_logger.LogWarning($"Konnte token '{token}' nicht finden!");
 			return Stream.Null;
@@ -98,7 +110,10 @@ public class ReportContextRepository
 			// failed render and can be requested again.
 			if (_removeFromCache && stream is { Length: > 0 })
 			{
-				_reportContextCache.Remove(token);
+				lock (_reportContextCache)
+				{
+					_reportContextCache.Remove(token);
+				}
 			}
 
 			// A report method returning null is turned into Stream.Null.

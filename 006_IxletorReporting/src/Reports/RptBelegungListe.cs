@@ -111,9 +111,9 @@ namespace Ixletor.Reporting.Reports
                 {
                     strSQL += $", {id}";
                 }
-                // Sorting by last admission first and start date second keeps each resident's
-                // stays together and in time order, which the stay counter in ComposeReport needs.
-                strSQL += ") AND (z.imaginaer = 0) And (sb.Status & 1 = 1) ORDER BY LetzteAufn, sb.vonDatum";
+                // Sorting by last admission first, resident second and start date third keeps each
+                // resident's stays together and in time order, which the stay counter in ComposeReport needs.
+                strSQL += ") AND (z.imaginaer = 0) And (sb.Status & 1 = 1) ORDER BY LetzteAufn, sb.SeniorID, sb.vonDatum";
             }
             else
             {
@@ -125,7 +125,7 @@ namespace Ixletor.Reporting.Reports
                 // left out only if it ends before von or starts after bis. All of that resident's
                 // stays are then listed, not just the overlapping ones.
                 strSQL += "INNER JOIN (SELECT sbjahr.SeniorID from tblSeniorBelegung sbjahr INNER JOIN tblZimmer ON tblZimmer.Zimmer = sbjahr.Zimmer WHERE (sbjahr.Status & 1 = 1) And (tblZimmer.imaginaer = 0)  AND NOT (sbjahr.bisDatum < @von OR sbjahr.vonDatum > @bis)  GROUP BY sbjahr.SeniorID) qjahr ON sb.SeniorID = qjahr.SeniorID ";
-                strSQL += "WHERE (z.imaginaer = 0) And (sb.Status & 1 = 1) ORDER BY LetzteAufn, sb.vonDatum";
+                strSQL += "WHERE (z.imaginaer = 0) And (sb.Status & 1 = 1) ORDER BY LetzteAufn, sb.SeniorID, sb.vonDatum";
             }
 
             var result = await uow.GetTdLock2(con => con.QueryAsync(strSQL, parameters));

@@ -359,8 +359,8 @@ Where tzi.Station IN ({ string.Join(",", stationParameters) }) AND tzi.imaginaer
 
         /// <summary>
         /// Turns a stay into rows by group membership. There is an ungrouped row for any leading
-        /// gap, one row per run of overlapping memberships, and an ungrouped row for any trailing
-        /// gap. Callers pass a non-empty list.
+        /// gap, one row per run of overlapping memberships, an ungrouped row for any gap between
+        /// runs, and an ungrouped row for any trailing gap. Callers pass a non-empty list.
         /// </summary>
         private static List<BelegungRowEntry> GetEntriesForGroup(
           List<TblSeniorGruppeZr> groupEntries,
@@ -391,6 +391,7 @@ Where tzi.Station IN ({ string.Join(",", stationParameters) }) AND tzi.imaginaer
             }
 
             DateTime bisDatum = DateTime.MinValue;
+            DateTime vonDatum = DateTime.MinValue;
             TblSeniorGruppeZr tblGruppe = null;
             foreach (var groupEntry in groupEntries)
             {
@@ -398,6 +399,7 @@ Where tzi.Station IN ({ string.Join(",", stationParameters) }) AND tzi.imaginaer
                 {
                     tblGruppe = groupEntry;
                     bisDatum = groupEntry.BisDatum;
+                    vonDatum = groupEntry.VonDatum;
                 }
                 else if (groupEntry.VonDatum <= bisDatum)
                 {
@@ -417,14 +419,32 @@ Where tzi.Station IN ({ string.Join(",", stationParameters) }) AND tzi.imaginaer
                             Station = zimmerList.Where(x => x.Zimmer == belegung.Zimmer).Select(x => x.Station).First(),
                             PSText = string.Empty,
                             Beschreibung = query.AbwGew < 1f ? "anwesend" : string.Empty,
-                            Von = (tblGruppe.VonDatum < start) ? start.Date : tblGruppe.VonDatum.Date,
+                            Von = (vonDatum < start) ? start.Date : vonDatum.Date,
                             Bis = tblGruppe.BisDatum > end ? end.Date : tblGruppe.BisDatum.Date,
+                            Abwesend = false
+                        });
+                    }
+
+                    if ((tblGruppe.BisDatum.Date).AddDays(1) < groupEntry.VonDatum.Date)
+                    {
+                        entries.Add(new BelegungRowEntry()
+                        {
+                            SeniorId = belegung.SeniorId,
+                            Group1 = string.Empty,
+                            Senior = belegung.Senior.Nachname + " " + belegung.Senior.Vorname,
+                            Zimmer = belegung.Zimmer,
+                            Station = zimmerList.Where(x => x.Zimmer == belegung.Zimmer).Select(x => x.Station).First(),
+                            PSText = string.Empty,
+                            Beschreibung = query.AbwGew < 1f ? "anwesend" : string.Empty,
+                            Von = (tblGruppe.BisDatum.Date).AddDays(1),
+                            Bis = (groupEntry.VonDatum.Date).AddDays(-1),
                             Abwesend = false
                         });
                     }
 
                     tblGruppe = groupEntry;
                     bisDatum = groupEntry.BisDatum;
+                    vonDatum = groupEntry.VonDatum;
                 }
             }
 
@@ -439,7 +459,7 @@ Where tzi.Station IN ({ string.Join(",", stationParameters) }) AND tzi.imaginaer
                     Station = zimmerList.Where(x => x.Zimmer == belegung.Zimmer).Select(x => x.Station).First(),
                     PSText = string.Empty,
                     Beschreibung = query.AbwGew < 1f ? "anwesend" : string.Empty,
-                    Von = (tblGruppe.VonDatum < start) ? start.Date : tblGruppe.VonDatum.Date,
+                    Von = (vonDatum < start) ? start.Date : vonDatum.Date,
                     Bis = tblGruppe.BisDatum > end ? end.Date : tblGruppe.BisDatum.Date,
                     Abwesend = false
                 });

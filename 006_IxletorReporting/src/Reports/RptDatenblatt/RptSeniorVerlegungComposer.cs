@@ -376,7 +376,8 @@ namespace Ixletor.Reporting.Reports.RptDatenblatt
                                         // places a score w at radius circle_step * w, so a score
                                         // of 5 lands on the outer ring.
                                         double numCircles = 5.0;
-                                        double numAxis = 10.0;
+                                        var punkte = detailEinstufungBezs.Where(x => x.System == einstufung).OrderBy(x => x.SortNr).ToList();
+                                        double numAxis = punkte.Count;
                                         canvas.Translate(size.Width / 2, size.Height / 2);
 
                                         // 90 points of the canvas height are held back so the
@@ -420,13 +421,10 @@ namespace Ixletor.Reporting.Reports.RptDatenblatt
                                             canvas.DrawLine(0f, 0f, x, y, spaint);
                                         }
 
-                                        // Labels are taken from the first numAxis entries of the
-                                        // full detailEinstufungBezs list, not from the entries
-                                        // filtered for this system; the list needs at least ten
-                                        // entries or indexing throws.
-                                        printLabelToRadarPlot(canvas, (int)numAxis, angle_step, circle_height, detailEinstufungBezs);
+                                        // Labels are taken from the entries of this system in
+                                        // SortNr order, one per axis.
+                                        printLabelToRadarPlot(canvas, (int)numAxis, angle_step, circle_height, punkte);
 
-                                        var punkte = detailEinstufungBezs.Where(x => x.System == einstufung).OrderBy(x => x.SortNr).ToList();
                                         // Ordered by bisDatum descending so the first element is
                                         // the most recent rating; it is drawn last and in blue so
                                         // it sits on top of the older graphs. At least one element

@@ -160,10 +160,14 @@ namespace Ixletor.App.Components
             // second validation and render.
             if (e.Source != this && IsMyEntity(e.Entity))
             {
-                EditContext.Validate();
-                // The event can arrive off the renderer's thread, so the render goes through
-                // InvokeAsync.
-                _ = InvokeAsync(() => StateHasChanged());
+                var editContext = EditContext;
+                // The event can arrive off the renderer's thread, so the validation and the render
+                // go through InvokeAsync.
+                _ = InvokeAsync(() =>
+                {
+                    editContext.Validate();
+                    StateHasChanged();
+                });
             }
         }
 

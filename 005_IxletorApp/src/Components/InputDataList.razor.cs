@@ -116,6 +116,7 @@ public partial class InputDataList : ComponentBase
     /// </summary>
     public override Task SetParametersAsync(ParameterView parameters)
     {
+        parameters.SetParameterProperties(this);
         if (EditContext is not null || CascadedEditContext is not null)
         {
             // FieldIdentifier can be null if the bind-Value attributes were
@@ -124,7 +125,8 @@ public partial class InputDataList : ComponentBase
                 FieldIdentifier = FieldIdentifier.Create(ValueExpression);
             EditContext ??= CascadedEditContext;
         }
-        return base.SetParametersAsync(parameters);
+        _currentValue = Value;
+        return base.SetParametersAsync(ParameterView.Empty);
     }
 
     protected override void BuildRenderTree(RenderTreeBuilder builder)

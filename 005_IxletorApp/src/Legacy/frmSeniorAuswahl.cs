@@ -836,6 +836,7 @@ public class frmSeniorAuswahl : IDisposable, INotifyPropertyChanged, IHandleUpda
     public void Dispose()
     {
         _dataContext.UnSubscribe<TblSenior>(this);
+        _stateContainer.PropertyChanged -= StateContainer_PropertyChanged;
     }
 
     public event PropertyChangedEventHandler? PropertyChanged;

@@ -125,11 +125,11 @@ public class FenlanorChangeNewEntryComponent : ComponentBase
     }
 
     /// <summary>
-    /// A new date must be strictly after From; From itself is excluded. The !(Date &lt;= To) form
-    /// also disables the button when To is null, since the comparison is then false.
+    /// A new date must be strictly after From; From itself is excluded. A null To leaves the range
+    /// open, since the comparison with it is then false.
     /// </summary>
     private bool CreateDisabled => ContentData.Date == null || ContentData.Date <= ContentData.From
-                                       || !(ContentData.Date <= ContentData.To)
+                                       || ContentData.Date > ContentData.To
                                        || ContentData.DatesUsed.Contains(ContentData.Date.Value)
                                        || string.IsNullOrEmpty(ContentData.PflegegeldBezug)
                                        || string.IsNullOrEmpty(ContentData.Finanzierung);
@@ -141,7 +141,7 @@ public class FenlanorChangeNewEntryComponent : ComponentBase
     private void Create()
     {
         if(ContentData.Date != null && ContentData.Date > ContentData.From
-                                    && ContentData.Date <= ContentData.To
+                                    && !(ContentData.Date > ContentData.To)
                                     && !ContentData.DatesUsed.Contains(ContentData.Date.Value)
                                     && !string.IsNullOrEmpty(ContentData.PflegegeldBezug)
                                     && !string.IsNullOrEmpty(ContentData.Finanzierung))

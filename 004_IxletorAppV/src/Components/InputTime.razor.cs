@@ -30,7 +30,7 @@ public class InputTime : InputBase<TimeSpan>
         __builder.AddAttribute(2, "class", CssClass);
         __builder.AddMultipleAttributes(3, AdditionalAttributes);
         __builder.AddAttribute(4, "value", BindConverter.FormatValue(TimeProxy, "HH:mm:ss", CultureInfo.InvariantCulture));
-        __builder.AddAttribute(5, "onchange", EventCallback.Factory.CreateBinder(this, __value => TimeProxy = __value, TimeProxy, "HH:mm:ss", CultureInfo.InvariantCulture));
+        __builder.AddAttribute(5, "onchange", EventCallback.Factory.CreateBinder<string?>(this, __value => CurrentValueAsString = __value, CurrentValueAsString));
         __builder.SetUpdatesAttributeName("value");
         __builder.CloseElement();
     }

@@ -93,11 +93,10 @@ public class SfrmBPersonName : ComponentBase, IDisposable
         // 0.
         if (PersonId != 0)
         {
-            // SingleAsync throws when no row or more than one row matches BpersonId, so the null
-            // check below does not catch a missing person. The query runs inside the unit of
-            // work's lock so it does not overlap other use of the shared context.
+            // A missing person gives null, so the null check below catches it. The query runs
+            // inside the unit of work's lock so it does not overlap other use of the shared context.
             var data = await _uow.GetTdLock(() => _uow.Context.TblBezugspersonens.Where(x => x.BpersonId == PersonId)
-                ?.SingleAsync());
+                ?.SingleOrDefaultAsync());
 
             if (data != null)
             {

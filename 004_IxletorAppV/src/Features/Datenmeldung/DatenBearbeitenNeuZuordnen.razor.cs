@@ -263,7 +263,7 @@ WHERE (sb.Status & 1) = 1 AND (LEN(coalesce(s.Mandant,'')) = 0 OR s.Mandant like
                         "FROM tblSenior2 s2 " +
                         "WHERE s2.ctlName like @CtlName AND s2.SeniorID = @SeniorId " +
                         "AND @VonDatum BETWEEN DATEADD(day, -3, s2.vonDatum) AND s2.bisDatum " +
-                        "ORDER BY DATEDIFF(day, @VonDatum, s2.vonDatum)",
+                        "ORDER BY DATEDIFF(day, @VonDatum, s2.vonDatum) DESC",
                         ctlNameParam, addmissionDate, seniorId).FirstOrDefaultAsync());
 
                 if (entry != null)

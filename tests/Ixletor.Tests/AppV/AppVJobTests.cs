@@ -32,9 +32,11 @@ public class AppVJobTests
         using var ctx = new AppVTestContext();
         var cut = ctx.Render<SfrmSeniorVerwaltungNameEditDialog>(p => p.Add(x => x.SeniorId, 0));
         var name = "Huber" + Guid.NewGuid().ToString("N")[..6];
-        cut.WaitForElement("input[placeholder='Nachname']", Wait).Change(name);
-        cut.Find("input[placeholder='Vorname']").Change("Anna");
-        cut.FindAll("button").First(b => b.TextContent.Trim() == "Erstellen").Click();
+        cut.WaitForElement("input[placeholder='Nachname']", Wait);
+        // Found and fired on the renderer's thread, so a validation render in between cannot drop the handler.
+        await cut.InvokeAsync(() => cut.Find("input[placeholder='Nachname']").Change(name));
+        await cut.InvokeAsync(() => cut.Find("input[placeholder='Vorname']").Change("Anna"));
+        await cut.InvokeAsync(() => cut.FindAll("button").First(b => b.TextContent.Trim() == "Erstellen").Click());
         cut.WaitForAssertion(() => Assert.NotEmpty(ctx.Sent.OfType<KlientCreatedMsg>()), Wait);
         var created = ctx.Last<KlientCreatedMsg>();
         Assert.Equal(name, await Scalar<string>("SELECT Nachname FROM tblSenior WHERE SeniorID = @Id", new { created.Id }));

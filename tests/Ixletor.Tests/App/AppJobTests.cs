@@ -6,6 +6,7 @@ using Ixletor.App.Features.SeniorAuswahl;
 using Ixletor.App.Features.SfrmDrucken;
 using Ixletor.App.Features.SfrmPflegerVerwaltung;
 using Ixletor.App.Features.SfrmSeniorVerwaltung;
+using Ixletor.App.Legacy;
 using Ixletor.Db.Services;
 using Microsoft.Extensions.DependencyInjection;
 using Xunit;
@@ -27,6 +28,19 @@ public class AppJobTests
         Assert.Equal("@Neu", await AppTestContext.Scalar<string>("SELECT Nachname FROM tblSenior WHERE SeniorID = @id", new { id }));
         // tdAddKlient also gives the new resident its default address link.
         Assert.Equal(1, await AppTestContext.Scalar<int>("SELECT count(*) FROM tblSeniorBezugspersonen WHERE SeniorID = @id AND Beziehung = 'Adresse'", new { id }));
+        // With the list's second column switched off ("0") the list still loads.
+        var settings = ctx.Services.GetRequiredService<ISettingService>();
+        await settings.SaveEinstellung("frmSeniorAuswahlSpalte2", tdcEinstellung.DatamodulAppSettings, "0");
+        try
+        {
+            var list = ctx.Services.GetRequiredService<frmSeniorAuswahl>();
+            await cut.InvokeAsync(list.fillListView);
+            Assert.Contains(list.Entries, x => x.Id == id && x.Spalte2 == "0");
+        }
+        finally
+        {
+            await settings.SaveEinstellung("frmSeniorAuswahlSpalte2", tdcEinstellung.DatamodulAppSettings, "");
+        }
 
         var name = ctx.RenderInApp<SfrmSeniorVerwaltungName>();
         name.WaitForElement("input[placeholder='Nachname']", AppTestContext.Wait);

@@ -96,9 +96,11 @@ public class AppVJobTests
         var id = await NewSenior("Abwesenheit");
         var cut = ctx.Render<SfrmSeniorVerwaltungAbwesenheitEditDialog>(p => p.Add(x => x.SeniorId, id).Add(x => x.AbwesenheitId, 0));
         cut.WaitForElement("input[type=text]", Wait).Input("Urlaub");
-        cut.FindAll("button").First(b => b.TextContent.Trim() == "Speichern").Click();
+        // The browser's time input sends hours and minutes without seconds.
+        await cut.InvokeAsync(() => cut.Find("input[type=time]").Change("13:05"));
+        await cut.InvokeAsync(() => cut.FindAll("button").First(b => b.TextContent.Trim() == "Speichern").Click());
         cut.WaitForAssertion(() => Assert.Equal(DialogResult.OK, ctx.Last<DialogCloseSelfMsg>().Result), Wait);
-        Assert.Equal(1, await Scalar<int>("SELECT count(*) FROM tblSeniorAbwesenheit WHERE SeniorID = @id AND Status = 1", new { id }));
+        Assert.Equal(new TimeSpan(13, 5, 0), await Scalar<TimeSpan>("SELECT CAST(VonDatum AS time) FROM tblSeniorAbwesenheit WHERE SeniorID = @id AND Status = 1", new { id }));
     }
 
     [Fact] // the care levels; "Neuer Eintrag" opens the edit dialog through the main app
@@ -222,6 +224,22 @@ public class AppVJobTests
         Click(() => Row("Entlassung.Wohin").QuerySelector("button[title=Löschen]"));
         Click(() => edit.FindAll("button").First(b => b.TextContent == "Zur Eingabe der Daten"));
         edit.WaitForAssertion(() => Assert.Contains("Die Belegung ist noch nicht beendet.", edit.Markup), Wait);
+    }
+
+    [Fact] // an entry that a later entry of its field would overlap is not moved onto a closed stay, and the screen stays usable
+    public async Task Daten_bearbeiten_Zuordnen_bei_spaeterem_Eintrag()
+    {
+        using var ctx = new AppVTestContext();
+        var id = await NewSenior("Spaeter");
+        await Scalar<int>("INSERT INTO tblSeniorBelegung (SeniorID, Status, Zimmer, AufnahmeNr, vonDatum, bisDatum, Nummer) VALUES (@id, 1, '101', '2000012004', '20261201', '20261220', 1) RETURNING SeniorID", new { id });
+        await Scalar<int>("INSERT INTO tblSenior2 (SeniorID, ctlName, WertText, vonDatum, bisDatum) VALUES (@id, 'Wohnform', 'ZuhauseAlleineLebend', '20261205', '20261210'), (@id, 'Wohnform', 'AmbulantBetreut', '20270105', '20771231') RETURNING SeniorID", new { id });
+        var edit = ctx.Render<DatenBearbeiten>(p => p.Add(x => x.SeniorId, id));
+        void Click(Func<AngleSharp.Dom.IElement?> find) => edit.WaitForAssertion(() => edit.InvokeAsync(() => find()!.Click()).GetAwaiter().GetResult(), Wait);
+        Click(() => edit.Find(".bz-bel-btn"));
+        Click(() => edit.FindAll(".bz-entry-btn").First(b => b.TextContent == "05.12.2026"));
+        Click(() => edit.Find(".bz-row button[title=Zuordnen]"));
+        edit.WaitForAssertion(() => Assert.Equal(new[] { "05.12.2026", "05.01.2027" }, edit.FindAll(".bz-entry-btn").Select(b => b.TextContent)), Wait);
+        Assert.Equal(new DateTime(2026, 12, 5), await Scalar<DateTime>("SELECT min(vonDatum) FROM tblSenior2 WHERE SeniorID = @id", new { id }));
     }
 
     [Fact] // the send screen offers the check

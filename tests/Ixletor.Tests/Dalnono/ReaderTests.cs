@@ -47,6 +47,7 @@ public class ReaderTests
             CROSS JOIN (VALUES ('Wohnform', 'ZuhauseAlleineLebend'), ('HauptbetreuungspersonBeziehung', 'Kind'),
                 ('HauptbetreuungspersonWohnort', 'AnderesHausBis30'), ('GruendePersoenlich.EigenerWunsch', 'ja'),
                 ('Finanzierung', 'Selbst'), ('PflegegeldGesetzStufe', 'Stufe3')) f(ctl, wert);
+        INSERT INTO tblSenior2 (SeniorID, ctlName, WertText, vonDatum, bisDatum) VALUES (9102, 'Wohnform', 'PflegeheimNachGesetz', '2022-01-01', '2023-02-02');
         INSERT INTO tblSeniorPflegeStufe (SeniorID, PflegeStufeID, vonDatum, bisDatum)
             SELECT 9104, PflegeStufeID, '2025-02-03', '2077-12-31' FROM tblPflegeStufe WHERE PflegeStufeSystemID = 1 AND PS = '5';
         INSERT INTO tblSeniorAbrechnung (SeniorID, vonDatum, bisDatum, LeistungsartID, Anz, Tarif) VALUES
@@ -85,6 +86,8 @@ public class ReaderTests
         Assert.Equal("Testklient Carla", Assert.Single(errors).Item1);
         Assert.Equal(["Testklient Anna", "Testklient Bruno"], report.Persons.Select(x => x.ToString()).Order());
         Assert.Equal([new DateTime(2023, 1, 10), new DateTime(2023, 2, 1)], report.Admissions.Select(x => x.AdmissionDateD).Order());
+        // Of Bruno's two Wohnform rows around his admission, the later-starting one is reported.
+        Assert.Equal(Vodamep.StatLp.Model.AdmissionLocation.HomeAlone, report.Admissions.Single(x => x.PersonId == "9102").HousingTypeBeforeAdmission);
         var leaving = Assert.Single(report.Leavings);
         Assert.Equal(("9102", Vodamep.StatLp.Model.LeavingReason.Died), (leaving.PersonId, leaving.LeavingReason));
 

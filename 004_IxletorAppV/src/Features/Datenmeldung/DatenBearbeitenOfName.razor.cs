@@ -428,9 +428,9 @@ public partial class DatenBearbeitenOfName : ComponentBase
             await loadDataOfStay();
         }
 
-        var content = new DialogComponentContent<HistoryFensavio>
+        var content = new DialogComponentContent<HistoryDialog>
         {
-            Content = new HistoryFensavio
+            Content = new HistoryDialog
             {
                 BisDatum = selectedStay!.To,
                 VonDatum = groupedStay.From,

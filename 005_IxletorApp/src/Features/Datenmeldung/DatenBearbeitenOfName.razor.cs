@@ -451,7 +451,7 @@ public partial class DatenBearbeitenOfName: StateFullComponentBase
         // current culture.
         var strToDate = selectedStay.To.HasValue && selectedStay.To < DateTime.Parse("31.12.2077") ? selectedStay.To.Value.ToString("dd.MM.yyyy") : "jetzt";
         
-        var historyContent = new DialogComponentContent<HistoryFensavio>
+        var historyContent = new DialogComponentContent<HistoryDialog>
         {
             Configuration = v =>
             {

@@ -10,9 +10,9 @@ using Microsoft.EntityFrameworkCore;
 namespace Ixletor.AppV.Components;
 
 [Route("Datenmeldung/history/{SeniorId:int}/{VonDatum:datetime}/{BisDatum:datetime?}")]
-[HistoryFensavio.ServerNoPrerenderRenderMode]
+[HistoryDialog.ServerNoPrerenderRenderMode]
 [Layout(typeof(DialogLayout))]
-public class HistoryFensavio : ComponentBase
+public class HistoryDialog : ComponentBase
 {
     public Tuple<DateTime, DateTime?>? TimePeriod { get; set; }
     public string Title { get; set; } = "Verlauf";

@@ -304,7 +304,7 @@ public partial class DatenBearbeitenOfName : ComponentBase
             .OrderByDescending(x => x.VonDatum).ThenByDescending(x => x.EintragAm)
             .FirstOrDefaultAsync());
 
-        var content = new FenlanorChangeNewEntryComponent.RegisterContent
+        var content = new DialogChangeNewEntryComponent.RegisterContent
         {
             From = selectedStay!.From,
             To = selectedStay.To,
@@ -319,8 +319,8 @@ public partial class DatenBearbeitenOfName : ComponentBase
         // Both modes use the same width; a new entry gets a taller dialog than an edit.
         var width = editMode ? "45rem" : "45rem";
         var height = editMode ? "26rem" : "32rem";
-        var (dlgResult, data) = await DialogService.Show<FenlanorChangeNewEntryComponent.RegisterContent, FenlanorChangeNewEntryComponent.RegisterContent>(
-            new DialogComponentContent<FenlanorChangeNewEntryComponent>(), DialogResult.None, content, false, width, height);
+        var (dlgResult, data) = await DialogService.Show<DialogChangeNewEntryComponent.RegisterContent, DialogChangeNewEntryComponent.RegisterContent>(
+            new DialogComponentContent<DialogChangeNewEntryComponent>(), DialogResult.None, content, false, width, height);
 
 
         // A delete only applies in edit mode, and only rows dated exactly on the edited date are

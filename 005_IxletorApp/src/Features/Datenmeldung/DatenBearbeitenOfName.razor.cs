@@ -333,7 +333,7 @@ public partial class DatenBearbeitenOfName: StateFullComponentBase
             .ThenByDescending(x => x.EintragAm)
             .FirstOrDefaultAsync());
         
-        var DialogData = new FenlanorChangeNewEntryComponent.RegisterContent
+        var DialogData = new DialogChangeNewEntryComponent.RegisterContent
         {
             From = selectedStay.From,
             To = selectedStay.To,
@@ -345,7 +345,7 @@ public partial class DatenBearbeitenOfName: StateFullComponentBase
             SeniorId = stateContainer.SeniorId
         };
         
-        var dialogContent = new DialogComponentContent<FenlanorChangeNewEntryComponent>
+        var dialogContent = new DialogComponentContent<DialogChangeNewEntryComponent>
         {
             Configuration = (v) => v.ContentData = DialogData
         };

@@ -17,8 +17,8 @@ namespace Ixletor.AppV.Components;
 /// </summary>
 [Route("Datenmeldung/NewOrEditComponent")]
 [Layout(typeof(DialogLayout))]
-[FenlanorChangeNewEntryComponent.InteractiveServerWithoutPrerender]
-public class FenlanorChangeNewEntryComponent : ComponentBase
+[DialogChangeNewEntryComponent.InteractiveServerWithoutPrerender]
+public class DialogChangeNewEntryComponent : ComponentBase
 {
     /// <summary>
     /// Dialog payload shared with the opener by reference; the opener reads Date, both selections

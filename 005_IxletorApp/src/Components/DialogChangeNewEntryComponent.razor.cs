@@ -9,7 +9,7 @@ using Ixletor.Db.Services;
 
 namespace Ixletor.App.Components;
 
-public partial class FenlanorChangeNewEntryComponent : ComponentBase
+public partial class DialogChangeNewEntryComponent : ComponentBase
 {
     [Inject] DataContext DataContext { get; set; } = default!;
     [CascadingParameter] public DialogManagerDialog? DialogHandler { get; set; }

@@ -9,7 +9,7 @@ namespace Ixletor.AppV.Features.Datenmeldung;
 /// Confirmation body shown before reassigning entries; it states that missing entries are added to
 /// the stay and that changeable entries are moved to the stay's start.
 /// </summary>
-public class DatenZuordnenConsestComponent : ComponentBase
+public class DatenZuordnenConsentComponent : ComponentBase
 {
     public List<TblSenior2> EntriesToDelete { get; set; } = new();
 

@@ -10,7 +10,7 @@ namespace Ixletor.Reporting.Reports
         /// <summary>
         /// Loads the care-level assessments of the chosen residents into Senior.Einstufung (with
         /// their detail scores when Detaileinstufung is set) and returns the descriptions of the
-        /// detail items. The three batches moved here from the legacy port (RptSeniorDatenblatt.8,
+        /// detail items. The three batches moved here from the legacy port (RptSeniorDatenblatt.Legacy.cs,
         /// SeniorPflegeStufeGetOrd) and run on one connection under the lock, because sql3 creates
         /// the temp table that sql2 reads and drops.
         /// </summary>

@@ -25,10 +25,9 @@ public   class TdSelect<TItem> : InputBase<TItem>
     {
         // Result is always true with no error message; a value that matches no item yields default
         // rather than a validation failure.
-        var convertedValue = (string)Convert.ChangeType(value, typeof(string));
         // Items are matched on their ValueSelector string with ordinal comparison; if keys repeat,
         // the first item wins.
-        result = Items.FirstOrDefault(i => EqualityComparer<string>.Default.Equals(ValueSelector!(i), convertedValue));
+        result = Items.FirstOrDefault(i => EqualityComparer<string>.Default.Equals(ValueSelector!(i), value));
         validationErrorMessage= null;
         return true;
     }
@@ -67,9 +66,8 @@ public   class TdSelect<TItem> : InputBase<TItem>
             await UpdateBindings(null, default);
             return;
         }
-        var convertedValue = (string)Convert.ChangeType(value, typeof(string));
-        var newItem = Items.FirstOrDefault(i => EqualityComparer<string>.Default.Equals(ValueSelector!(i), convertedValue));
-        await UpdateBindings(convertedValue, newItem);
+        var newItem = Items.FirstOrDefault(i => EqualityComparer<string>.Default.Equals(ValueSelector!(i), value));
+        await UpdateBindings(value, newItem);
         
     }
     

@@ -52,7 +52,7 @@ public class CountryProvider
     /// </summary>
     private async Task Init()
     {
-        var tmp = ((await _provider.Invoke()));
+        var tmp = await _provider.Invoke();
         _entries = new List<(string Code, string Name)>
         {
             ("","")

@@ -128,7 +128,8 @@ public class Program : ProgramBase
         
                 options.TokenValidationParameters = new Microsoft.IdentityModel.Tokens.TokenValidationParameters
                 {
-                    ValidateAudience = false,
+                    // Only tokens issued for this app's client are accepted.
+                    ValidAudience = "transdok_v",
                     NameClaimType = "name"
                 };
             });

@@ -183,9 +183,9 @@ public partial class DatenBearbeitenOfName: StateFullComponentBase
                                         ToD = sr.BisDatum,
                                         Type = sr.AufnahmeArt switch
                                         {
-                                            var str when str?.StartsWith("Dauer", StringComparison.OrdinalIgnoreCase) == true => AdmissionType.ShortStay,
-                                            var str when str?.Contains("betreut", StringComparison.OrdinalIgnoreCase) == true => AdmissionType.ShortStay,
-                                            var str when str?.StartsWith("Senioren", StringComparison.OrdinalIgnoreCase) == true => AdmissionType.ShortStay,
+                                            var str when str?.StartsWith("Dauer", StringComparison.OrdinalIgnoreCase) == true => AdmissionType.Permanent,
+                                            var str when str?.Contains("betreut", StringComparison.OrdinalIgnoreCase) == true => AdmissionType.Permanent,
+                                            var str when str?.StartsWith("Senioren", StringComparison.OrdinalIgnoreCase) == true => AdmissionType.Permanent,
                                             var str when str?.StartsWith("Urlaub", StringComparison.OrdinalIgnoreCase) == true => AdmissionType.Holiday,
                                             var str when str?.StartsWith("Übergang", StringComparison.OrdinalIgnoreCase) == true => AdmissionType.Transitional,
                                             var str when str?.Contains("Covid19", StringComparison.OrdinalIgnoreCase) == true => AdmissionType.Covid19,

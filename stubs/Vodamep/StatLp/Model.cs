@@ -112,7 +112,7 @@ public class Attribute
 public enum AdmissionType
 {
     None = 0, Kurzzeitpflege = 0, Unknown = 0,
-    Permanent = 1, LongTerm = 1, Regular = 1, Dauerpflege = 1, ShortStay = 1, AssistanceInLivingAndCare = 1,
+    Permanent = 1, LongTerm = 1, Regular = 1, Dauerpflege = 1, AssistanceInLivingAndCare = 1,
     Holiday = 2, ShortTerm = 2, Vacation = 2, Urlaubsaufenthalt = 2, AssistanceInAcuteCare = 2,
     Transition = 3, Transient = 3, Uebergangspflege = 3, Transitional = 3, ShortTermCareAfterHospital = 3,
     Covid19 = 4, Covid = 4, Isolation = 4, EmergencyRelief = 4,

@@ -825,6 +825,8 @@ public class frmPersonAuswahl : IDisposable, IHandleUpdate<TblBezugspersonen>, I
         if (this.FilterBezugBool)
         {
             filters.adhPutItem("chkBezugZu", "-1");
+            // cboStation holds the chosen station or resident; LoadFilterFromSettings reads it in both modes.
+            filters.adhPutItem("cboStation", this.FilterBezugAuswahl);
             if (this.FilterBezugImHaus)
             {
                 filters.adhPutItem("chkImHaus", "-1");
@@ -833,7 +835,6 @@ public class frmPersonAuswahl : IDisposable, IHandleUpdate<TblBezugspersonen>, I
             if (this.FilterBezugStation)
             {
                 filters.adhPutItem("chkStation", "-1");
-                filters.adhPutItem("cboStation", this.FilterBezugAuswahl);
             }
         }
 

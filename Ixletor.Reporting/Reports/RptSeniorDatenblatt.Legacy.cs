@@ -42,10 +42,10 @@ namespace Ixletor.Reporting.Reports
             // as well, which is why await appears twice.
             List<DetailEinstufungBez> result = await await uow.GetTdLock2(async (dblock) =>
             {
-                // The array order is sql1, sql2, sql3. The reader indexes multi[0], multi[1] and
-                // multi[2] must keep this same order.
+                // The array order is sql1, sql3, sql2, because sql3 creates the temp table that sql2
+                // reads: multi[1] holds the systems (sql3) and multi[2] the detail scores (sql2).
                 return await DbDapperExt.DapperQueryMultipleAsync(dblock,
-                                            new string[] { sql1, sql2, sql3 },
+                                            new string[] { sql1, sql3, sql2 },
                                             async (multi) =>
                                             {
                                                 // The three projections are identical, so SortKey
@@ -130,7 +130,7 @@ namespace Ixletor.Reporting.Reports
                                                 if (query.Detaileinstufung) // Detaileinstufung
                                                 {
                                                     var punktewerte =
-                                                        (await multi[1].ReadAsync(c => new
+                                                        (await multi[2].ReadAsync(c => new
                                                         {
                                                             SeniorPflegeStufeDetailID = c.SeniorPflegeStufeDetailID,
                                                             SeniorPflegeStufeID = c.SeniorPflegeStufeID,
@@ -144,7 +144,7 @@ namespace Ixletor.Reporting.Reports
                                                     // system is repeated with a single-element
                                                     // PflegeStufePunkt array, and the grouping below
                                                     // merges those arrays.
-                                                    var einstufsysteme =  (await multi[2].ReadAsync(c => new PflegeStufeSystem
+                                                    var einstufsysteme =  (await multi[1].ReadAsync(c => new PflegeStufeSystem
                                                         {
                                                             PflegeStufeSystemID = c.PflegeStufeSystemID,
                                                             Bezeichnung = c.PSSBez,
@@ -236,7 +236,7 @@ namespace Ixletor.Reporting.Reports
                                                                     // The short name is taken from the system's remark,
                                                                     // but only when it is non-empty. Otherwise the
                                                                     // assessment's system name is used.
-                                                                    PflegeStufeSystem = (query.PflegeStufeSystemShort && p != null && p.Bemerkung.Length > 0? p.Bemerkung : sps.PflegeStufeSystem),
+                                                                    PflegeStufeSystem = (query.PflegeStufeSystemShort && p != null && !string.IsNullOrEmpty(p.Bemerkung)? p.Bemerkung : sps.PflegeStufeSystem),
                                                                     PflegeStufeSystemID = sps.PflegeStufeSystemID,
                                                                     Tag = sps.Tag,
                                                                     Pos = sps.Pos,
@@ -253,6 +253,8 @@ namespace Ixletor.Reporting.Reports
                                                                     Punktemax = (p == null ? "" : "von " + p.maxpunkte),
                                                                     Bemerkung = (query.EinstufungMitBemerkung && y != null ? y.Bemerkung : ""),
 
+                                                                    vonPunkte = sps.vonPunkte,
+                                                                    bisPunkte = sps.bisPunkte,
                                                                     seitpunkte = ( query.BeschreibungDetaileinstufung?
                                                                         "Punkte ab " + (p != null? sps.vonPunkte : 0 ) + "  zu 100%"
                                                                         : "")          
@@ -407,7 +409,7 @@ namespace Ixletor.Reporting.Reports
         }
 
 
-        public static void RptSeniorDatenblatt1(VerlegungQuery query, List<Senior> seniors, UnitOfWork uow, ExpandoObject element)
+        public static MemoryStream RptSeniorDatenblatt1(VerlegungQuery query, List<Senior> seniors, UnitOfWork uow, ExpandoObject element)
         {
             try
             {
@@ -424,7 +426,6 @@ namespace Ixletor.Reporting.Reports
             task.Wait();
             var pflegestufen = task.Result;
 
-                // The PDF bytes returned by GeneratePdf are not stored.
                 var doc = Document.Create(document =>
                     {
                         // Each DetailEinstufungBez becomes its own page. Because of ShowOnce, the
@@ -599,7 +600,7 @@ namespace Ixletor.Reporting.Reports
                         }
                     })
                     .GeneratePdf();
-            
+            return new MemoryStream(doc);
         }
 
         #region structure

@@ -60,6 +60,7 @@ namespace Ixletor.Reporting.Reports
         pss.Bezeichnung as PflegeStufeSystem, 
         spsd.DetailPunkte as DetailPunkte, 
         coalesce(p.Vorname,'') + ' ' + coalesce(p.Nachname,'') as PName , 
+        s.Nachname as SName, s.Vorname as SVorname, 
         pss.PflegeStufeSystemID as PflegeStufeSystemID");
 
             // vonPunkte is one more than the highest bisPunkte of any lower level in the same
@@ -79,7 +80,8 @@ namespace Ixletor.Reporting.Reports
         INNER JOIN tblPflegeStufe ps ON ps.PflegeStufeID = sps.PflegeStufeID 
         INNER JOIN tblPflegeStufeSystem pss on ps.PflegestufeSystemid = pss.PflegestufesystemID 
         {(query.EinstufungsSystem > 0 ? $"and pss.PflegeStufesystemID in ({query.EinstufungsSystem})" : "")} 
-        INNER JOIN tblPfleger p on coalesce(sps.EintragVon,sps.PflegerID) = p.PflegerID ");
+        INNER JOIN tblPfleger p on coalesce(sps.EintragVon,sps.PflegerID) = p.PflegerID 
+        LEFT JOIN tblSenior s ON sps.SeniorID = s.SeniorID ");
 
             // This tests only the length of PflegeStufeLetzteX, not whether it parsed as a number.
             // A non-numeric value skips the delete, but still restricts rows to those with a

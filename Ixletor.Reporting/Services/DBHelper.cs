@@ -119,13 +119,15 @@ namespace Ixletor.Reporting.Services
                     return tempPath + "motile\\transdok\\xsl\\" + xslFilename;
             }
             Stream blobFromDB = GetBlobFromDB(xslFilename, con);
+            // A name with no stored stylesheet writes no empty file into the cache.
+            if (blobFromDB == Stream.Null)
+                throw new FileNotFoundException($"Stylesheet {xslFilename} is not stored in tblBLOB.", xslFilename);
             // CreateDirectory does nothing if the folder already exists.
             Directory.CreateDirectory(tempPath + "motile\\transdok\\xsl\\");
             using (var fileStream = new FileStream(tempPath + "motile\\transdok\\xsl\\" + xslFilename, FileMode.Create, FileAccess.Write))
                 blobFromDB.CopyTo(fileStream);
             var xml = new XmlDocument();
             // The copy to disk left the stream at its end, so it is rewound before parsing.
-            // Stream.Null ignores the seek and holds no XML.
             blobFromDB.Position = 0L;
             xml.Load(blobFromDB);
             var xmlNamespaceManager = new XmlNamespaceManager(xml.NameTable);

@@ -294,11 +294,11 @@ public partial class SfrmDruckenBezugsperson : ComponentBase, IDisposable
         // Recomputes the address selection from the selected clients. Only pairs whose
         // relationship matches the LIKE pattern are kept, so the default "%" matches every
         // relationship. GROUP BY leaves each address once even when it is linked to several
-        // clients.
+        // clients. The list starts with a 0 so the IN clause stays valid with no client selected.
         SelectedBPersonIds = await _uow.GetTdLock2(async c => 
         {
             var query = $"SELECT sb.BPersonID FROM tblSeniorBezugspersonen sb\n"
-                        + $"WHERE sb.Beziehung like @Beziehung AND sb.SeniorID IN ({string.Join(",", SelectedSeniorIds.Select(x=>$"'{x}'"))})\n"
+                        + $"WHERE sb.Beziehung like @Beziehung AND sb.SeniorID IN ({string.Join(",", SelectedSeniorIds.Select(x=>$"'{x}'").Prepend("0"))})\n"
                         + $"GROUP BY sb.BPersonID";
             var command = c.CreateCommand();
             command.CommandText = query;
@@ -329,5 +329,7 @@ public partial class SfrmDruckenBezugsperson : ComponentBase, IDisposable
     {
         // The unit of work is created lazily in OnInitializedAsync, so it may still be null here.
         _uow?.Dispose();
+        SelectionService.OnAddressesChanged -= SelectionServiceOnOnAddressesChanged;
+        SelectionService.OnSeniorIdsChanged -= SelectionServiceOnOnSeniorIdsChanged;
     }
 }

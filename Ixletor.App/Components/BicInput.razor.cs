@@ -64,12 +64,13 @@ public class BicInput : ComponentBase, IDisposable
 
     public override Task SetParametersAsync(ParameterView parameters)
     {
-        // EditContext is read before base.SetParametersAsync assigns the incoming parameters, so
-        // on the first call it is still null and no identifier is built.
+        // The new parameters are assigned first, so the identifier is built from the current
+        // ValueExpression and EditContext.
+        parameters.SetParameterProperties(this);
         if (EditContext != null)
             FieldIdentifier = FieldIdentifier.Create(ValueExpression);
 
-        return base.SetParametersAsync(parameters);
+        return base.SetParametersAsync(ParameterView.Empty);
     }
 
     protected override void OnParametersSet()

@@ -50,14 +50,15 @@ namespace Ixletor.AppV.Components
         protected string CssClass { get; set; } = string.Empty;
 
         /// <summary>
-        /// FieldIdentifier is built from the ValueExpression already held, before the new
-        /// parameters are applied.
+        /// The new parameters are applied first, so FieldIdentifier is built from the current
+        /// EditContext and ValueExpression, also on the first call.
         /// </summary>
         public override Task SetParametersAsync(ParameterView parameters)
         {
+            parameters.SetParameterProperties(this);
             if (EditContext != null)
                 FieldIdentifier = FieldIdentifier.Create(ValueExpression);
-            return base.SetParametersAsync(parameters);
+            return base.SetParametersAsync(ParameterView.Empty);
         }
         protected override void OnParametersSet()
         {

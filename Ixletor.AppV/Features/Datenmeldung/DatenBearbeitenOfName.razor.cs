@@ -34,6 +34,7 @@ public partial class DatenBearbeitenOfName : ComponentBase
     private string BerichtTyp { get; set; } = string.Empty;
 
     private string currentName = string.Empty;
+    private int currentSeniorId;
     private GroupedStay? _selectedStay;
     private GroupedStay? selectedStay
     {
@@ -70,10 +71,11 @@ public partial class DatenBearbeitenOfName : ComponentBase
     }
     async Task LoadSettings()
     {
-        // Settings and stays load only when VodamepName changes, so a new SeniorId under the same
-        // name does not reload the stays in this method.
-        if (currentName == VodamepName) return;
+        // Settings and stays load only when VodamepName or SeniorId changes, so a rerender of
+        // the parent does not wipe the edit form.
+        if (currentName == VodamepName && currentSeniorId == SeniorId) return;
         currentName = VodamepName;
+        currentSeniorId = SeniorId;
         selectedStay = null;
         EditModel = null;
         EditContext = null;

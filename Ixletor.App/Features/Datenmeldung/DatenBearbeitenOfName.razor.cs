@@ -378,12 +378,12 @@ public partial class DatenBearbeitenOfName: StateFullComponentBase
         {
             // Re-reads the fallback for the date picked in the dialog, which may differ from the
             // suggested date.
-            pflegegeldEntry ??= await _uow.GetTdLock(() => _uow.Context.TblSenior2s.Where(x => x.SeniorId == stateContainer.SeniorId && x.VonDatum >= selectedStay.From && x.VonDatum <= resultData.Date && x.CtlName == "PflegegeldBezug")
+            pflegegeldEntry = await _uow.GetTdLock(() => _uow.Context.TblSenior2s.Where(x => x.SeniorId == stateContainer.SeniorId && x.VonDatum >= selectedStay.From && x.VonDatum <= resultData.Date && x.CtlName == "PflegegeldBezug")
                 .OrderByDescending(x => x.VonDatum)
                 .ThenByDescending(x => x.EintragAm)
                 .FirstOrDefaultAsync());
             
-            finanzierungEntry ??= await _uow.GetTdLock(() => _uow.Context.TblSenior2s.Where(x => x.SeniorId == stateContainer.SeniorId && x.VonDatum >= selectedStay.From && x.VonDatum <= resultData.Date && x.CtlName == "Finanzierung")
+            finanzierungEntry = await _uow.GetTdLock(() => _uow.Context.TblSenior2s.Where(x => x.SeniorId == stateContainer.SeniorId && x.VonDatum >= selectedStay.From && x.VonDatum <= resultData.Date && x.CtlName == "Finanzierung")
                 .OrderByDescending(x => x.VonDatum)
                 .ThenByDescending(x => x.EintragAm)
                 .FirstOrDefaultAsync());

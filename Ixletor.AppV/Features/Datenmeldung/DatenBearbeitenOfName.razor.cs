@@ -353,12 +353,12 @@ public partial class DatenBearbeitenOfName : ComponentBase
         {
             // When the dialog returns another date, the value in force on that date is looked up,
             // so unchanged values create no new row.
-            pflegegeldEntry ??= await _uow.GetTdLock(() => _uow.Context.TblSenior2s
+            pflegegeldEntry = await _uow.GetTdLock(() => _uow.Context.TblSenior2s
                 .Where(x => x.SeniorId == SeniorId && x.VonDatum >= selectedStay!.From && x.VonDatum <= data.Date && x.CtlName == "PflegegeldBezug")
                 .OrderByDescending(x => x.VonDatum).ThenByDescending(x => x.EintragAm)
                 .FirstOrDefaultAsync());
 
-            finanzierungEntry ??= await _uow.GetTdLock(() => _uow.Context.TblSenior2s
+            finanzierungEntry = await _uow.GetTdLock(() => _uow.Context.TblSenior2s
                 .Where(x => x.SeniorId == SeniorId && x.VonDatum >= selectedStay!.From && x.VonDatum <= data.Date && x.CtlName == "Finanzierung")
                 .OrderByDescending(x => x.VonDatum).ThenByDescending(x => x.EintragAm)
                 .FirstOrDefaultAsync());

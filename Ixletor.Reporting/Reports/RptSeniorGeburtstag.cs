@@ -112,14 +112,14 @@ public static class RptSeniorGeburtstag
     /// <summary>
     /// Loads the birthday rows for both reports. A month of 1 to 12 limits the rows to birthdays in
     /// that month; any other value, such as 0, returns the whole year. Only residents whose IDs are
-    /// in `ids` are returned.
+    /// in `ids` are returned. Alter is the age today, one less before this year's birthday.
     /// </summary>
     private static async Task<List<GeburtstagsQuery>> loadData(int month, UnitOfWork uow, Google.Protobuf.Collections.RepeatedField<int> ids)
     {
         var strSQL = $"""
             SELECT aktBel.Station, COALESCE (s.Nachname, '') + ' ' + 
             COALESCE (s.Vorname, '') AS Name, s1.Geburtsdatum, aktBel.Zimmer, 
-            DATEDIFF(year, s1.Geburtsdatum, GETDATE()) AS [Alter], 
+            DATEDIFF(year, s1.Geburtsdatum, GETDATE()) - CASE WHEN DATEADD(year, DATEDIFF(year, s1.Geburtsdatum, GETDATE()), s1.Geburtsdatum) > GETDATE() THEN 1 ELSE 0 END AS [Alter], 
             DATEPART(m, s1.Geburtsdatum) AS Monat, DATEPART(day, s1.Geburtsdatum) AS Sort2 
             FROM  qryAktuelleBelegung aktBel RIGHT OUTER JOIN 
             tblSenior s ON aktBel.SeniorID = s.SeniorID

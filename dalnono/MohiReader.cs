@@ -111,7 +111,8 @@ WHERE s.SeniorID IN @PersonIds;";
         // The postal address comes from the contact person with the lowest BPersonID whose
         // relation contains "Adresse"; without such a contact the address fields stay null.
         var _personSql = @"SELECT s1.Geschlecht, q0.Postleitzahl, q0.Ort, q0.Land, l.Land AS Staatsangehoerigkeit
-FROM tblSenior1 s1 
+FROM tblSenior s 
+LEFT JOIN tblSenior1 s1 on s.SeniorID = s1.SeniorID 
 LEFT JOIN tblLand l on s1.Staatsangehörigkeit = l.Bezeichnung
 LEFT JOIN
 		(Select q.SeniorID, b.Postleitzahl, b.Ort, b.Land
@@ -120,13 +121,13 @@ LEFT JOIN
 				(Select SeniorID, min(BPersonID) as BPersonID from tblSeniorBezugspersonen sbp
 					where sbp.Beziehung like '%Adresse%' group by SeniorID) q
 				on q.BPersonID = b.BPersonID
-		) q0 on s1.SeniorID = q0.SeniorID
-WHERE s1.SeniorID = @PersonId;";
+		) q0 on s.SeniorID = q0.SeniorID
+WHERE s.SeniorID = @PersonId;";
         using var connection = new SqlConnection(_connectionstring);
         connection.Open();
 
-        // QueryFirstAsync throws if the person has no tblSenior1 row, which aborts the whole
-        // report.
+        // A person without a tblSenior1 row gets a row of nulls, so its missing data is reported
+        // by the validation.
         dynamic row = await connection.QueryFirstAsync(_personSql, new { PersonId = person.Id });
 
         // Only the first letter counts and case is ignored; a null or unmatched value gives

@@ -211,9 +211,9 @@ namespace dalnono
             using (var connection = new SqlConnection(_connectionstring))
             {
                 connection.Open();
-                var sql = $"SELECT s1.geschlecht, s1.vorherPLZ, s1.vorherOrt, s1.vorherLand, l.Land AS Staatsangehoerigkeit\nFROM tblSenior1 s1 \nleft join tblLand l on s1.Staatsangehörigkeit = l.Bezeichnung\nWHERE s1.SeniorID = @PersonId;";
-                // QueryFirstAsync throws if the person has no tblSenior1 row, and that exception
-                // is not caught inside Read. The AdmissionDate parameter is not used by this
+                var sql = $"SELECT s1.geschlecht, s1.vorherPLZ, s1.vorherOrt, s1.vorherLand, l.Land AS Staatsangehoerigkeit\nFROM tblSenior s \nleft join tblSenior1 s1 on s.SeniorID = s1.SeniorID \nleft join tblLand l on s1.Staatsangehörigkeit = l.Bezeichnung\nWHERE s.SeniorID = @PersonId;";
+                // A person without a tblSenior1 row gets a row of nulls, so its missing data is
+                // reported by the validation. The AdmissionDate parameter is not used by this
                 // query.
                 dynamic adminssionResult = await connection.QueryFirstAsync(sql, new { PersonId = admission.PersonId, AdmissionDate = admission.AdmissionDateD });
                 admission.Gender = (adminssionResult.geschlecht as string) switch

@@ -140,6 +140,25 @@ public class AppJobTests
     }
 
     [Fact]
+    public async Task Adressliste_Bezugsfilter_mit_Klient_bleibt_beim_Neuladen()
+    {
+        using var ctx = new AppTestContext();
+        var id = await AppTestContext.NewSenior("Bezugsfilter");
+        var list = ctx.Services.GetRequiredService<frmPersonAuswahl>();
+        await list.fillListView();
+        // Each setter saves the filters without waiting, as a user's clicks are apart.
+        list.FilterBezugActive = true;
+        await Task.Delay(1000);
+        list.FilterBezugValue = id.ToString();
+        await Task.Delay(1000);
+
+        var reloaded = ActivatorUtilities.CreateInstance<frmPersonAuswahl>(ctx.Services);
+        await reloaded.fillListView();
+        Assert.True(reloaded.FilterBezugActive);
+        Assert.Equal(id.ToString(), reloaded.FilterBezugValue);
+    }
+
+    [Fact]
     public async Task Kostentraeger_BIC_wird_gespeichert()
     {
         using var ctx = new AppTestContext();

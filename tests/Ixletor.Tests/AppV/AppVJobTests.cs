@@ -149,13 +149,26 @@ public class AppVJobTests
         cut.WaitForAssertion(() => Assert.Matches(@"/Drucken/pdfShow/Report/[^{]+$", ctx.Last<ShowUrlDialogMsg>().DialogUrl), Wait);
     }
 
-    [Fact] // address reports list the selected seniors' addresses
-    public void Adressberichte()
+    [Fact] // address reports list the selected seniors' addresses; "auswählen" with no client selects no address,
+           // and a page that was left no longer follows the client selection
+    public async Task Adressberichte()
     {
         using var ctx = new AppVTestContext { SelectedSeniors = [1] };
         var cut = ctx.Render<SfrmDruckenBezugsperson>();
         cut.WaitForAssertion(() => Assert.Contains(ctx.Sent.OfType<ReturnDataMsg>(), m => m.Type == nameof(GetSelectedSeniorsMsg)), Wait);
         Assert.Contains("Adressenliste", cut.Markup);
+
+        using var none = new AppVTestContext();
+        var empty = none.Render<SfrmDruckenBezugsperson>();
+        empty.WaitForAssertion(() => empty.InvokeAsync(() => empty.FindAll("button").First(b => b.TextContent == "auswählen").Click()).GetAwaiter().GetResult(), Wait);
+        empty.WaitForAssertion(() => Assert.Empty(none.Last<SelectedAddrChangedMsg>().AddressIds), Wait);
+
+        await ctx.DisposeComponentsAsync();
+        var sent = ctx.Sent.Count;
+        var bridge = (appv::Ixletor.AppV.Services.MainAppMessageService)ctx.Services.GetRequiredService<appv::Ixletor.AppV.Services.IMainAppMessageService>();
+        await ctx.Renderer.Dispatcher.InvokeAsync(() => AppVTestContext.Answer(bridge, nameof(SelectedSeniorChangedMsg), new SelectedSeniorChangedMsg([1])));
+        await Task.Delay(1000);
+        Assert.DoesNotContain(ctx.Sent.Skip(sent), m => m is SelectedAddrChangedMsg);
     }
 
     [Fact] // occupancy reports: Ixletor.App's screen inside its dialog manager, as the page renders it; the list
@@ -200,6 +213,12 @@ public class AppVJobTests
         var edit = ctx.Render<DatenBearbeiten>(p => p.Add(x => x.SeniorId, id));
         edit.WaitForAssertion(() => Assert.Contains("Die Belegung ist noch nicht beendet.", edit.Markup), Wait);
         Assert.DoesNotContain("31.12.2077", edit.Markup);
+        // Another client's stays replace the stay of the one before.
+        var other = await NewSenior("Anderer");
+        await Scalar<int>("INSERT INTO tblSeniorBelegung (SeniorID, Status, Zimmer, AufnahmeNr, vonDatum, bisDatum, Nummer) VALUES (@other, 1, '102', '2000012006', '20261105', '20261110', 1) RETURNING SeniorID", new { other });
+        edit.Render(p => p.Add(x => x.SeniorId, other));
+        edit.WaitForAssertion(() => Assert.Contains("05.11.2026", edit.Markup), Wait);
+        Assert.DoesNotContain("01.12.2026", edit.Markup);
     }
 
     [Fact] // entries that match no stay are reassigned to an open stay or deleted, and the screen follows each step
@@ -240,6 +259,26 @@ public class AppVJobTests
         Click(() => edit.Find(".bz-row button[title=Zuordnen]"));
         edit.WaitForAssertion(() => Assert.Equal(new[] { "05.12.2026", "05.01.2027" }, edit.FindAll(".bz-entry-btn").Select(b => b.TextContent)), Wait);
         Assert.Equal(new DateTime(2026, 12, 5), await Scalar<DateTime>("SELECT min(vonDatum) FROM tblSenior2 WHERE SeniorID = @id", new { id }));
+    }
+
+    [Fact] // a new change entry dated back in the dialog is compared with the value in force on that date
+    public async Task Daten_bearbeiten_Aenderung_mit_anderem_Datum()
+    {
+        using var ctx = new AppVTestContext();
+        var id = await NewSenior("Aenderung");
+        await Scalar<int>("INSERT INTO tblSeniorBelegung (SeniorID, Status, Zimmer, AufnahmeNr, vonDatum, bisDatum, Nummer) VALUES (@id, 1, '101', '2000012005', '20260101', '20771231 23:59', 1) RETURNING SeniorID", new { id });
+        await Scalar<int>("INSERT INTO tblSenior2 (SeniorID, ctlName, WertText, vonDatum, bisDatum) VALUES (@id, 'PflegegeldBezug', 'Ja', '20260301', '20771231'), (@id, 'PflegegeldBezug', 'Nein', '20260501', '20771231') RETURNING SeniorID", new { id });
+        var cache = ctx.Services.GetRequiredService<Microsoft.Extensions.Caching.Memory.IMemoryCache>();
+        ctx.OnUrlDialog = url =>
+        {
+            Assert.True(cache.TryGetValue(url.DialogId, out var data));
+            var entry = (DialogChangeNewEntryComponent.RegisterContent)data!;
+            (entry.Date, entry.PflegegeldBezug) = (new DateTime(2026, 4, 15), "Nein");
+        };
+        var edit = ctx.Render<DatenBearbeiten>(p => p.Add(x => x.SeniorId, id));
+        edit.WaitForAssertion(() => edit.InvokeAsync(() => edit.FindAll("button").First(b => b.TextContent.Contains("Neuer Eintrag")).Click()).GetAwaiter().GetResult(), Wait);
+        // The entry is stored once the dialog has closed.
+        Assert.True(SpinWait.SpinUntil(() => Scalar<string>("SELECT WertText FROM tblSenior2 WHERE SeniorID = @id AND ctlName = 'PflegegeldBezug' AND vonDatum = '20260415'", new { id }).GetAwaiter().GetResult() == "Nein", Wait));
     }
 
     [Fact] // the send screen offers the check

@@ -28,6 +28,8 @@ public sealed class AppVTestContext : BunitContext
     public List<object> Sent { get; } = [];
     public int[] SelectedSeniors { get; set; } = [];
     public DialogResult DialogAnswer { get; set; } = DialogResult.Ok;
+    /// <summary>What the user does in a page dialog before it closes.</summary>
+    public Action<ShowUrlDialogMsg>? OnUrlDialog { get; set; }
 
     public AppVTestContext(long pvalue = AllPermissions)
     {
@@ -64,7 +66,7 @@ public sealed class AppVTestContext : BunitContext
                 Answer(bridge, nameof(ReturnDataMsg), new ReturnDataMsg(request.Id, request.Type,
                     JsonSerializer.Serialize(request.Type == nameof(GetSelectedSeniorsMsg) ? SelectedSeniors : [])));
             else if (message is ShowUrlDialogMsg url)
-                _ = Later(() => Answer(bridge, nameof(DialogResultMsg), new DialogResultMsg(url.DialogId, DialogAnswer)));
+                _ = Later(() => { OnUrlDialog?.Invoke(url); Answer(bridge, nameof(DialogResultMsg), new DialogResultMsg(url.DialogId, DialogAnswer)); });
             else if (message is ShowTextDialogMsg text)
                 _ = Later(() => Answer(bridge, nameof(DialogResultMsg), new DialogResultMsg(text.DialogId, DialogAnswer)));
             return Task.CompletedTask;
@@ -72,7 +74,7 @@ public sealed class AppVTestContext : BunitContext
     }
 
     /// <summary>What the main app posts back: {"type": ..., "data": ...} with camel-cased names.</summary>
-    private static void Answer(MainAppMessageService bridge, string type, object data)
+    public static void Answer(MainAppMessageService bridge, string type, object data)
         => bridge.ReceivedMessage(JsonSerializer.Serialize(new { type, data }, new JsonSerializerOptions { PropertyNamingPolicy = JsonNamingPolicy.CamelCase }));
 
     // The dialog service registers a dialog only after its message is sent; the answer comes after that.

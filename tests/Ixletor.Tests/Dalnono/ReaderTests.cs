@@ -19,17 +19,17 @@ public class ReaderTests
         ?? "Server=localhost,5432;Database=ixletor_test;User ID=postgres;Password=ixletor";
 
     private const string TestData = """
-        DELETE FROM tblSeniorBelegung WHERE SeniorID IN (9101, 9102, 9103, 9104);
-        DELETE FROM tblSenior2 WHERE SeniorID IN (9101, 9102, 9103, 9104);
-        DELETE FROM tblSeniorAbrechnung WHERE SeniorID IN (9101, 9102, 9103, 9104);
-        DELETE FROM tblSeniorGruppeZR WHERE SeniorID IN (9101, 9102, 9103, 9104);
-        DELETE FROM tblSeniorBezugspersonen WHERE SeniorID IN (9101, 9102, 9103, 9104);
+        DELETE FROM tblSeniorBelegung WHERE SeniorID IN (9101, 9102, 9103, 9104, 9105);
+        DELETE FROM tblSenior2 WHERE SeniorID IN (9101, 9102, 9103, 9104, 9105);
+        DELETE FROM tblSeniorAbrechnung WHERE SeniorID IN (9101, 9102, 9103, 9104, 9105);
+        DELETE FROM tblSeniorGruppeZR WHERE SeniorID IN (9101, 9102, 9103, 9104, 9105);
+        DELETE FROM tblSeniorBezugspersonen WHERE SeniorID IN (9101, 9102, 9103, 9104, 9105);
         DELETE FROM tblBezugspersonen WHERE BPersonID = 9101;
         DELETE FROM tblSeniorPflegeStufe WHERE SeniorID = 9104;
-        DELETE FROM tblSenior1 WHERE SeniorID IN (9101, 9102, 9103, 9104);
-        DELETE FROM tblSenior WHERE SeniorID IN (9101, 9102, 9103, 9104);
+        DELETE FROM tblSenior1 WHERE SeniorID IN (9101, 9102, 9103, 9104, 9105);
+        DELETE FROM tblSenior WHERE SeniorID IN (9101, 9102, 9103, 9104, 9105);
         DELETE FROM tblGruppeSeniorZR WHERE GruppeSeniorZRID = 9101;
-        INSERT INTO tblSenior (SeniorID, Nachname, Vorname) VALUES (9101, 'Testklient', 'Anna'), (9102, 'Testklient', 'Bruno'), (9103, 'Testklient', 'Carla'), (9104, 'Testklient', 'Doris');
+        INSERT INTO tblSenior (SeniorID, Nachname, Vorname) VALUES (9101, 'Testklient', 'Anna'), (9102, 'Testklient', 'Bruno'), (9103, 'Testklient', 'Carla'), (9104, 'Testklient', 'Doris'), (9105, 'Testklient', 'Elsa');
         INSERT INTO tblSenior1 (SeniorID, Geschlecht, Geburtsdatum, vorherPLZ, vorherOrt, vorherLand, Staatsangehörigkeit) VALUES
             (9101, 'weiblich', '1940-05-01', '6900', 'Bregenz', 'A', 'Österreich'),
             (9102, 'männlich', '1938-11-20', '6850', 'Dornbirn', 'A', 'Österreich'),
@@ -40,7 +40,8 @@ public class ReaderTests
             (9102, 1, '102', '2023-02-01', '2023-02-20', 'Dauerpflege', 'verstorben'),
             (9103, 1, '102', '2023-01-05', '2023-01-31', 'Dauerpflege', NULL),
             (9103, 1, '101', '2023-01-20', '2023-02-10', 'Urlaub', NULL),
-            (9104, 1, '101', '2025-02-03', '2077-12-31', 'Dauerpflege', NULL);
+            (9104, 1, '101', '2025-02-03', '2077-12-31', 'Dauerpflege', NULL),
+            (9105, 1, '102', '2025-02-10', '2077-12-31', 'Dauerpflege', NULL);
         INSERT INTO tblSenior2 (SeniorID, ctlName, WertText, vonDatum, bisDatum)
             SELECT s.id, f.ctl, f.wert, s.von, '2077-12-31'
             FROM (VALUES (9101, timestamp '2023-01-10'), (9102, timestamp '2023-02-01'), (9104, timestamp '2025-02-03')) s(id, von)
@@ -105,6 +106,8 @@ public class ReaderTests
         // The form says Stufe3; from 2025 on the stored care level (5) counts.
         var attribute = Assert.Single(report.Attributes, x => x.PersonId == "9104" && x.CareAllowance != Vodamep.StatLp.Model.CareAllowance.None);
         Assert.Equal(Vodamep.StatLp.Model.CareAllowance.StufeFive, attribute.CareAllowance);
+        // Elsa has no tblSenior1 row: she is read with her gender missing, and Doris is read too.
+        Assert.Equal(Vodamep.StatLp.Model.Gender.None, report.Admissions.Single(x => x.PersonId == "9105").Gender);
     }
 
     [Fact]

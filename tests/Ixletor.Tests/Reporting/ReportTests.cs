@@ -51,7 +51,7 @@ public class ReportData
         Mayer = Id("INSERT INTO tblSenior (Nachname, Vorname, Status, SeniorenNummer) VALUES ('Mayer', 'Josef', 4, 'K-2') RETURNING SeniorID", new { });
         con.Execute("""
             INSERT INTO tblSenior1 (SeniorID, Geschlecht, Geburtsdatum, Staatsangehörigkeit, Versicherung1, VNummer1)
-            VALUES (@Huber, 'w', '1940-05-01', 'Österreich', 'ÖGK', '1234010540'), (@Mayer, 'm', '1935-05-20', 'Österreich', 'BVAEB', '5678200535')
+            VALUES (@Huber, 'w', '1940-12-01', 'Österreich', 'ÖGK', '1234011240'), (@Mayer, 'm', '1935-12-31', 'Österreich', 'BVAEB', '5678311235')
             """, new { Huber, Mayer });
         con.Execute("""
             INSERT INTO tblSeniorBelegung (SeniorID, PflegerID, Status, Zimmer, AufnahmeNr, vonDatum, bisDatum, AufnahmeArt, GrundEntlassung, Nummer, letzteÄnderung)
@@ -133,7 +133,7 @@ public class ReportTests(ReportData d) : IClassFixture<ReportData>
             case ReportQueryContainer.QueryOneofCase.RptSeniorListe:
                 c.RptSeniorListe = new() { Description = desc, SeniorIds = { klienten } }; break;
             case ReportQueryContainer.QueryOneofCase.RptSeniorGeburtstag:
-                c.RptSeniorGeburtstag = new() { Description = desc, Month = 5, SeniorIds = { klienten } }; break;
+                c.RptSeniorGeburtstag = new() { Description = desc, Month = 12, SeniorIds = { klienten } }; break;
             case ReportQueryContainer.QueryOneofCase.RptSeniorAlterGruppe:
                 c.RptSeniorAlterGruppe = new() { Description = desc, SeniorIds = { klienten } }; break;
             case ReportQueryContainer.QueryOneofCase.RptSeniorVersicherungListe:
@@ -218,6 +218,10 @@ public class ReportTests(ReportData d) : IClassFixture<ReportData>
         var text = PdfText(bytes).Replace(" ", "");
         foreach (var expected in Expected[kind])
             Assert.Contains(expected.Replace(" ", ""), text);
+        // The ages are today's: before the birthday in December one year less.
+        int Alter(DateTime born) => d.Heute.Year - born.Year - (d.Heute < born.AddYears(d.Heute.Year - born.Year) ? 1 : 0);
+        if (kind == "RptSeniorAlterGruppe")
+            Assert.Contains($"Durchschnittsalter:{(Alter(new(1940, 12, 1)) + Alter(new(1935, 12, 31))) / 2f:0.00}", text);
     }
 
     [Fact]
